@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ArmageddonSphere : FlyingFollower
+{
+    protected override void Start()
+    {
+        Transform = transform;
+    }
+}

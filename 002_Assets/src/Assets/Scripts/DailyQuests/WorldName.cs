@@ -1,0 +1,7 @@
+namespace Assets.Scripts.DailyQuests
+{
+    public enum WorldName
+    {
+        Volcano = 0,
+    }
+}

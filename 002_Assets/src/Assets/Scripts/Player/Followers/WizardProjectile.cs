@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Assets.Scripts.Player.Followers
+{
+    public class WizardProjectile : HeroFollowerProjectile
+    {
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+
+namespace Assets.Scripts.PushNotificationsSystem
+{
+    public enum PushNotificationId
+    {
+        FirstKingsRewardNotification = 0,
+        SecondKingsRewardNotification = 1,
+        ThirdKingsRewardNotification = 2,
+        PrincessStolenNotification = 3,
+        GetBackToGameNotification = 4,
+        LockedChestUnlocked = 5,
+        // 5-20 - reserved for locked chests
+        NewQuestAvailable = 20 // 20-30 - reserved for quests
+        ,EnergyRestoredCompletely = 30
+        ,AdventuresPortalAvailable = 31
+        ,DummyPushNotificationId = 32
+    }
+    
+    public interface IPushNotifier
+    {
+        bool AreNotificationsEnabled { get; }
+                                        
+        void Initialize();
+        void AskForPermissions();
+        void RegisterNotification(PushNotificationId id, string bodyText, DateTime fireDateTime, long repeatPeriod = 0);
+        void CancelNotification(PushNotificationId id);
+    }
+}

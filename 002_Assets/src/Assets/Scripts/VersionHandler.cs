@@ -1,0 +1,46 @@
+using Assets.Scripts.Extentions.SecureTypes;
+using Assets.Scripts.Services;
+using UnityEngine;
+
+namespace Assets.Scripts
+{
+    /// <summary>
+    /// Класс обработки выхода обновлений.
+    /// </summary>
+    public class VersionHandler : MonoBehaviour
+    {
+        private void Awake()
+        {
+            if (string.CompareOrdinal(GameData.GameVersion, "1.0.0") < 0)
+            {
+                GameData.Resources.Crowns.Value += (SecureInt32)5;
+            }
+            if (string.CompareOrdinal(GameData.GameVersion, "1.0.5") < 0)
+            {
+                if (PlayerPrefs.HasKey("CurCharIndex"))
+                {
+                    GameData.Characters.SelectedCharacterId = GameSettings.CharactersList[PlayerPrefs.GetInt("CurCharIndex", 0)].Id;
+                    PlayerPrefs.DeleteKey("CurCharIndex");
+                }
+            }
+            if (string.CompareOrdinal(GameData.GameVersion, "1.1.0") < 0)
+            {
+                if (PlayerPrefs.HasKey("CurrentPackId"))
+                {
+                    var packId = PlayerPrefs.GetString("CurrentPackId");
+                    if (!string.IsNullOrEmpty(packId))
+                    {
+                        GameData.PremiumPacks.AvailablePackIds = new string[] { packId };
+                        PlayerPrefs.DeleteKey("CurrentPackId");
+                    }
+                }
+            }
+            if (string.CompareOrdinal(GameData.GameVersion, "1.2.0") < 0)
+            {
+                GameData.Resources.Energy.Value = (SecureInt32)GameSettings.MaxEnergyCount;
+            }
+
+            GameData.GameVersion = Application.version;
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using UnityEngine;
+
+public class BirdScript : MonoBehaviour
+{
+    public bool isTriggered;
+    public GameObject Parent;
+    private float _direction;
+    public float _flightTime;
+    private Vector3 _startPos;
+    private Vector3 _curPos;
+    private Vector3 _directionVector;
+
+    private void Start()
+    {
+        _curPos = transform.position;
+        _directionVector = new Vector3(_direction, 10f, 0f);
+    }
+
+    private void Update()
+    {
+        if (isTriggered)
+        {
+            _curPos += _directionVector * Time.deltaTime;
+            _flightTime += Time.deltaTime;
+            if (_flightTime > 10f)
+            {
+                _curPos = Parent.transform.position;
+                isTriggered = false;
+                _flightTime = 0f;
+            }
+        }
+    }
+
+    private void OnTriggerEnter2D(Collider2D Coll)
+    {
+        if (Coll.gameObject.layer == 16)
+        {
+            isTriggered = true;
+            _direction = Random.Range(-10, 10);
+        }
+    }
+}

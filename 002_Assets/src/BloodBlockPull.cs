@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class BloodBlockPull : MonoBehaviour
+{
+    [SerializeField]
+    BloodScript BloodCube;
+    static int _curBloodNum;
+    static List<BloodScript> BloodsCubeList = new List<BloodScript>();
+	
+	void Start()
+	{
+	    for (int i = 0; i < 50; i++)
+        {
+            BloodsCubeList.Add(Instantiate(BloodCube, BloodCube.transform.position, Quaternion.identity));
+            BloodsCubeList[i].gameObject.transform.parent = gameObject.transform;
+        }
+	}
+
+    void Update()
+    {
+    }
+
+    public static void BloodSpawn (int count, Vector3 pos)
+    {
+        for (int i = 0; i <= count; i++)
+        {
+          
+            _curBloodNum ++;
+            BloodsCubeList[_curBloodNum].transform.position = pos;
+            
+
+            BloodsCubeList[_curBloodNum].gameObject.SetActive(true);
+            BloodsCubeList[_curBloodNum].Shot();
+
+            if (_curBloodNum == BloodsCubeList.Count-1)
+			{ _curBloodNum = 0; }
+			
+            
+        }
+    }
+}

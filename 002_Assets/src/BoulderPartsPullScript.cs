@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class BoulderPartsPullScript : MonoBehaviour
+{
+    [SerializeField]
+    BloodScript BoulderPart;
+    static int _curBloodNum;
+    static List<BloodScript> BoulderPartList = new List<BloodScript>();
+	
+	void Start()
+	{
+	    for (int i = 0; i < 50; i++)
+        {
+            BoulderPartList.Add(Instantiate(BoulderPart, BoulderPart.transform.position, Quaternion.identity));
+            BoulderPartList[i].gameObject.transform.parent = gameObject.transform;
+        }
+	}
+
+    void Update()
+    {
+    }
+
+    public static void BloodSpawn (int count, Vector3 pos)
+    {
+        for (int i = 0; i <= count; i++)
+        {        
+            _curBloodNum ++;
+            BoulderPartList[_curBloodNum].transform.position = pos;
+
+            BoulderPartList[_curBloodNum].gameObject.SetActive(true);
+            BoulderPartList[_curBloodNum].Shot();
+
+            if (_curBloodNum == BoulderPartList.Count-1)
+			{ _curBloodNum = 0; }
+			
+            
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class ChampionsCupScript : MonoBehaviour
+{
+    public CharacterController Player;
+
+	void Start ()
+	{
+	
+	}
+
+    void FixedUpdate()
+    {
+        if (!Player)
+        {
+            Destroy(gameObject);
+        }
+    }
+}

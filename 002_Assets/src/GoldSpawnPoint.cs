@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class GoldSpawnPoint : MonoBehaviour {
+
+    public GameObject FlGold; 
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class GreatHammerBodyTrigger : MonoBehaviour
+{
+    [SerializeField]
+    private GreatHammer _owner;
+
+    private void OnTriggerEnter2D(Collider2D myTrigger)
+    {
+
+        if (myTrigger.gameObject.layer == 21 || myTrigger.gameObject.layer == 9)
+        {
+            if ((bool)myTrigger.gameObject.GetComponent<Monster>())
+            {
+                _owner.Attack(myTrigger.gameObject.GetComponent<Monster>());
+            }
+        }
+        else if (myTrigger.gameObject.layer == 29)
+        {
+            myTrigger.gameObject.SendMessage("Trig");
+        }
+    }
+}

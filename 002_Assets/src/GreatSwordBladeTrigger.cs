@@ -1,0 +1,51 @@
+using Assets.Scripts.Services;
+using UnityEngine;
+
+public class GreatSwordBladeTrigger : MonoBehaviour
+{
+	private AudioSource _audioSource;
+	[SerializeField]
+	private AudioClip _hitSound;
+	[SerializeField]
+	private Scroll _scroll;
+
+	private void Start()
+	{
+		_audioSource = GetComponent<AudioSource>();
+	}
+
+	private void OnTriggerEnter2D(Collider2D myTrigger)
+	{
+		if (myTrigger.gameObject.layer == 21 || myTrigger.gameObject.layer == 9)
+		{
+			if ((bool)myTrigger.gameObject.GetComponent<Monster>())
+			{
+				var monster = myTrigger.gameObject.GetComponent<Monster>();
+                if (monster != null && !monster.IsDead)
+                {
+                    monster.ReceiveDamage(_scroll.Owner.gameObject, Assets.Scripts.Player.Weapons.WeaponType.None, _scroll.Damage);
+                    if (!GameData.Settings.IsSoundsTurnedOff)
+                    {
+                        _audioSource.PlayOneShot(_hitSound);
+                    }
+
+                    if (monster.IsDead)
+                    {
+                        _scroll.Kill();
+                    }
+                }
+			}
+
+			CameraScript.Shake();
+		}
+		else if (myTrigger.gameObject.layer == 29)
+		{
+			myTrigger.gameObject.SendMessage("Trig");
+			
+            if (!GameData.Settings.IsSoundsTurnedOff)
+            {
+                _audioSource.PlayOneShot(_hitSound);
+            }
+		}
+	}
+}

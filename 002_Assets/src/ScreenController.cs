@@ -1,0 +1,83 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ScreenController : MonoBehaviour
+{
+    public static ScreenController Instance;
+    
+    [SerializeField]
+    private RectTransform _screen1;
+    [SerializeField]
+    private RectTransform _screen2;
+
+    [SerializeField]
+    private int _landscapeTopOffsetX;
+    [SerializeField]
+    private int _landscapeBotOffsetX;
+    [SerializeField]
+    private int _landscapeSideOffsetX;
+
+    [SerializeField]
+    private int _portraitTopOffsetX;
+    [SerializeField]
+    private int _portraitBotOffsetX;
+    [SerializeField]
+    private int _portraitSideOffsetX;
+
+    [SerializeField]
+    private int _landscapeBotOffsetS8;
+    [SerializeField]
+    private int _landscapeSideOffsetS8;
+    [SerializeField]
+    private int _portraitBotOffsetS8;
+    [SerializeField]
+    private int _portraitSideOffsetS8;
+
+    [SerializeField]
+    private CanvasScaler _canvasScaler1;
+    [SerializeField]
+    private CanvasScaler _canvasScaler2;
+    [SerializeField]
+    private float _portraitScalerMatchIphoneX;
+    [SerializeField]
+    private float _landscapeScalerMatchIphoneX;
+    [SerializeField]
+    private float _portraitScalerMatchGalaxy;
+    [SerializeField]
+    private float _landscapeScalerMatchGalaxy;
+
+    private void Awake()
+    {
+        Instance = this;
+    }
+
+    public void SetPortraitOffsetsX()
+    {
+        float k = (float)Screen.height / (float)Screen.width;
+        if (k > 2.05f || k < 0.5f)
+        {
+            _screen1.offsetMax = new Vector2(-_portraitSideOffsetS8, 0);
+            _screen1.offsetMin = new Vector2(_portraitSideOffsetS8, _portraitBotOffsetS8);
+            _screen2.offsetMax = new Vector2(-_portraitSideOffsetS8, 0);
+            _screen2.offsetMin = new Vector2(_portraitSideOffsetS8, _portraitBotOffsetS8);
+
+            _canvasScaler1.matchWidthOrHeight = _portraitScalerMatchGalaxy;
+            _canvasScaler2.matchWidthOrHeight = _portraitScalerMatchGalaxy;
+        }
+    }
+
+    public void SetLandscapeOfssetsX()
+    {
+        float k = (float)Screen.height / (float)Screen.width;
+        if (k > 2.05f || k < 0.5f)
+        {
+            _screen1.offsetMax = new Vector2(-_landscapeSideOffsetS8, 0);
+            _screen1.offsetMin = new Vector2(_landscapeSideOffsetS8, 0);
+            _screen2.offsetMax = new Vector2(-_landscapeSideOffsetS8, 0);
+            _screen2.offsetMin = new Vector2(_landscapeSideOffsetS8, 0);
+
+            _canvasScaler1.matchWidthOrHeight = _landscapeScalerMatchGalaxy;
+            _canvasScaler2.matchWidthOrHeight = _landscapeScalerMatchGalaxy;
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class SkillObjScript : MonoBehaviour {
+
+	public string Skill;
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+
+	void OnCollisionEnter2D(Collision2D Coll)
+	{
+		if (Coll.gameObject.layer == 16) 
+		{
+			Coll.gameObject.SendMessage ("SkillObt", Skill);
+			Destroy (gameObject);
+		}
+	}
+}

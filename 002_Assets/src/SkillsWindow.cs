@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class SkillsWindow : MonoBehaviour
+{
+	void Start ()
+	{
+		
+	}
+	
+	void Update () {
+		
+	}
+}

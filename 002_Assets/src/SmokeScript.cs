@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class SmokeScript : MonoBehaviour
+{
+	
+	void Start ()
+	{
+        Destroy(gameObject, 2);
+	}
+	
+	void Update ()
+	{
+	
+	}
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class SoulsEaterBodyTrigger : MonoBehaviour
+{
+    [SerializeField]
+    private SoulEater _owner;
+    void OnTriggerEnter2D(Collider2D myTrigger)
+    {
+        if (myTrigger.gameObject.layer == 21 || myTrigger.gameObject.layer == 9)
+        {
+            if (myTrigger.gameObject.GetComponent<Monster>())
+            {
+                _owner.Attack(myTrigger.gameObject.GetComponent<Monster>());
+            }
+        }
+        else if (myTrigger.gameObject.layer == 29)
+        {
+            myTrigger.gameObject.SendMessage("Trig");
+        }
+    }
+}

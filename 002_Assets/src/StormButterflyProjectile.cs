@@ -1,0 +1,6 @@
+using UnityEngine;
+using Assets.Scripts.Extentions;
+
+public class StormButterflyProjectile : FollowerProjectile
+{
+}
