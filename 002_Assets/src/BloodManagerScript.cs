@@ -11,6 +11,7 @@ public class BloodManagerScript : MonoBehaviour {
 	public static RabbitPullScript RabbitsPull;
 	public static YellowCubePull YellowBlockPull;
 	public static BubblesPull BubblePull;
+	public static AshesPull AshPull;
 	public static BoulderPartsPullScript BoulderPull;
 
 	static int _curBloodNum = 0;

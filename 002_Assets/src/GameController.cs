@@ -12,14 +12,11 @@ using Assets.Scripts.Services.Facebook;
 using Assets.Scripts.Services.ServerAPI;
 using Assets.Scripts.Tutorial;
 using Assets.Scripts.UI;
-using FullInspector;
-using FullSerializer;
 using GameAnalyticsSDK;
 using ServerSharedCode.Highscores;
 using System;
 using System.Linq;
 using UnityEngine;
-using Willhero.Tapped.Overheat.Analytics;
 using WillHero.PushNotificationsSystem;
 using PlayerPrefs = Assets.Scripts.Services.PlayerPrefs;
 
@@ -291,7 +288,7 @@ public class GameController : Assets.Scripts.Extentions.MonoSingleton<GameContro
                 {
                     
                     LevelController.Instance.ThirdPlanObjSet();
-                    _curPointsToThirdPlanObj = (int) LevelController.CurrentWorldName == (int)WorldName.Volcano ? UnityEngine.Random.Range(25, PointsToThirdPlanObjVolcano) : PointsToThirdPlanObj;
+                    _curPointsToThirdPlanObj = (int)(WorldName) LevelController.CurrentWorldName == (int)WorldName.Volcano ? UnityEngine.Random.Range(25, PointsToThirdPlanObjVolcano) : PointsToThirdPlanObj;
                 }
             }
         }

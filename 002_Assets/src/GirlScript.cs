@@ -1,5 +1,4 @@
 using UnityEngine;
-using Assets.Scripts.Hero.Skills;
 using Assets.Scripts.Services;
 
 public class GirlScript : MonoBehaviour

@@ -1,5 +1,6 @@
 using System.Linq;
 using Analytics;
+using Assets.Scripts.Extentions;
 using Assets.Scripts.Services;
 using GameAnalyticsSDK;
 

@@ -1,6 +1,5 @@
 using Assets.Scripts.Extentions;
 using Assets.Scripts.Game;
-using Assets.Scripts.GameplayLogic;
 using Assets.Scripts.Player.Followers;
 using Assets.Scripts.Services;
 using System;

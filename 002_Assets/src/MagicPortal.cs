@@ -1,4 +1,5 @@
 using Assets.Scripts.Extentions;
+using Assets.Scripts.Services;
 using UnityEngine;
 
 public class MagicPortal : MonoBehaviour

@@ -1,3 +1,4 @@
+using Assets.Scripts.Services;
 using UnityEngine;
 
 public class MeteorExplosion : MonoBehaviour

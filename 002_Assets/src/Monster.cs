@@ -125,7 +125,7 @@ public class Monster : Unit
             _spriteRenderer = GetComponent<SpriteRenderer>();
         }
 
-        if (LevelController.CurrentWorldName == WorldName.WORLD1)
+        if (LevelController.CurrentWorldName == WorldName.Volcano)
         {
             _spriteRenderer.color = GameController.VolcanoColorStatic;
         }

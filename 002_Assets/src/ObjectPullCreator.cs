@@ -28,6 +28,21 @@ public class ObjectPullCreator : MonoBehaviour
         {
             BloodManagerScript.BoulderPull = Instantiate(_boulderPartsPullPref, _boulderPartsPullPref.transform.position, Quaternion.identity) as BoulderPartsPullScript;
         }
+
+        if (_yellowCubePullPref != null && BloodManagerScript.YellowBlockPull == null)
+        {
+            BloodManagerScript.YellowBlockPull = Instantiate(_yellowCubePullPref, _yellowCubePullPref.transform.position, Quaternion.identity);
+        }
+
+        if (_bubblePullPref != null && BloodManagerScript.BubblePull == null)
+        {
+            BloodManagerScript.BubblePull = Instantiate(_bubblePullPref, _bubblePullPref.transform.position, Quaternion.identity);
+        }
+
+        if (_ashesPullPref != null && BloodManagerScript.AshPull == null)
+        {
+            BloodManagerScript.AshPull = Instantiate(_ashesPullPref, _ashesPullPref.transform.position, Quaternion.identity);
+        }
     }
 
     void Update()

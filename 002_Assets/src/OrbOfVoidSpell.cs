@@ -1,7 +1,6 @@
 using Assets.Scripts.Extentions;
 using System.Collections;
 using Assets.Scripts.Player.Spells;
-using Assets.Scripts.Scrolls;
 using Assets.Scripts.Services;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using Assets.Scripts.Player.Spells;
-using Assets.Scripts.Player.Spells.Summon;
 using Assets.Scripts.Services;
 using UnityEngine;
 using UnityEngine.UI;

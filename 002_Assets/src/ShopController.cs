@@ -1,5 +1,4 @@
 using Assets.Scripts.Extentions;
-using Assets.Scripts.Lootbags;
 using Assets.Scripts.Services;
 using Assets.Scripts.Shop;
 using Assets.Scripts.UI;

@@ -6,13 +6,11 @@ using Assets.Scripts;
 using Assets.Scripts.DailyQuests;
 using Assets.Scripts.Extentions;
 using Assets.Scripts.Extentions.SecureTypes;
-using Assets.Scripts.Extentions.Uniastar.Objects;
 using Assets.Scripts.Game;
 using Assets.Scripts.Player.Followers;
 using Assets.Scripts.Player.Weapons;
 using Assets.Scripts.PremiumPacks;
 using Assets.Scripts.Services;
-using Assets.Scripts.Services.GameData.Actualizations;
 using Assets.Scripts.Tutorial;
 using Assets.Scripts.UI;
 using Assets.Scripts.UI.Components;
@@ -545,7 +543,7 @@ public class UIController : MonoBehaviour
             return;
         }
 
-        if (VersionHandler.IsNewVersionAvailable && !UpdateAvailabilityWindow.WasDisplayed)
+        if (WillHero.VersionHandler.IsNewVersionAvailable && !UpdateAvailabilityWindow.WasDisplayed)
         {
             UpdateAvailabilityWindow.Show();
             return;
@@ -601,7 +599,7 @@ public class UIController : MonoBehaviour
                     GameSettings.GameSessionsAmount >= GameSettings.TowerUnlockRound;
 
                 var image =
-                    UpgradeTowerButton.GetComponentsInChildren<Image>().FirstOrDefault(image => image.name == "Icon");
+                    UpgradeTowerButton.GetComponentsInChildren<Image>().FirstOrDefault(i => i.name == "Icon");
                 if (image != null)
                 {
                     image.color = UpgradeTowerButton.interactable ? Color.white : new Color(0.7529412f, 0.7529412f, 0.7529412f, 1f);

@@ -6,6 +6,7 @@ using Assets.Scripts.Services.ServerAPI;
 using Assets.Scripts.Services.SocialNetworking;
 using ServerSharedCode.Tracking;
 using UnityEngine;
+using PlayerPrefs = Assets.Scripts.Services.PlayerPrefs;
 
 namespace WillHero
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Assets.Scripts.Analytics;
+using Analytics;
 using Assets.Scripts.Extentions;
 using Assets.Scripts.Game;
 using Assets.Scripts.Services;

@@ -1,6 +1,7 @@
 using Assets.Scripts.Extentions.SecureTypes;
 using Assets.Scripts.Services;
 using UnityEngine;
+using PlayerPrefs = Assets.Scripts.Services.PlayerPrefs;
 
 namespace Assets.Scripts
 {

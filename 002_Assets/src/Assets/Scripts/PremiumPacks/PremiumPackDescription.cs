@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Assets.Scripts.Services;
-using Assets.Scripts.UI.Packs;
 using UnityEngine;
 
 namespace Assets.Scripts.PremiumPacks

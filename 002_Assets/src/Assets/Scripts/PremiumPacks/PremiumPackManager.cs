@@ -6,7 +6,6 @@ using Assets.Scripts.UI.LockedChests;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using System.Linq;
-using Assets.Scripts.UI.Packs;
 
 
 namespace Assets.Scripts.PremiumPacks

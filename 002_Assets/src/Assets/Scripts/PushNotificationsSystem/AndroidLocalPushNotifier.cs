@@ -1,5 +1,6 @@
 using System;
 using PartaGames.Android;
+using WillHero.PushNotificationsSystem;
 using Debug = UnityEngine.Debug;
 
 namespace Assets.Scripts.PushNotificationsSystem

@@ -1,6 +1,6 @@
 using System;
 
-namespace Assets.Scripts.PushNotificationsSystem
+namespace WillHero.PushNotificationsSystem
 {
     public enum PushNotificationId
     {
@@ -10,8 +10,10 @@ namespace Assets.Scripts.PushNotificationsSystem
         PrincessStolenNotification = 3,
         GetBackToGameNotification = 4,
         LockedChestUnlocked = 5,
+        LockedChest0Unlocked = 5, LockedChest1Unlocked, LockedChest2Unlocked, LockedChest3Unlocked,
         // 5-20 - reserved for locked chests
         NewQuestAvailable = 20 // 20-30 - reserved for quests
+        ,NewQuest0Available = 20, NewQuest1Available, NewQuest2Available
         ,EnergyRestoredCompletely = 30
         ,AdventuresPortalAvailable = 31
         ,DummyPushNotificationId = 32

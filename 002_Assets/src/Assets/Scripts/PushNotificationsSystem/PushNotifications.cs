@@ -7,7 +7,7 @@ using Assets.Scripts.UI.LockedChests;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 
-namespace Assets.Scripts.PushNotificationsSystem
+namespace WillHero.PushNotificationsSystem
 {
     public class PushNotifications : MonoSingleton<PushNotifications>
     {
@@ -71,6 +71,11 @@ namespace Assets.Scripts.PushNotificationsSystem
             _pushNotifier.RegisterNotification(id, LocalizationText.GetText(bodyText), fireDateTime, repeatPeriod);
         }
 
+        public void RegisterNotification(PushNotificationId id, string bodyText, double delay, long repeatPeriod = 0)
+        {
+            RegisterNotification(id, bodyText, DateTime.Now.AddSeconds(delay), repeatPeriod);
+        }
+
         public void CancelNotification(PushNotificationId id)
         {
             _pushNotifier.CancelNotification(id);
@@ -112,6 +117,12 @@ namespace Assets.Scripts.PushNotificationsSystem
                 Debug.LogError(
                     $"Unexpected chest slot state: '{GameData.LockedChests.GetChestSlotState(chestSlotIndex).Value}'. Push won't be created.");
             }
+        }
+
+        public void TryScheduleLockedChestNotification(int chestSlotIndex)
+        {
+            if (AreNotificationsEnabled)
+                ScheduleLockedChestNotification(chestSlotIndex);
         }
 
         public void CancelLockedChestNotification(int chestSlotIndex)

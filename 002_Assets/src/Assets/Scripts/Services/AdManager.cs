@@ -5,13 +5,14 @@ using Assets.Scripts.Services.RuntimePermissions;
 using Heyzap;
 using UnityEngine;
 
-namespace Assets.Scripts.Services
+namespace Assets.Scripts.Services.Ads
 {
     public class AdManager : MonoSingleton<AdManager>
     {
         private string _adTag;
         private float _previousVolume;
         public static event Action<string> AdFinished;
+        public static event Action InterstitialShown;
 
         public bool IsRewardedVideoAdReady
         {
@@ -27,6 +28,11 @@ namespace Assets.Scripts.Services
                     GameData.NextInterstitialAdTime < UnbiasedTime.Instance.Now() &&
                     GameData.NextInterstitialAdRound < GameSettings.GameSessionsAmount && HZInterstitialAd.IsAvailable();
             }
+        }
+
+        public bool IsIntrusiveInterstitialAdReady
+        {
+            get { return IsInterstitialAdReady; }
         }
 
         void Start()
@@ -103,7 +109,7 @@ namespace Assets.Scripts.Services
             GameController.RoundFinished -= GameControllerOnRoundFinished;
         }
 
-        public void ShowRewardedAd(string adTag, Action beforeAdShownCallback)
+        public void ShowRewardedAd(string adTag, Action<bool> beforeAdShownCallback)
         {
             if (HZIncentivizedAd.IsAvailable())
             {
@@ -112,7 +118,7 @@ namespace Assets.Scripts.Services
 
                 if (requiredPermissions.All(RuntimePermissionsHandler.IsPermissionGranted))
                 {
-                    beforeAdShownCallback.SafeInvoke();
+                    beforeAdShownCallback.SafeInvoke(true);
                     _adTag = adTag;
                     _previousVolume = AudioListener.volume;
                     AudioListener.pause = true;
@@ -130,6 +136,7 @@ namespace Assets.Scripts.Services
                                 !RuntimePermissionsHandler.ShowPermissionsExplanation(p)))
                             {
                                 RuntimePermissionsHandler.ShowAppSettings();
+                                beforeAdShownCallback.SafeInvoke(false);
                             }
                             else
                             {
@@ -137,21 +144,24 @@ namespace Assets.Scripts.Services
                                 {
                                     if (result)
                                     {
-                                        beforeAdShownCallback.SafeInvoke();
+                                        beforeAdShownCallback.SafeInvoke(true);
                                         _adTag = adTag;
                                         _previousVolume = AudioListener.volume;
                                         AudioListener.pause = true;
                                         HZIncentivizedAd.Show();
                                     }
+                                    else beforeAdShownCallback.SafeInvoke(false);
                                 });
                             }
                         }
+                        else beforeAdShownCallback.SafeInvoke(false);
                     });
                 }
             }
             else
             {
                 Debug.LogError("Ad is unavailable when trying to ShowRewardedAd");
+                beforeAdShownCallback.SafeInvoke(false);
             }
         }
 
@@ -161,6 +171,7 @@ namespace Assets.Scripts.Services
             GameData.NextInterstitialAdTime =
                 UnbiasedTime.Instance.Now().AddSeconds(GameSettings.InterstitialsTimeInterval);
             HZInterstitialAd.Show();
+            InterstitialShown.SafeInvoke();
         }
     }
 }

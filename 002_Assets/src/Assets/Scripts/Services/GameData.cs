@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.DailyQuests;
 using Assets.Scripts.Extentions;
+using Assets.Scripts.Extentions.SecureTypes;
 using Assets.Scripts.Game;
 using Assets.Scripts.Player.Followers;
 using Assets.Scripts.Player.Spells;

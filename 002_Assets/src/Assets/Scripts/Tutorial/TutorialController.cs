@@ -5,7 +5,6 @@ using Assets.Scripts.DailyQuests;
 using Assets.Scripts.Extentions;
 using Assets.Scripts.Game;
 using Assets.Scripts.Services;
-using Assets.Scripts.Tower;
 using Assets.Scripts.UI;
 using Assets.Scripts.UI.Components;
 using Assets.Scripts.UI.Followers;
@@ -503,7 +502,7 @@ namespace Assets.Scripts.Tutorial
 
         private void ChestSlotStateOnChanged(ChestSlot.SlotState slotState)
         {
-            if (slotState == ChestSlot.SlotState.Unlocked || slotState == ChestSlot.SlotState.Idle)
+            if (slotState == ChestSlot.SlotState.Unlocked || slotState == ChestSlot.SlotState.Empty)
             {
                 foreach (var slot in _chestPanel.Slots)
                 {

@@ -1,7 +1,7 @@
 using System;
 using Assets.Scripts.Extentions;
 using Assets.Scripts.Extentions.SecureTypes;
-using Assets.Scripts.Services.GameData;
+using Assets.Scripts.Services;
 using UnityEngine;
 
 namespace Assets.Scripts.DailyQuests.Models
@@ -21,7 +21,7 @@ namespace Assets.Scripts.DailyQuests.Models
                 Debug.LogError("Unable to get data for QuestId: " + questId);
             }
 
-            Counter = DailyQuests.GetModelProgressCounter(_questId);
+            Counter = GameData.DailyQuests.GetModelProgressCounter(_questId);
 
             ApplyProgress();
 
@@ -52,7 +52,7 @@ namespace Assets.Scripts.DailyQuests.Models
         public void ApplyProgress()
         {
             Counter = Mathf.Min(Counter, Description.RequiredCounterValue);
-            DailyQuests.SetModelProgressCounter(_questId, Counter);
+            GameData.DailyQuests.SetModelProgressCounter(_questId, Counter);
 
             if (Counter < Description.RequiredCounterValue)
             {
@@ -64,7 +64,7 @@ namespace Assets.Scripts.DailyQuests.Models
 
         public void Clear()
         {
-            DailyQuests.DeleteModelProgressCounter(_questId);
+            GameData.DailyQuests.DeleteModelProgressCounter(_questId);
             Dispose();
         }
 

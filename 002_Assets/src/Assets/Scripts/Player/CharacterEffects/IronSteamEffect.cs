@@ -1,4 +1,4 @@
-using Assets.Scripts.UI.Combo;
+using static Assets.Scripts.UI.Combo;
 using UnityEngine;
 // ReSharper disable UnusedMember.Local
 

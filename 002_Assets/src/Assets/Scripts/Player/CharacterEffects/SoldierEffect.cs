@@ -1,4 +1,3 @@
-using Assets.Scripts.UI.Combo;
 using UnityEngine;
 // ReSharper disable UnusedMember.Local
 

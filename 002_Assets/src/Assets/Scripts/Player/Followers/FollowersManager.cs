@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Assets.Scripts.Extentions;
 using Assets.Scripts.Player.Weapons.Bombs;
 using Assets.Scripts.Services;
-using Assets.Scripts.UI.Screens;
 using UnityEngine;
 using WillHero.PushNotificationsSystem;
 using PlayerPrefs = Assets.Scripts.Services.PlayerPrefs;

@@ -1,3 +1,4 @@
+using Assets.Scripts.Extentions;
 using Assets.Scripts.Services;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using System;
 using Assets.Scripts.Extentions;
 using Assets.Scripts.Services;
-using EventType = Assets.Scripts.Extentions.EventType;
 using UnityEngine;
 
 namespace Assets.Scripts.Player.Weapons

@@ -1,5 +1,4 @@
 using System;
-using Assets.Scripts.EventLog;
 using Assets.Scripts.Extentions;
 using Assets.Scripts.Services;
 using Assets.Scripts.Services.Ads;

@@ -64,7 +64,7 @@ namespace Assets.Scripts.UI.Components
             if (_windowAnimator != null) _windowAnimator.Play("Show");
         }
 
-        public virtual void Hide(bool immediately)
+        public virtual void Hide(bool immediately = false)
         {
             immediately = immediately || _windowAnimator == null;
 

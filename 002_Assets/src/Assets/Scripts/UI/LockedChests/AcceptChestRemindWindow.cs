@@ -1,6 +1,6 @@
 using Assets.Scripts.Extentions;
 using Assets.Scripts.Localization;
-using Assets.Scripts.PushNotificationsSystem;
+using WillHero.PushNotificationsSystem;
 using Assets.Scripts.Services;
 using Assets.Scripts.UI.Components;
 using System;

@@ -60,7 +60,7 @@ namespace Assets.Scripts.UI.Weapons
             }
             Instance._weaponSlots = new List<WeaponSlot>();
             foreach (Weapon weapon in weaponsController) {
-                if(weapon.Type == WeaponType.Nothing)
+                if(weapon.Type == WeaponType.None)
                     continue;
                 WeaponSlot weaponSlot = Instantiate(Instance._weaponSlotPrefab);
                 weaponSlot.transform.SetParent(Instance.transform, false);

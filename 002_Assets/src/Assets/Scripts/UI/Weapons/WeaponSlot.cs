@@ -1,7 +1,6 @@
 using System;
 using Assets.Scripts.Extentions;
 using Assets.Scripts.Player.Weapons;
-using Assets.Scripts.Services.Analytics;
 using TMPro;
 #pragma warning disable 649
 using UnityEngine;

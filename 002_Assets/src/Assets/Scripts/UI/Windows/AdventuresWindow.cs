@@ -2,12 +2,8 @@ using System;
 using Assets.Scripts.Extentions.SecureTypes;
 using Assets.Scripts.Game;
 using Assets.Scripts.Services;
-using Assets.Scripts.Services.Analytics;
 using Assets.Scripts.UI;
 using Assets.Scripts.UI.Components;
-using Assets.Scripts.UI.Gameplay;
-using Assets.Scripts.UI.Map;
-using Assets.Scripts.UI.Widgets;
 using TMPro;
 using UnityEngine;
 

@@ -15,7 +15,7 @@ namespace Assets.Scripts.UI.Windows
 
 			_premiumPack.SetDescription(PremiumPackManager.TempOffer);
 
-			_premiumPack.PackApplied += OnPackApplied;
+			Components.PremiumPack.PackApplied += OnPackApplied;
 
 			_backButtonHandler.CloseMethod = () => { Hide(immediately: false); };
 		}
@@ -25,7 +25,7 @@ namespace Assets.Scripts.UI.Windows
 		{
 			base.OnDestroy();
 
-			_premiumPack.PackApplied -= OnPackApplied;
+			Components.PremiumPack.PackApplied -= OnPackApplied;
 		}
 
 		private void OnPackApplied(Components.PremiumPack premiumPack)

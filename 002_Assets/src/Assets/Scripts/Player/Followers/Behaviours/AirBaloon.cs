@@ -65,7 +65,7 @@ namespace Assets.Scripts.Player.Followers.Behaviours
 			DroppableBomb bomb = Instantiate(_droppableBomb, CachedTransform.position, Quaternion.identity);
 			if (bomb != null)
 			{
-				bomb.SetupExplosion(Owner, 0);
+				bomb.SetupExplosion(Owner, new[] { 0f });
 				_nextBombDropTime = Time.time + _bombDropThreshold;
 				--_currentChargesCount;
 				UpdateChargeVisualization();

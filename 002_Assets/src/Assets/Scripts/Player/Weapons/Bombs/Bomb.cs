@@ -1,3 +1,4 @@
+using Assets.Scripts.Extentions;
 using UnityEngine;
 
 namespace Assets.Scripts.Player.Weapons.Bombs

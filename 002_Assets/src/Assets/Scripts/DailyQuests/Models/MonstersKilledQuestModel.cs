@@ -1,0 +1,30 @@
+using UnityEngine;
+
+namespace Assets.Scripts.DailyQuests.Models
+{
+    /// <summary>
+    /// Counts the monsters killed in rounds.
+    /// </summary>
+    public sealed class MonstersKilledQuestModel : DailyQuestModel
+    {
+        public MonstersKilledQuestModel(int questId) : base(questId)
+        {
+        }
+
+        protected override void OnRoundStarted()
+        {
+            Monster.Died += MonsterOnDied;
+        }
+
+        protected override void OnRoundFinished()
+        {
+            Monster.Died -= MonsterOnDied;
+            ApplyProgress();
+        }
+
+        private void MonsterOnDied(Monster monster, GameObject source, DeathType deathType)
+        {
+            TryToIncreaseCounter();
+        }
+    }
+}

@@ -1,7 +1,0 @@
-namespace Assets.Scripts.DailyQuests
-{
-    public enum WorldName
-    {
-        Volcano = 0,
-    }
-}

@@ -1,0 +1,21 @@
+using System;
+using Assets.Scripts.Extentions;
+using UnityEngine;
+
+namespace Assets.Scripts.Services.ProgressSavingSystem
+{
+    public partial class SocialProgressSavingSystem
+    {
+        protected override void CheckAuthentication(Action<bool> callback)
+        {
+            if (Social.localUser.authenticated)
+            {
+                callback.SafeInvoke(true);
+            }
+            else
+            {
+                Social.localUser.Authenticate(callback);
+            }
+        }
+    }
+}

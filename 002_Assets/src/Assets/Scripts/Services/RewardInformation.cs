@@ -1,0 +1,41 @@
+using System;
+using UnityEngine;
+using Random = UnityEngine.Random;
+
+namespace Assets.Scripts.Services
+{
+	/// <summary>
+	/// A resource reward of a window or pack: its amount is drawn between the min and max on each RecalculateResourceAmount.
+	/// </summary>
+	[Serializable]
+	public class RewardInformation
+	{
+		[SerializeField] private ResourceType _resourceType;
+		[SerializeField] private int _minResourceAmount;
+		[SerializeField] private int _maxResourceAmount;
+		[SerializeField] private int _elementCapacity = 1;
+
+		private int _resourceAmount;
+
+		public ResourceType ResourceType
+		{
+			get { return _resourceType; }
+		}
+
+		public int ResourceAmount
+		{
+			get { return _resourceAmount; }
+			set { _resourceAmount = value; }
+		}
+
+		public int ElementCapacity
+		{
+			get { return Mathf.Max(1, _elementCapacity); }
+		}
+
+		public void RecalculateResourceAmount()
+		{
+			_resourceAmount = Random.Range(_minResourceAmount, Mathf.Max(_minResourceAmount, _maxResourceAmount) + 1);
+		}
+	}
+}

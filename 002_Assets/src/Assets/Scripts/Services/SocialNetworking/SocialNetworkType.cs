@@ -1,0 +1,7 @@
+namespace Assets.Scripts.Services.SocialNetworking
+{
+	public enum SocialNetworkType
+	{
+		Facebook
+	}
+}

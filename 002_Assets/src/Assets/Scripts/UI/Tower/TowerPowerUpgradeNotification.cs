@@ -1,0 +1,21 @@
+using Assets.Scripts.UI.Components;
+using TMPro;
+using UnityEngine;
+
+namespace Assets.Scripts.UI.Tower
+{
+    /// <summary>
+    /// Tells that the tower's spell power has been upgraded, with the new power.
+    /// </summary>
+    public class TowerPowerUpgradeNotification : Window
+    {
+        [SerializeField]
+        private TextMeshProUGUI _powerLabel;
+
+        public void Show(int power)
+        {
+            _powerLabel.text = power.ToString();
+            Show();
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using Assets.Scripts.Services;
+using Assets.Scripts.UI.LockedChests;
+using UnityEngine;
+
+/// <summary>
+/// A locked chest met in a run (LockedChestDescription.ChestPrefab): the hero picks it up into a free chest slot.
+/// </summary>
+public class LockedChestScript : MonoBehaviour
+{
+    [SerializeField]
+    private LockedChestRarity _rarity;
+
+    private bool _isPickedUp;
+
+    void OnTriggerEnter2D(Collider2D coll)
+    {
+        if (_isPickedUp || coll.gameObject.layer != 16)
+        {
+            return;
+        }
+
+        _isPickedUp = true;
+
+        ChestPanel.Instance.SetNewChest(_rarity, isPlaced =>
+        {
+            if (isPlaced)
+            {
+                GameData.LockedChests.SetGatheredLockedChestsCountByRarity(_rarity,
+                    GameData.LockedChests.GetGatheredLockedChestsCountByRarity(_rarity) + 1);
+                Destroy(gameObject);
+            }
+        });
+    }
+}

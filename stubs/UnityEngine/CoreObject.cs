@@ -1,0 +1,259 @@
+// Stand-in of the Unity engine API: the object model (Object, GameObject, Component, Behaviour, MonoBehaviour, ScriptableObject).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        static int _nextId;
+        readonly int _id = ++_nextId;
+        internal bool IsDestroyed;
+
+        public string name { get; set; }
+        public HideFlags hideFlags { get; set; }
+
+        public int GetInstanceID() => _id;
+
+        public static implicit operator bool(Object o) => !IsNull(o);
+
+        static bool IsNull(Object o) => ReferenceEquals(o, null) || o.IsDestroyed;
+
+        public static bool operator ==(Object a, Object b)
+        {
+            bool an = IsNull(a), bn = IsNull(b);
+            if (an || bn) return an && bn;
+            return ReferenceEquals(a, b);
+        }
+
+        public static bool operator !=(Object a, Object b) => !(a == b);
+        public override bool Equals(object other) => other is Object o ? this == o : other == null && IsNull(this);
+        public override int GetHashCode() => _id;
+        public override string ToString() => $"{name} ({GetType().FullName})";
+
+        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original, null, false, null, null);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
+        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object =>
+            (T)Cloner.Instantiate(original, parent, instantiateInWorldSpace, null, null);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
+            (T)Cloner.Instantiate(original, null, true, position, rotation);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
+            (T)Cloner.Instantiate(original, parent, true, position, rotation);
+
+        public static void Destroy(Object obj) => Destroy(obj, 0f);
+        public static void Destroy(Object obj, float t)
+        {
+            if (IsNull(obj)) return;
+            if (obj is GameObject || obj is Component) EngineLoop.ScheduleDestroy(obj, t);
+            else obj.IsDestroyed = true;
+        }
+        public static void DestroyImmediate(Object obj) => EngineLoop.DestroyNow(obj);
+        public static void DontDestroyOnLoad(Object target)
+        {
+            var go = target as GameObject ?? (target as Component)?.gameObject;
+            if (go != null) go.transform.root.gameObject.DontDestroy = true;
+        }
+
+        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
+        public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
+        public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
+        public static Object[] FindObjectsOfType(Type type) => EngineLoop.FindObjects(type, false);
+    }
+
+    [Flags]
+    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSave = 52, HideAndDontSave = 61 }
+
+    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            so.name = type.Name;
+            Messages.Call(so, "Awake");
+            Messages.Call(so, "OnEnable");
+            return so;
+        }
+    }
+
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> Components = new List<Component>();
+        internal bool ActiveSelfFlag = true;
+        internal bool IsAsset;      // a prefab held by an asset: no lifecycle until it is instantiated
+        internal bool DontDestroy;
+
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string name) : this(name, new Type[0]) { }
+        public GameObject(string name, params Type[] components)
+        {
+            this.name = name;
+            transform = components.Contains(typeof(RectTransform)) ? new RectTransform() : new Transform();
+            transform.Attach(this);
+            Components.Add(transform);
+            EngineLoop.Register(this);
+            foreach (var t in components)
+                if (t != typeof(Transform) && t != typeof(RectTransform)) AddComponent(t);
+        }
+
+        public Transform transform { get; internal set; }
+        public GameObject gameObject => this;
+        public string tag { get; set; } = "Untagged";
+        public int layer { get; set; }
+        public bool activeSelf => ActiveSelfFlag;
+        public bool activeInHierarchy => ActiveSelfFlag && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        public bool isStatic { get; set; }
+        public Scene scene => SceneManager.GetActiveScene();
+
+        public void SetActive(bool value)
+        {
+            if (ActiveSelfFlag == value) return;
+            bool was = activeInHierarchy;
+            ActiveSelfFlag = value;
+            EngineLoop.ActiveChanged(this, was);
+        }
+
+        public bool CompareTag(string t) => tag == t;
+
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+        public Component AddComponent(Type type)
+        {
+            var c = (Component)Activator.CreateInstance(type, true);
+            c.Attach(this);
+            Components.Add(c);
+            if (activeInHierarchy && !InAsset) EngineLoop.Awaken(c);
+            return c;
+        }
+
+        internal bool InAsset => IsAsset || (transform.parent != null && transform.parent.gameObject.InAsset);
+
+        public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
+        public Component GetComponent(Type type) => Components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.IsDestroyed);
+        public Component GetComponent(string type) => Components.FirstOrDefault(c => c.GetType().Name == type && !c.IsDestroyed);
+        public T[] GetComponents<T>() => Components.Where(c => c is T && !c.IsDestroyed).Cast<T>().ToArray();
+        public Component[] GetComponents(Type type) => Components.Where(c => type.IsInstanceOfType(c) && !c.IsDestroyed).ToArray();
+        public T GetComponentInChildren<T>(bool includeInactive = false) => transform.GetComponentInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => transform.GetComponentsInChildren<T>(includeInactive);
+        public T GetComponentInParent<T>() => transform.GetComponentInParent<T>();
+        public T[] GetComponentsInParent<T>(bool includeInactive = false) => transform.GetComponentsInParent<T>(includeInactive);
+
+        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
+        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
+        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            if (!activeInHierarchy) return;
+            bool received = false;
+            foreach (var c in Components.ToArray())
+                if (c is MonoBehaviour && !c.IsDestroyed) received |= Messages.Send(c, methodName, value);
+            if (!received && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError($"SendMessage {methodName} has no receiver! ({name})");
+        }
+        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            foreach (var c in GetComponentsInChildren<MonoBehaviour>()) Messages.Send(c, methodName, value);
+        }
+
+        public static GameObject Find(string name) =>
+            EngineLoop.AllGameObjects().FirstOrDefault(g => g.activeInHierarchy && !g.InAsset && g.name == name);
+        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
+        public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
+        public static GameObject[] FindGameObjectsWithTag(string tag) =>
+            EngineLoop.AllGameObjects().Where(g => g.activeInHierarchy && !g.InAsset && g.tag == tag).ToArray();
+    }
+
+    public class Component : Object
+    {
+        GameObject _gameObject;
+
+        internal virtual void Attach(GameObject go) { _gameObject = go; }
+
+        public GameObject gameObject => _gameObject;
+        public Transform transform => _gameObject.transform;
+        public string tag { get => _gameObject.tag; set => _gameObject.tag = value; }
+        public new string name { get => _gameObject.name; set => _gameObject.name = value; }
+
+        public T GetComponent<T>() => _gameObject.GetComponent<T>();
+        public Component GetComponent(Type type) => _gameObject.GetComponent(type);
+        public Component GetComponent(string type) => _gameObject.GetComponent(type);
+        public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
+        public Component[] GetComponents(Type type) => _gameObject.GetComponents(type);
+        public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            var list = new List<T>();
+            Collect(transform, includeInactive, list);
+            return list.ToArray();
+        }
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { result.Clear(); result.AddRange(GetComponentsInChildren<T>(includeInactive)); }
+        public void GetComponentsInChildren<T>(List<T> result) => GetComponentsInChildren(false, result);
+
+        static void Collect<T>(Transform t, bool includeInactive, List<T> list)
+        {
+            if (!includeInactive && !t.gameObject.activeSelf) return;
+            list.AddRange(t.gameObject.GetComponents<T>());
+            foreach (var child in t.Children.ToArray()) Collect(child, includeInactive, list);
+        }
+
+        public T GetComponentInParent<T>() => GetComponentsInParent<T>().FirstOrDefault();
+        public T[] GetComponentsInParent<T>(bool includeInactive = false)
+        {
+            var list = new List<T>();
+            for (var t = transform; t != null; t = t.parent)
+                if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents<T>());
+            return list.ToArray();
+        }
+
+        public bool CompareTag(string t) => _gameObject.CompareTag(t);
+        public void SendMessage(string methodName) => _gameObject.SendMessage(methodName);
+        public void SendMessage(string methodName, object value) => _gameObject.SendMessage(methodName, value);
+        public void SendMessage(string methodName, SendMessageOptions options) => _gameObject.SendMessage(methodName, options);
+        public void SendMessage(string methodName, object value, SendMessageOptions options) => _gameObject.SendMessage(methodName, value, options);
+        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
+            _gameObject.BroadcastMessage(methodName, value, options);
+    }
+
+    public class Behaviour : Component
+    {
+        bool _enabled = true;
+        public bool enabled
+        {
+            get => _enabled;
+            set
+            {
+                if (_enabled == value) return;
+                _enabled = value;
+                if (gameObject != null && gameObject.activeInHierarchy && Awoken && !gameObject.InAsset)
+                    Messages.Call(this, value ? "OnEnable" : "OnDisable");
+            }
+        }
+        internal bool Awoken;
+        internal bool Started;
+        public bool isActiveAndEnabled => _enabled && gameObject.activeInHierarchy;
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        public bool useGUILayout { get; set; }
+
+        public Coroutine StartCoroutine(IEnumerator routine) => EngineLoop.StartCoroutine(this, routine);
+        public Coroutine StartCoroutine(string methodName) => StartCoroutine((IEnumerator)Messages.Find(GetType(), methodName, 0).Invoke(this, null));
+        public void StopCoroutine(IEnumerator routine) => EngineLoop.StopCoroutine(this, routine);
+        public void StopCoroutine(Coroutine routine) => EngineLoop.StopCoroutine(routine);
+        public void StopAllCoroutines() => EngineLoop.StopCoroutines(this);
+
+        public void Invoke(string methodName, float time) => EngineLoop.AddInvoke(this, methodName, time, -1f);
+        public void InvokeRepeating(string methodName, float time, float repeatRate) => EngineLoop.AddInvoke(this, methodName, time, repeatRate);
+        public void CancelInvoke() => EngineLoop.CancelInvoke(this, null);
+        public void CancelInvoke(string methodName) => EngineLoop.CancelInvoke(this, methodName);
+        public bool IsInvoking() => EngineLoop.IsInvoking(this, null);
+        public bool IsInvoking(string methodName) => EngineLoop.IsInvoking(this, methodName);
+
+        public static void print(object message) => Debug.Log(message);
+    }
+}

@@ -1,0 +1,357 @@
+// Stand-in of the Unity engine API: PlayerPrefs, Resources, JsonUtility, Debug, Application, Screen, Input and SceneManager.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Serialization;
+
+namespace UnityEngine
+{
+    /// <summary>A real key-value store, kept in memory and written to a file on Save().</summary>
+    public static class PlayerPrefs
+    {
+        static Dictionary<string, object> _store;
+        static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
+
+        static Dictionary<string, object> Store
+        {
+            get
+            {
+                if (_store != null) return _store;
+                _store = new Dictionary<string, object>();
+                if (File.Exists(FilePath))
+                    foreach (var p in JObject.Parse(File.ReadAllText(FilePath)).Properties())
+                        _store[p.Name] = p.Value.Type == JTokenType.Integer ? (object)p.Value.Value<int>()
+                            : p.Value.Type == JTokenType.Float ? (object)p.Value.Value<float>() : p.Value.Value<string>();
+                return _store;
+            }
+        }
+
+        public static void SetInt(string key, int value) => Store[key] = value;
+        public static int GetInt(string key, int defaultValue = 0) => Store.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
+        public static void SetFloat(string key, float value) => Store[key] = value;
+        public static float GetFloat(string key, float defaultValue = 0f) => Store.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
+        public static void SetString(string key, string value) => Store[key] = value ?? "";
+        public static string GetString(string key, string defaultValue = "") => Store.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
+        public static bool HasKey(string key) => Store.ContainsKey(key);
+        public static void DeleteKey(string key) => Store.Remove(key);
+        public static void DeleteAll() => Store.Clear();
+
+        public static void Save()
+        {
+            Directory.CreateDirectory(Application.persistentDataPath);
+            File.WriteAllText(FilePath, JsonConvert.SerializeObject(Store));
+        }
+    }
+
+    public static class Resources
+    {
+        static readonly Dictionary<string, Object> Loaded = new Dictionary<string, Object>();
+
+        /// <summary>The game's Resources folder, copied beside the program.</summary>
+        internal static string Folder => Path.Combine(AppContext.BaseDirectory, "Resources");
+
+        public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
+
+        public static Object Load(string path, Type type)
+        {
+            if (Loaded.TryGetValue(path, out var cached) && type.IsInstanceOfType(cached)) return cached;
+            var file = Path.Combine(Folder, path + ".json");
+            if (type == typeof(TextAsset) && File.Exists(Path.Combine(Folder, path + ".txt")))
+                return Loaded[path] = new TextAsset(File.ReadAllText(Path.Combine(Folder, path + ".txt"))) { name = Path.GetFileName(path) };
+            if (!File.Exists(file)) return null;
+            var asset = JsonUtility.CreateAsset(type, JObject.Parse(File.ReadAllText(file)), Path.GetFileName(path));
+            Loaded[path] = asset;
+            return asset;
+        }
+
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object =>
+            EngineLoop.FindObjects(typeof(T), true).Cast<T>().Concat(Loaded.Values.OfType<T>()).ToArray();
+
+        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
+    }
+
+    /// <summary>
+    /// Unity's serialization rules over Json.NET: public fields and [SerializeField] private ones, no properties.
+    /// A field that holds a Component gets a prefab stand-in: a new GameObject (an asset, no lifecycle) with that
+    /// component filled from the nested object; a GameObject field gets such an object; Sprites, clips, materials and
+    /// textures are blank placeholders named by the string the asset gives.
+    /// </summary>
+    public static class JsonUtility
+    {
+        static readonly JsonSerializer Serializer = JsonSerializer.Create(new JsonSerializerSettings
+        {
+            ContractResolver = new UnityContractResolver(),
+            Converters = { new UnityObjectConverter() },
+            ObjectCreationHandling = ObjectCreationHandling.Replace,
+        });
+
+        public static string ToJson(object obj) => ToJson(obj, false);
+        public static string ToJson(object obj, bool prettyPrint)
+        {
+            (obj as ISerializationCallbackReceiver)?.OnBeforeSerialize();
+            var w = new StringWriter();
+            Serializer.Serialize(new JsonTextWriter(w) { Formatting = prettyPrint ? Formatting.Indented : Formatting.None }, obj);
+            return w.ToString();
+        }
+
+        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
+        public static object FromJson(string json, Type type)
+        {
+            if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
+            var obj = Activator.CreateInstance(type, true);
+            FromJsonOverwrite(json, obj);
+            return obj;
+        }
+
+        public static void FromJsonOverwrite(string json, object objectToOverwrite) => Populate(JObject.Parse(json), objectToOverwrite);
+
+        static void Populate(JObject json, object target)
+        {
+            using (var reader = json.CreateReader()) Serializer.Populate(reader, target);
+            (target as ISerializationCallbackReceiver)?.OnAfterDeserialize();
+        }
+
+        internal static Object CreateAsset(Type type, JObject json, string name)
+        {
+            if (typeof(ScriptableObject).IsAssignableFrom(type))
+            {
+                var so = (ScriptableObject)Activator.CreateInstance(type, true);
+                so.name = name;
+                Populate(json, so);
+                Messages.Call(so, "Awake");
+                Messages.Call(so, "OnEnable");
+                return so;
+            }
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                var go = new GameObject(json.Value<string>("name") ?? name) { IsAsset = true };
+                // a prefab's own scripts, by class name: { "components": { "LockedChestScript": { ...fields } } }
+                foreach (var p in (json["components"] as JObject)?.Properties() ?? Enumerable.Empty<JProperty>())
+                    Populate((JObject)p.Value, go.AddComponent(ComponentType(p.Name)));
+                if (type == typeof(GameObject)) return go;
+                var c = type == typeof(Transform) ? go.transform : go.GetComponent(type) ?? go.AddComponent(type);
+                Populate(json, c);
+                return c;
+            }
+            var placeholder = (Object)Activator.CreateInstance(type, true);
+            placeholder.name = json.Value<string>("name") ?? name;
+            Populate(json, placeholder);
+            return placeholder;
+        }
+
+        static Type ComponentType(string name) => AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)
+            .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
+            .First(t => t.Name == name && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract);
+
+        class UnityContractResolver : DefaultContractResolver
+        {
+            protected override JsonContract CreateContract(Type objectType)
+            {
+                if (typeof(ISerializationCallbackReceiver).IsAssignableFrom(objectType) || typeof(Object).IsAssignableFrom(objectType))
+                    return CreateObjectContract(objectType);
+                return base.CreateContract(objectType);
+            }
+
+            protected override List<MemberInfo> GetSerializableMembers(Type objectType)
+            {
+                if (objectType.Namespace != null && objectType.Namespace.StartsWith("System")) return base.GetSerializableMembers(objectType);
+                var members = new List<MemberInfo>();
+                for (var t = objectType; t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType)
+                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+                            members.Add(f);
+                return members;
+            }
+
+            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+            {
+                var p = base.CreateProperty(member, memberSerialization);
+                p.Readable = p.Writable = true;
+                return p;
+            }
+        }
+
+        class UnityObjectConverter : JsonConverter
+        {
+            public override bool CanConvert(Type objectType) => typeof(Object).IsAssignableFrom(objectType);
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+            {
+                var token = JToken.Load(reader);
+                switch (token.Type)
+                {
+                    case JTokenType.Null: return null;
+                    case JTokenType.String: return CreateAsset(objectType, new JObject { ["name"] = token.Value<string>() }, token.Value<string>());
+                    case JTokenType.Object: return CreateAsset(objectType, (JObject)token, objectType.Name);
+                    default: throw new JsonSerializationException("Cannot read " + objectType.Name + " from " + token.Type);
+                }
+            }
+
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) =>
+                writer.WriteValue(((Object)value)?.name);
+        }
+    }
+
+    public enum LogType { Error, Assert, Warning, Log, Exception }
+
+    /// <summary>The engine log, printed on the console.</summary>
+    public static class Debug
+    {
+        public static bool isDebugBuild => true;
+
+        static void Write(LogType type, object message) => Console.WriteLine(type == LogType.Log ? $"{message}" : $"{type}: {message}");
+
+        public static void Log(object message) => Write(LogType.Log, message);
+        public static void Log(object message, Object context) => Write(LogType.Log, message);
+        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
+        public static void LogWarning(object message) => Write(LogType.Warning, message);
+        public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
+        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
+        public static void LogError(object message) => Write(LogType.Error, message);
+        public static void LogError(object message, Object context) => Write(LogType.Error, message);
+        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
+        public static void LogException(Exception exception) => Write(LogType.Exception, exception);
+        public static void LogException(Exception exception, Object context) => Write(LogType.Exception, exception);
+    }
+
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
+    public static class Application
+    {
+        /// <summary>The stand-in plays the Android build of the game.</summary>
+        public static RuntimePlatform platform => RuntimePlatform.Android;
+        public static bool isEditor => false;
+        public static bool isMobilePlatform => true;
+        public static bool isPlaying => true;
+        public static string version => "1.0.0";
+        public static string identifier => "com.willhero.game";
+        public static string productName => "Will Hero";
+        public static int targetFrameRate { get; set; } = -1;
+        public static bool runInBackground { get; set; }
+        public static SystemLanguage systemLanguage => SystemLanguage.English;
+        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static string persistentDataPath => Path.Combine(AppContext.BaseDirectory, "PersistentData");
+        public static string dataPath => AppContext.BaseDirectory;
+        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+
+        /// <summary>URLs the game asked the device to open, newest last.</summary>
+        public static readonly List<string> OpenedUrls = new List<string>();
+        public static void OpenURL(string url)
+        {
+            OpenedUrls.Add(url);
+            Debug.Log("OpenURL " + url);
+        }
+
+        public static bool IsQuitRequested { get; private set; }
+        public static void Quit()
+        {
+            PlayerPrefs.Save();
+            IsQuitRequested = true;
+            Debug.Log("Application.Quit");
+        }
+    }
+
+    public static class Screen
+    {
+        public static int width { get; internal set; } = 1080;
+        public static int height { get; internal set; } = 1920;
+        public static float dpi => 420f;
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
+        public static bool autorotateToPortrait { get; set; } = true;
+        public static bool autorotateToPortraitUpsideDown { get; set; } = true;
+        public static bool autorotateToLandscapeLeft { get; set; } = true;
+        public static bool autorotateToLandscapeRight { get; set; } = true;
+        public static int sleepTimeout { get; set; }
+    }
+
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public TouchPhase phase { get; set; }
+        public int tapCount { get; set; }
+        public float pressure { get; set; }
+        public float maximumPossiblePressure { get; set; }
+    }
+
+    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32 }
+
+    /// <summary>Input as the device reports it; the host (a test) feeds touches and keys for the next frame.</summary>
+    public static class Input
+    {
+        static readonly List<Touch> Touches = new List<Touch>();
+        static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>();
+
+        public static int touchCount => Touches.Count;
+        public static Touch[] touches => Touches.ToArray();
+        public static Touch GetTouch(int index) => Touches[index];
+        public static bool touchPressureSupported => false;
+        public static bool multiTouchEnabled { get; set; } = true;
+        public static Vector3 mousePosition => Touches.Count > 0 ? (Vector3)Touches[0].position : Vector3.zero;
+        public static bool GetKeyDown(KeyCode key) => KeysDown.Contains(key);
+        public static bool GetMouseButtonDown(int button) => button == 0 && Touches.Any(t => t.phase == TouchPhase.Began);
+        public static bool GetMouseButton(int button) => button == 0 && Touches.Count > 0;
+        public static bool GetMouseButtonUp(int button) => button == 0 && Touches.Any(t => t.phase == TouchPhase.Ended);
+
+        /// <summary>Host side: a touch seen by the next frame.</summary>
+        public static void SimulateTouch(Touch touch) => Touches.Add(touch);
+        /// <summary>Host side: a key pressed in the next frame (the Android back button is Escape).</summary>
+        public static void SimulateKeyDown(KeyCode key) => KeysDown.Add(key);
+        public static void ClearTouches()
+        {
+            Touches.Clear();
+            KeysDown.Clear();
+        }
+
+        internal static void EndFrame() => ClearTouches();
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single, Additive }
+
+    public struct Scene
+    {
+        public string name { get; internal set; }
+        public int buildIndex { get; internal set; }
+        public bool isLoaded => name != null;
+        public bool IsValid() => name != null;
+    }
+
+    public static class SceneManager
+    {
+        static Scene _active = new Scene { name = "launcher", buildIndex = 0 };
+
+        public static Scene GetActiveScene() => _active;
+
+        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
+        public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadSceneAsync(sceneName, mode);
+        public static void LoadScene(int sceneBuildIndex) => LoadSceneAsync("scene" + sceneBuildIndex, LoadSceneMode.Single);
+
+        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
+
+        /// <summary>Records the scene as the active one; Unity scenes are engine data, so nothing of it is built.
+        /// A single load destroys the objects that were not kept with DontDestroyOnLoad.</summary>
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        {
+            Debug.Log($"SceneManager: loading scene '{sceneName}' ({mode})");
+            if (mode == LoadSceneMode.Single)
+                foreach (var go in UnityEngine.EngineLoop.AllGameObjects())
+                    if (go.transform.parent == null && !go.DontDestroy && !go.InAsset) Object.Destroy(go);
+            _active = new Scene { name = sceneName, buildIndex = _active.buildIndex + 1 };
+            Time.timeSinceLevelLoad = 0f;
+            return new AsyncOperation();
+        }
+
+        internal static void ResetScenes() => _active = new Scene { name = "launcher", buildIndex = 0 };
+    }
+}

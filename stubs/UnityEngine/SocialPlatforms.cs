@@ -1,0 +1,96 @@
+// Stand-in for UnityEngine.Social / UnityEngine.SocialPlatforms: the local user signs in as named in Resources/LocalUserSettings.json; scores are kept in memory.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.SocialPlatforms;
+
+namespace UnityEngine
+{
+    public static class Social
+    {
+        public static ISocialPlatform Active { get; set; } = new Local();
+        public static ILocalUser localUser => Active.localUser;
+        public static void ReportScore(long score, string board, Action<bool> callback) => Active.ReportScore(score, board, callback);
+        public static void LoadScores(string leaderboardID, Action<IScore[]> callback) => Active.LoadScores(leaderboardID, callback);
+        public static void ShowLeaderboardUI() => Active.ShowLeaderboardUI();
+    }
+}
+
+namespace UnityEngine.SocialPlatforms
+{
+    public interface IUserProfile
+    {
+        string userName { get; }
+        string id { get; }
+    }
+
+    public interface ILocalUser : IUserProfile
+    {
+        bool authenticated { get; }
+        void Authenticate(Action<bool> callback);
+    }
+
+    public interface IScore
+    {
+        string leaderboardID { get; }
+        long value { get; }
+        string userID { get; }
+    }
+
+    public interface ISocialPlatform
+    {
+        ILocalUser localUser { get; }
+        void ReportScore(long score, string board, Action<bool> callback);
+        void LoadScores(string leaderboardID, Action<IScore[]> callback);
+        void ShowLeaderboardUI();
+    }
+
+    internal class LocalUserSettings : ScriptableObject
+    {
+        public string id;
+        public string userName;
+    }
+
+    public class Local : ISocialPlatform
+    {
+        private sealed class LocalUser : ILocalUser
+        {
+            public string userName { get; set; }
+            public string id { get; set; }
+            public bool authenticated { get; set; }
+
+            public void Authenticate(Action<bool> callback)
+            {
+                var settings = Resources.Load<LocalUserSettings>("LocalUserSettings");
+                authenticated = settings != null && !string.IsNullOrEmpty(settings.id);
+                id = authenticated ? settings.id : null;
+                userName = authenticated ? settings.userName : null;
+                callback?.Invoke(authenticated);
+            }
+        }
+
+        private sealed class Score : IScore
+        {
+            public string leaderboardID { get; set; }
+            public long value { get; set; }
+            public string userID { get; set; }
+        }
+
+        private readonly LocalUser _localUser = new LocalUser();
+        private readonly List<Score> _scores = new List<Score>();
+
+        public ILocalUser localUser => _localUser;
+
+        public void ReportScore(long score, string board, Action<bool> callback)
+        {
+            if (_localUser.authenticated && !string.IsNullOrEmpty(board))
+                _scores.Add(new Score { leaderboardID = board, value = score, userID = _localUser.id });
+            callback?.Invoke(_localUser.authenticated && !string.IsNullOrEmpty(board));
+        }
+
+        public void LoadScores(string leaderboardID, Action<IScore[]> callback) =>
+            callback?.Invoke(_scores.Where(s => s.leaderboardID == leaderboardID).OrderByDescending(s => s.value).ToArray<IScore>());
+
+        public void ShowLeaderboardUI() => Debug.Log("Social: leaderboard UI shown for " + _localUser.userName);
+    }
+}
