@@ -122,7 +122,7 @@ namespace Tests
         }
 
         [Fact]
-        public void SuspiciousHighscoresAreTheCheatersRoundNumbersAndAnythingAboveTheCap()
+        public void SuspiciousHighscoresAreTheFlaggedValuesAndAnythingAboveTheCap()
         {
             Assert.All(new[] { 7500, 9999, 10000, 10101 }, s => Assert.True(GameData.IsSuspiciousHighscore(s)));
             Assert.All(new[] { 0, 7501, 10001, 10100 }, s => Assert.False(GameData.IsSuspiciousHighscore(s)));

@@ -71,6 +71,7 @@ namespace UnityEngine
             {
                 if (c is Transform || c.IsDestroyed) continue;
                 var cc = (Component)Memberwise.Invoke(c, null);
+                ResetUnserialized(cc, c.GetType());
                 cc.Attach(go);
                 if (cc is Behaviour b) { b.Awoken = false; b.Started = false; }
                 go.Components.Add(cc);
@@ -82,6 +83,17 @@ namespace UnityEngine
                 cgo.transform.SetParent(t, false);
             }
             return go;
+        }
+
+        /// <summary>As Unity's serializer: a script's fields that are not serialized start from the script's own initial values.</summary>
+        static void ResetUnserialized(Component copy, Type type)
+        {
+            if (!typeof(MonoBehaviour).IsAssignableFrom(type)) return;
+            var fresh = Activator.CreateInstance(type, true);
+            for (var t = type; t != typeof(MonoBehaviour) && t.Assembly != typeof(MonoBehaviour).Assembly; t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (f.IsNotSerialized || !f.IsPublic && !f.IsDefined(typeof(SerializeField), true))
+                        f.SetValue(copy, f.GetValue(fresh));
         }
 
         /// <summary>Points the copied fields at the copies: objects inside the hierarchy, serializable classes and collections.</summary>

@@ -254,13 +254,13 @@ namespace UnityEngine
         {
             bool now = go.activeInHierarchy;
             if (now == wasActive || go.InAsset) return;
-            Walk(go.transform, now);
+            Walk(go.transform, now, true);
         }
 
-        static void Walk(Transform t, bool activating)
+        static void Walk(Transform t, bool activating, bool root = false)
         {
             var go = t.gameObject;
-            if (!go.activeSelf) return;
+            if (!go.activeSelf && !root) return;
             foreach (var c in go.Components.ToArray())
             {
                 if (!(c is MonoBehaviour b) || b.IsDestroyed) continue;

@@ -58,7 +58,7 @@ namespace UnityEngine
 
         public static Object Load(string path, Type type)
         {
-            if (Loaded.TryGetValue(path, out var cached) && type.IsInstanceOfType(cached)) return cached;
+            if (Loaded.TryGetValue(path, out var cached) && cached != null && type.IsInstanceOfType(cached)) return cached;
             var file = Path.Combine(Folder, path + ".json");
             if (type == typeof(TextAsset) && File.Exists(Path.Combine(Folder, path + ".txt")))
                 return Loaded[path] = new TextAsset(File.ReadAllText(Path.Combine(Folder, path + ".txt"))) { name = Path.GetFileName(path) };

@@ -11,11 +11,10 @@ namespace UnityEngine.UI
 	{
 		[SerializeField] private Color m_Color = Color.white;
 		[SerializeField] private Material m_Material;
-		[SerializeField] private bool m_RaycastTarget = true;
+		[SerializeField] internal bool m_RaycastTarget = true;
 
 		public virtual Color color { get => m_Color; set => m_Color = value; }
 		public virtual Material material { get => m_Material; set => m_Material = value; }
-		public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
 		public RectTransform rectTransform => transform as RectTransform;
 		public virtual void SetNativeSize() { }
 	}
@@ -24,14 +23,10 @@ namespace UnityEngine.UI
 
 	public class Image : MaskableGraphic
 	{
-		public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
-
 		[SerializeField] private Sprite m_Sprite;
-		[SerializeField] private Type m_Type;
 		[SerializeField] private float m_FillAmount = 1f;
 
 		public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
-		public Type type { get => m_Type; set => m_Type = value; }
 		public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
 
 		/// <summary>Sizes the rect to the sprite's pixel size.</summary>
@@ -82,7 +77,6 @@ namespace UnityEngine.UI
 		[SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
 		public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-		public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value, true); } }
 		public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value, true); } }
 		public virtual float value { get => m_Value; set => Set(value, true); }
 
@@ -151,7 +145,7 @@ namespace UnityEngine.UI
 			for (int i = graphics.Length - 1; i >= 0; i--)
 			{
 				var g = graphics[i];
-				if (!g.raycastTarget || !g.isActiveAndEnabled || g.rectTransform == null) continue;
+				if (!g.m_RaycastTarget || !g.isActiveAndEnabled || g.rectTransform == null) continue;
 				g.rectTransform.GetWorldCorners(corners);
 				float xMin = corners.Min(c => c.x), xMax = corners.Max(c => c.x), yMin = corners.Min(c => c.y), yMax = corners.Max(c => c.y);
 				var p = eventData.position;

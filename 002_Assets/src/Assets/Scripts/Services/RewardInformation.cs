@@ -30,12 +30,12 @@ namespace Assets.Scripts.Services
 
 		public int ElementCapacity
 		{
-			get { return Mathf.Max(1, _elementCapacity); }
+			get { return _elementCapacity; }
 		}
 
 		public void RecalculateResourceAmount()
 		{
-			_resourceAmount = Random.Range(_minResourceAmount, Mathf.Max(_minResourceAmount, _maxResourceAmount) + 1);
+			_resourceAmount = Random.Range(_minResourceAmount, _maxResourceAmount + 1);
 		}
 	}
 }
