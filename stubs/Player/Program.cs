@@ -23,6 +23,7 @@ namespace Player
             Debug.Log($"Player: starting, {frames} frames");
             Run(frames);
             Debug.Log($"Player: active scene '{UnityEngine.SceneManagement.SceneManager.GetActiveScene().name}' after {Time.frameCount} frames");
+            PlayerPrefs.Save();
             return 0;
         }
     }

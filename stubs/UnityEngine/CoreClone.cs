@@ -73,7 +73,7 @@ namespace UnityEngine
                 var cc = (Component)Memberwise.Invoke(c, null);
                 ResetUnserialized(cc, c.GetType());
                 cc.Attach(go);
-                if (cc is Behaviour b) { b.Awoken = false; b.Started = false; }
+                if (cc is Behaviour b) { b.Awoken = false; b.Started = false; b.EnableSent = false; }
                 go.Components.Add(cc);
                 map[c] = cc;
             }

@@ -225,7 +225,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var go in Objects.ToArray())
-                if (!go.IsDestroyed && go.transform.parent == null) DestroyNow(go);
+                if (!go.IsDestroyed && go.transform.parent == null && !go.IsAsset) DestroyNow(go); // assets outlive a session, as in Unity
             Objects.Clear();
             Coroutines.Clear();
             Invokes.Clear();
@@ -246,36 +246,40 @@ namespace UnityEngine
             if (!(c is Behaviour b) || b.Awoken) return;
             b.Awoken = true;
             if (b is MonoBehaviour) Messages.Call(b, "Awake");
-            if (!b.IsDestroyed && b.enabled && b.gameObject.activeInHierarchy && b is MonoBehaviour) Messages.Call(b, "OnEnable");
+            SyncEnabled(b);
+        }
+
+        /// <summary>Sends OnEnable when a behaviour becomes enabled and active, OnDisable when it stops being so.</summary>
+        internal static void SyncEnabled(Behaviour b)
+        {
+            bool enabled = !b.IsDestroyed && b.enabled && b.gameObject.activeInHierarchy;
+            if (enabled == b.EnableSent) return;
+            b.EnableSent = enabled;
+            if (b is MonoBehaviour) Messages.Call(b, enabled ? "OnEnable" : "OnDisable");
         }
 
         /// <summary>Sends Awake/OnEnable or OnDisable through a hierarchy whose active state may have changed.</summary>
         internal static void ActiveChanged(GameObject go, bool wasActive)
         {
-            bool now = go.activeInHierarchy;
-            if (now == wasActive || go.InAsset) return;
-            Walk(go.transform, now, true);
+            if (go.activeInHierarchy == wasActive || go.InAsset) return;
+            Walk(go.transform);
         }
 
-        static void Walk(Transform t, bool activating, bool root = false)
+        static void Walk(Transform t)
         {
             var go = t.gameObject;
-            if (!go.activeSelf && !root) return;
             foreach (var c in go.Components.ToArray())
             {
-                if (!(c is MonoBehaviour b) || b.IsDestroyed) continue;
-                if (activating)
+                if (!(c is Behaviour b) || b.IsDestroyed) continue;
+                if (!b.Awoken)
                 {
-                    if (!b.Awoken) Awaken(b);
-                    else if (b.enabled) Messages.Call(b, "OnEnable");
+                    if (go.activeInHierarchy) Awaken(b);
+                    continue;
                 }
-                else
-                {
-                    if (b.Awoken && b.enabled) Messages.Call(b, "OnDisable");
-                    StopCoroutines(b);
-                }
+                SyncEnabled(b);
+                if (!go.activeInHierarchy && b is MonoBehaviour mb) StopCoroutines(mb);
             }
-            foreach (var child in t.Children.ToArray()) Walk(child, activating);
+            foreach (var child in t.Children.ToArray()) Walk(child);
         }
 
         internal static void ScheduleDestroy(Object obj, float t) => Destroys.Add((obj, Time.time + t));
@@ -295,9 +299,8 @@ namespace UnityEngine
             if (obj == null) return;
             if (obj is GameObject go)
             {
-                bool active = go.activeInHierarchy && !go.InAsset;
                 foreach (var child in go.transform.Children.ToArray()) DestroyNow(child.gameObject);
-                foreach (var c in go.Components.ToArray()) DestroyComponent(c, active);
+                foreach (var c in go.Components.ToArray()) DestroyComponent(c);
                 go.transform.DetachFromParent();
                 go.IsDestroyed = true;
                 Objects.Remove(go);
@@ -305,18 +308,22 @@ namespace UnityEngine
             else if (obj is Component c)
             {
                 if (c is Transform) { DestroyNow(c.gameObject); return; }
-                DestroyComponent(c, c.gameObject.activeInHierarchy && !c.gameObject.InAsset);
+                DestroyComponent(c);
                 c.gameObject.Components.Remove(c);
             }
             else obj.IsDestroyed = true;
         }
 
-        static void DestroyComponent(Component c, bool active)
+        static void DestroyComponent(Component c)
         {
             if (c.IsDestroyed) return;
             if (c is MonoBehaviour b)
             {
-                if (active && b.Awoken && b.enabled) Messages.Call(b, "OnDisable");
+                if (b.EnableSent)
+                {
+                    b.EnableSent = false;
+                    Messages.Call(b, "OnDisable");
+                }
                 if (b.Awoken) Messages.Call(b, "OnDestroy");
                 StopCoroutines(b);
                 CancelInvoke(b, null);

@@ -123,6 +123,9 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+                foreach (var required in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+                    if (required != null && !typeof(Transform).IsAssignableFrom(required) && GetComponent(required) == null) AddComponent(required);
             var c = (Component)Activator.CreateInstance(type, true);
             c.Attach(this);
             Components.Add(c);
@@ -228,11 +231,11 @@ namespace UnityEngine
             {
                 if (_enabled == value) return;
                 _enabled = value;
-                if (gameObject != null && gameObject.activeInHierarchy && Awoken && !gameObject.InAsset)
-                    Messages.Call(this, value ? "OnEnable" : "OnDisable");
+                if (gameObject != null && Awoken && !gameObject.InAsset) EngineLoop.SyncEnabled(this);
             }
         }
         internal bool Awoken;
+        internal bool EnableSent;   // OnEnable was sent and OnDisable not yet
         internal bool Started;
         public bool isActiveAndEnabled => _enabled && gameObject.activeInHierarchy;
     }

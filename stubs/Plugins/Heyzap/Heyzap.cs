@@ -3,11 +3,9 @@ namespace Heyzap
 {
     public static class HeyzapAds
     {
-        public static string PublisherId { get; private set; }
-
         public static void Start(string publisherId, int options)
         {
-            PublisherId = publisherId;
+            UnityEngine.Debug.Log("Heyzap: started for " + publisherId + "; no ad network here");
         }
     }
 

@@ -1,0 +1,790 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Assets.Scripts;
+using Assets.Scripts.Enviroment;
+using Assets.Scripts.Extentions;
+using Assets.Scripts.Game;
+using Assets.Scripts.HeroTower;
+using Assets.Scripts.Monsters.DeathEffects;
+using Assets.Scripts.Player.Weapons;
+using Assets.Scripts.Services;
+using Assets.Scripts.UI;
+using Assets.Scripts.UI.Components;
+using Assets.Scripts.UI.Tower;
+using Assets.Scripts.UI.Weapons;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>Jobs 3 to 11 and 30: the run itself, with the GameObjects set up as the main scene holds them.</summary>
+	public class GameplayTests : GameTest
+	{
+		public GameplayTests()
+		{
+			ForgetStatics();
+			GameData.Settings.IsSoundsTurnedOff = true;
+		}
+
+		public override void Dispose()
+		{
+			if (_main != null) _main.Restore();
+			base.Dispose();
+			ForgetStatics();
+		}
+
+		/// <summary>GameData keeps what it read from PlayerPrefs in static fields, the run keeps its state in statics: drop them.</summary>
+		static void ForgetStatics()
+		{
+			var types = typeof(GameData).GetNestedTypes(BindingFlags.NonPublic | BindingFlags.Public).Concat(new[] { typeof(GameData) });
+			foreach (var type in types)
+			foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
+			{
+				if (field.IsLiteral || field.FieldType.IsValueType || field.Name == "_instance") continue;
+				var value = field.GetValue(null);
+				if (value is IDictionary dictionary) dictionary.Clear();
+				else if (value is IList list && !list.IsFixedSize) list.Clear();
+				else if (!field.IsInitOnly && !(value is Array)) field.SetValue(null, null);
+			}
+			LevelController.CurrentWorldName.Value = WorldName.Summerland;
+			Combo.Points.Value = 0;
+			GameController.isGameStarted = false;
+			GameController.Points = 0;
+			GameController.Coins = 0;
+			GameController.IsGoButtonActive = false;
+			SpawnController.AllMonsters.Clear();
+		}
+
+		// ---------- the scene ----------
+
+		/// <summary>Sets a field by name, public or serialized private, as the inspector does.</summary>
+		static T Set<T>(T target, string field, object value)
+		{
+			for (var type = target.GetType(); type != null; type = type.BaseType)
+			{
+				var f = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+				if (f != null) { f.SetValue(target, value); return target; }
+			}
+			throw new ArgumentException(target.GetType().Name + " has no field " + field);
+		}
+
+		static AnimationCurve Linear() => new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
+
+		static object Get(object target, string field)
+		{
+			for (var type = target.GetType(); type != null; type = type.BaseType)
+			{
+				var f = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+				if (f != null) return f.GetValue(target);
+			}
+			throw new ArgumentException(target.GetType().Name + " has no field " + field);
+		}
+
+		/// <summary>
+		/// A scene under construction: objects are made under an inactive root (no Awake yet), their inspector fields filled
+		/// with blank parts as the scene holds them, then the root is activated.
+		/// </summary>
+		sealed class Scene
+		{
+			public readonly GameObject Root = new GameObject("Scene");
+			public readonly GameObject Prefabs = new GameObject("Prefabs");
+			readonly Dictionary<Type, Component> _shared = new Dictionary<Type, Component>();
+
+			public Scene()
+			{
+				Root.SetActive(false);
+				Prefabs.SetActive(false);
+			}
+
+			/// <summary>A scene object holding <typeparamref name="T"/> (and the other components named), shared by every field of that type.</summary>
+			public T Add<T>(string name = null, params Type[] others) where T : Component
+			{
+				var go = new GameObject(name ?? typeof(T).Name);
+				go.transform.SetParent(Root.transform, false);
+				foreach (var other in others) go.AddComponent(other);
+				var c = go.AddComponent<T>();
+				_shared[typeof(T)] = c;
+				return c;
+			}
+
+			/// <summary>A prefab of a bare object.</summary>
+			public GameObject Prefab(string name)
+			{
+				var go = new GameObject(name);
+				go.transform.SetParent(Prefabs.transform, false);
+				return go;
+			}
+
+			/// <summary>A prefab: held under an inactive root, it lives only once instantiated.</summary>
+			public T Prefab<T>(string name = null, params Type[] others) where T : Component
+			{
+				var go = new GameObject(name ?? typeof(T).Name);
+				go.transform.SetParent(Prefabs.transform, false);
+				foreach (var other in others) go.AddComponent(other);
+				return go.AddComponent<T>();
+			}
+
+			/// <summary>Fills every empty inspector field of the component (and of the parts it gets, to the given depth) with a blank part.</summary>
+			public T Fill<T>(T component, int depth = 2) where T : Component
+			{
+				for (var type = component.GetType(); type != null && type.Assembly.GetName().Name == "Assets"; type = type.BaseType)
+				foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsInitOnly || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetCustomAttribute<NonSerializedAttribute>() != null) continue;
+					var value = f.GetValue(component);
+					if (value is UnityEngine.Object o ? o : value != null) continue;
+					var ft = f.FieldType;
+					if (ft == typeof(GameObject))
+					{
+						var go = new GameObject(f.Name, typeof(Animator));
+						go.transform.SetParent(component.transform, false);
+						f.SetValue(component, go);
+					}
+					else if (ft == typeof(Transform) || ft == typeof(RectTransform))
+					{
+						var go = ft == typeof(RectTransform) ? new GameObject(f.Name, typeof(RectTransform)) : new GameObject(f.Name);
+						go.transform.SetParent(component.transform, false);
+						f.SetValue(component, go.transform);
+					}
+					else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !typeof(Assets.Scripts.Units.Unit).IsAssignableFrom(ft))
+					{
+						if (_shared.TryGetValue(ft, out var shared)) { f.SetValue(component, shared); continue; }
+						var go = new GameObject(f.Name);
+						go.transform.SetParent(component.transform, false);
+						if (ft != typeof(Animator)) go.AddComponent<Animator>();
+						var singleton = IsSingleton(ft);
+						if (IsWindow(ft)) go.SetActive(false);
+						if (ft == typeof(TextLocalizator) || ft.Name == "TextMeshLocalizator") go.AddComponent<TMPro.TextMeshProUGUI>();
+						var part = go.AddComponent(ft);
+						if (singleton) _shared[ft] = part;
+						f.SetValue(component, part);
+						if (depth > 0) Fill(part, depth - 1);
+					}
+					else if (ft.IsArray) f.SetValue(component, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(component, Activator.CreateInstance(ft));
+					else if (ft == typeof(string)) f.SetValue(component, "");
+					else if (ft == typeof(AnimationCurve)) f.SetValue(component, Linear());
+				}
+				return component;
+			}
+
+			/// <summary>Windows and screens wait inactive in the scene until they are shown.</summary>
+			static bool IsWindow(Type type) => typeof(Window).IsAssignableFrom(type) || type == typeof(ReviveOffer) || type == typeof(CoinScript)
+				|| new[] { "Window", "Dialog", "Notification" }.Any(w => type.Name.EndsWith(w));
+
+			static bool IsSingleton(Type type)
+			{
+				for (var t = type; t != null; t = t.BaseType)
+					if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(MonoSingleton<>)) return true;
+				return type.GetField("Instance", BindingFlags.Static | BindingFlags.Public) != null;
+			}
+
+			public void Start()
+			{
+				Root.SetActive(true);
+			}
+		}
+
+		/// <summary>A hero prefab as the characters list holds it: its weapons (none, a sword and a lance), flash, particles and trail.</summary>
+		static CharacterController HeroPrefab(Scene scene, string id)
+		{
+			var hero = scene.Prefab<CharacterController>(id, typeof(Rigidbody2D), typeof(Animator), typeof(AudioSource), typeof(SpriteRenderer), typeof(BoxCollider2D));
+			hero.gameObject.layer = 16;
+			hero.Id = id;
+			hero.VertForce = 600;
+			hero.PushTime = 0.1f;
+			hero.BumpTime = 0.1f;
+			hero.FlyingFollowers = new List<FlyingFollower>();
+			Set(hero, "_passiveSpells", new List<Scroll>());
+			var flash = scene.Prefab("Flash");
+			flash.AddComponent<Animator>();
+			Set(hero, "_flashPrefab", flash);
+			Set(hero, "_reviveLight", scene.Prefab("ReviveLight"));
+			hero.WhiteParticles = new GameObject("WhiteParticles").AddComponent<ParticleSystem>();
+			hero.WhiteParticles.transform.SetParent(hero.transform, false);
+			var trail = new GameObject("Trail").AddComponent<TrailRenderer>();
+			trail.transform.SetParent(hero.transform, false);
+			Set(hero, "_shortTrail", trail);
+
+			var weapons = scene.Prefab<WeaponsController>("Weapons");
+			UnityEngine.Object.DestroyImmediate(weapons.GetComponent<CharacterController>()); // added for its RequireComponent; the hero holds the weapons
+			var noWeapon = scene.Prefab<NoWeapon>("NoWeapon");
+			var sword = scene.Prefab<Sword>("Sword", typeof(Animator), typeof(AudioSource), typeof(CircleCollider2D));
+			foreach (Weapon weapon in new Weapon[] { noWeapon, sword })
+			{
+				foreach (var part in new[] { "_active", "_backpacked" })
+				{
+					var go = new GameObject(part);
+					go.transform.SetParent(weapon.transform, false);
+					Set(weapon, part, go);
+				}
+				Set(weapon, "_localizationKey", weapon.GetType().Name);
+			}
+			Set(sword, "_animator", sword.GetComponent<Animator>());
+			Set(sword, "_collider", sword.GetComponent<CircleCollider2D>());
+			Set(sword, "_sword", ((GameObject)Get(sword, "_active")));
+			JsonUtility.FromJsonOverwrite("{\"_levelParameters\":[{\"_damage\":1,\"_animationName\":\"Hit1\",\"_swipeDuration\":0.1},{\"_damage\":2,\"_animationName\":\"Hit2\",\"_swipeDuration\":0.1}]}", sword);
+			var lance = scene.Prefab<Lance>("Lance", typeof(Animator), typeof(AudioSource));
+			foreach (var part in new[] { "_active", "_backpacked", "_lanceHead" })
+			{
+				var go = new GameObject(part);
+				go.transform.SetParent(lance.transform, false);
+				Set(lance, part, go);
+			}
+			Set(lance, "_animator", lance.GetComponent<Animator>());
+			Set(lance, "_localizationKey", "Lance");
+			JsonUtility.FromJsonOverwrite("{\"_levelParameters\":[{},{}]}", lance);
+			Set(weapons, "_availableWeapons", new List<Weapon> { noWeapon, sword, lance });
+			Set(hero, "_weaponsPrefab", weapons);
+			return hero;
+		}
+
+		/// <summary>The main scene's run objects: game, UI and level controllers, camera, tower, pools and managers.</summary>
+		sealed class MainScene
+		{
+			public readonly Scene Scene = new Scene();
+			public GameController Game;
+			public UIController UI;
+			public LevelController Level;
+			public CameraScript Camera;
+			public HeroTower Tower;
+			public CharacterController HeroPrefab;
+			public ChestScript ChestPrefab;
+			readonly List<CharacterController> _savedCharacters;
+
+			public MainScene(string heroId = "knight_armor")
+			{
+				Game = Scene.Add<GameController>();
+				UI = Scene.Add<UIController>("UI", typeof(AudioSource));
+				Level = Scene.Add<LevelController>();
+				Camera = Scene.Add<CameraScript>("Camera", typeof(Camera), typeof(CameraShake));
+				Tower = Scene.Add<HeroTower>();
+				Tower.transform.SetParent(Scene.Add<DayNightSpritesController>("TowerHolder").transform, false);
+				Scene.Add<ItemsManager>();
+				Scene.Add<InputManager>();
+				Scene.Add<CoroutinesHolder>();
+				Scene.Add<SpeechControllerScript>();
+				Scene.Add<MusicScript>("Music", typeof(AudioSource));
+				Scene.Add<UiAudioManager>("UiAudio", typeof(AudioSource));
+				Scene.Add<CoinPullScript>();
+				Scene.Add<ParticlesManager>();
+				Scene.Add<WeaponPalette>();
+				Scene.Add<HeartsPanel>();
+				Scene.Add<RoundProgressView>();
+				Scene.Add<TeleportActivationBar>();
+				Scene.Add<Assets.Scripts.Player.Followers.FollowersManager>().PrincessStealTimeout = 3600f;
+				var combo = Scene.Add<Combo>("Combo", typeof(TextLocalizator), typeof(TMPro.TextMeshProUGUI), typeof(Animator));
+				Set(combo, "_displayTime", 1f);
+
+				HeroPrefab = HeroPrefab(Scene, heroId);
+				_savedCharacters = GameSettings.CharactersList.ToList();
+				var index = GameSettings.CharactersList.FindIndex(c => c.Id == heroId);
+				GameSettings.CharactersList[index] = HeroPrefab;
+				GameData.Characters.Unlock(heroId);
+				GameData.Characters.SelectedCharacterId = heroId;
+				GameData.Characters.Use(heroId);
+
+				ChestPrefab = Scene.Prefab<ChestScript>("Chest", typeof(Animator), typeof(BoxCollider2D));
+				Game.TowerChestPref = ChestPrefab;
+				Game.GiftTowerChestPref = ChestPrefab;
+				Game.PhaseBorders = new[] { 20, 40, 60, 80, 100, 120, 140, 160, 180, 200 };
+				Game.PointsToChest = 10;
+				Game.PointsToScroll = 10;
+				Game.PointsToThirdPlanObj = 1000;
+				Game.Exclam = Scene.Prefab<ExclamScript>("Exclam");
+				Game.BigEyes = Scene.Prefab("BigEyes");
+
+				var blockPrefab = Scene.Prefab<TowerBlock>("TowerBlock", typeof(Animator));
+				blockPrefab.Connection = new GameObject("Connection");
+				blockPrefab.Connection.transform.SetParent(blockPrefab.transform, false);
+				blockPrefab.Connection.transform.localPosition = new Vector3(0f, 1.9f, 0f);
+				Tower.Blocks = new[] { blockPrefab, blockPrefab };
+				Tower.TowerCode = new[] { 0, 1, 1, 1, 1, 1, 1 };
+				Tower.Tower = new List<TowerBlock>();
+				Level.ThirdPlanIslands = new[] { Scene.Prefab<MountainScript>("Island") };
+
+				var block = Scene.Add<LevelBlock>("Block0");
+				Level.LevelBlocksList = new[] { block };
+				Level.Speed = 0f;
+
+				var coin = Scene.Prefab<CoinScript>("Coin", typeof(Rigidbody2D), typeof(Animator));
+				coin.gameObject.SetActive(false);
+				coin.LifeTime = 0.5f;
+				var coins = FindShared<CoinPullScript>();
+				Set(coins, "_smallCoinPref", coin);
+				Set(coins, "_bigCoinPref", coin);
+
+				foreach (var c in new Component[] { Game, UI, Level, Tower })
+				{
+					Scene.Fill(c, c == UI ? 3 : 2);
+				}
+				block.RevivePoint = null;
+				var gameOver = (GameOverScreen)Get(UI, "_gameOverScreen");
+				Set(gameOver, "_leaderboards", new[] { Part<Assets.Scripts.UI.Leaderboards.Leaderboard>(gameOver, "Leaderboard") });
+				Set(Get(gameOver, "_reviveOffer"), "_availableTime", 5f);
+				foreach (var c in Scene.Root.GetComponentsInChildren<MonoBehaviour>(true).ToArray())
+				{
+					Scene.Fill(c, 1);
+				}
+				((GameObject)Get(FindShared<RoundProgressView>(), "_hero")).AddComponent<UnityEngine.UI.Image>();
+			}
+
+			public CharacterController Hero => GameController.PlayerCharacter;
+
+			/// <summary>The first level block's checkpoint, far ahead: the run stays on it.</summary>
+			public void FarCheckPoint() => Level.LevelBlocksList[0].CheckPoint.transform.position = new Vector3(1000f, 0f, 0f);
+
+			public void Start()
+			{
+				Scene.Start();
+				FarCheckPoint();
+				Frames(2);
+			}
+
+			T FindShared<T>() where T : Component => Scene.Root.GetComponentsInChildren<T>(true).Single();
+
+			public void Restore()
+			{
+				for (int i = 0; i < _savedCharacters.Count; i++) GameSettings.CharactersList[i] = _savedCharacters[i];
+			}
+		}
+
+		/// <summary>Runs the main scene's start and a first tap that starts the run.</summary>
+		MainScene StartRun(string heroId = "knight_armor")
+		{
+			if (GameSettings.GameSessionsAmount == 0) GameSettings.GameSessionsAmount = 1; // not the first start: no intro tutorial
+			Assets.Scripts.Services.PlayerPrefs.SetString("NextIntroTime", DateTime.Now.AddDays(1).ToString());
+			var main = new MainScene(heroId);
+			_main = main;
+			main.Start();
+			main.Game.IsIntroPlayed = true;
+			main.UI.IsUiActive = true;
+			GameController.IsGoButtonActive = true;
+			Input.SimulateTouch(new Touch { phase = TouchPhase.Began, position = new Vector2(10, 10) });
+			Frames(1);
+			Input.ClearTouches();
+			return main;
+		}
+
+		MainScene _main;
+
+		/// <summary>A monster standing in the run, as the spawner leaves it: body, flash, blood particles and a helmet.</summary>
+		static Monster MakeMonster(float hitPoints, Vector3 position)
+		{
+			var go = new GameObject("Ork", typeof(Rigidbody2D), typeof(Animator), typeof(BoxCollider2D), typeof(AudioSource), typeof(SpriteRenderer));
+			go.SetActive(false);
+			go.layer = 9;
+			go.transform.position = position;
+			var monster = go.AddComponent<Monster>();
+			monster.HitPoints = hitPoints;
+			monster.Series = new float[0];
+			monster.Flash = new GameObject("Flash", typeof(Animator));
+			monster.Flash.transform.SetParent(go.transform, false);
+			monster.WhiteBloodParticles = new GameObject("WhiteBlood").AddComponent<ParticleSystem>();
+			monster.WhiteBloodParticles.transform.SetParent(go.transform, false);
+			monster.Helm = new GameObject("Helm", typeof(Rigidbody2D)).AddComponent<HelmScript>();
+			monster.Helm.transform.SetParent(go.transform, false);
+			Set(monster, "_spriteRenderer", go.GetComponent<SpriteRenderer>());
+			go.SetActive(true);
+			return monster;
+		}
+
+		/// <summary>What the physics engine tells both bodies when the hero runs into <paramref name="other"/> from the left.</summary>
+		static void Collide(CharacterController hero, Component other)
+		{
+			var heroCollider = hero.GetComponent<Collider2D>();
+			var otherCollider = other.GetComponent<Collider2D>();
+			var point = (Vector2)other.transform.position;
+			other.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(heroCollider, new ContactPoint2D(point, Vector2.right)));
+			hero.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(otherCollider, new ContactPoint2D(point, Vector2.left)));
+		}
+
+		static void Tap()
+		{
+			Input.SimulateTouch(new Touch { phase = TouchPhase.Began, position = new Vector2(10, 10) });
+			Frames(1);
+			Input.ClearTouches();
+			Input.SimulateTouch(new Touch { phase = TouchPhase.Ended, position = new Vector2(10, 10) });
+			Frames(1);
+			Input.ClearTouches();
+		}
+
+		/// <summary>The hero lands on the floor.</summary>
+		static void Land(CharacterController hero)
+		{
+			var floor = new GameObject("Floor", typeof(BoxCollider2D)) { layer = 8 };
+			floor.transform.position = hero.transform.position - new Vector3(0f, 1f, 0f);
+			hero.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(floor.GetComponent<Collider2D>(), new ContactPoint2D(hero.transform.position, Vector2.up)));
+		}
+
+		static ChestScript OpenChest(MainScene main)
+		{
+			var chest = UnityEngine.Object.Instantiate(main.ChestPrefab, main.Hero.transform.position + Vector3.right, Quaternion.identity);
+			Collide(main.Hero, chest);
+			return chest;
+		}
+
+		// ---------- tests ----------
+
+		[Fact]
+		public void ATapStartsTheRun()
+		{
+			var main = StartRun();
+
+			Assert.True(GameController.isGameStarted);
+			Assert.True(main.Game.TowerJump);
+			Assert.Equal(2, GameSettings.GameSessionsAmount);
+			Assert.False(main.UI.TapText.gameObject.activeSelf);
+			Assert.NotNull(main.Hero);
+		}
+
+		[Fact]
+		public void ADashIntoAMonsterDamagesItAndAKillAppliesTheWornHelmetsDeathEffectAndCountsInTheCombo()
+		{
+			var main = StartRun("santa_armor");
+			var hero = main.Hero;
+			while (hero.GetActiveWeapon().Type != WeaponType.Sword) OpenChest(main);
+			var monster = MakeMonster(2f, hero.transform.position + new Vector3(1f, 0f, 0f));
+			var helm = monster.Helm;
+			Frames(1);
+
+			Tap();
+			Assert.True(hero.IsDashing);
+			Collide(hero, monster);
+			Assert.Equal(1f, monster.HitPoints);
+			Assert.False(hero.IsDashing); // bumped back
+			Assert.Null(helm.transform.parent); // knocked off at the last hit point
+
+			Frames(10);
+			Tap();
+			Collide(hero, monster);
+			Assert.True(monster.IsDead);
+			Assert.NotNull(monster.GetComponent<GiftDeathEffect>());
+			Assert.True(monster.IsDisappeared);
+			Assert.Equal("gift_box", monster.SpriteRenderer.sprite.name);
+			Assert.Equal(1, Combo.Points.Value);
+
+			var second = MakeMonster(1f, hero.transform.position + new Vector3(1f, 0f, 0f));
+			Frames(10);
+			Tap();
+			Collide(hero, second);
+			Assert.True(second.IsDead);
+			Assert.Equal(2, Combo.Points.Value);
+		}
+
+		[Fact]
+		public void PointsAndCoinsRiseInARun()
+		{
+			var main = StartRun();
+			var hero = main.Hero;
+
+			hero.transform.position += new Vector3(20f, 0f, 0f);
+			Land(hero);
+			Frames(10);
+			Assert.Equal(5, (int)GameController.Points);
+			Assert.Equal(5, main.Game.ScoreScript.Score);
+
+			Set(main.ChestPrefab, "_coinsNum", 2);
+			Set(main.ChestPrefab, "_coinValue", 5);
+			var coins = (int)GameController.Coins;
+			OpenChest(main);
+			Frames(30);
+			Assert.Equal(coins + 10, (int)GameController.Coins);
+			Assert.Equal((coins + 10).ToString(), main.UI.CoinCounter.text);
+		}
+
+		/// <summary>The hero goes on by <paramref name="meters"/> and lands: the run counts the distance.</summary>
+		static void Walk(CharacterController hero, float meters)
+		{
+			Frames(5); // pushes off and jumps
+			hero.transform.position += new Vector3(meters, 0f, 0f);
+			Land(hero);
+			Frames(Mathf.CeilToInt(meters));
+		}
+
+		[Fact]
+		public void AScrollPickedUpIsCastAndItsEnergyRefills()
+		{
+			GameData.Tower.CurrentLevel.Value = 1;
+			GameData.Tower.SetSpellAcquisitionState(Assets.Scripts.Player.Spells.SpellType.MagicSword, true);
+			var main = StartRun();
+			var hero = main.Hero;
+			var item = Part<ScrollItem>(main.Scene.Root.transform, "ScrollItem", typeof(Animator), typeof(BoxCollider2D));
+			item.gameObject.SetActive(false);
+			Set(item, "_spellType", Assets.Scripts.Player.Spells.SpellType.MagicSword);
+			Set(item, "_icon", Part<SpriteRenderer>(item, "Icon"));
+			Set(item, "_backgroundImage", Part<SpriteRenderer>(item, "Background"));
+			item.gameObject.SetActive(true);
+			Frames(1);
+
+			item.gameObject.SendMessage("OnTriggerEnter2D", hero.GetComponent<Collider2D>());
+			var scroll = hero.GetComponentInChildren<GreatSwordScroll>();
+			Assert.NotNull(scroll);
+			Assert.False(scroll.IsReady);
+
+			Walk(hero, 4f); // a point: energy counted, the scroll is ready
+			Assert.True(scroll.IsReady);
+
+			// hold the touch: the spell is cast; release: it is used and spends its energy
+			Input.SimulateTouch(new Touch { phase = TouchPhase.Began, position = new Vector2(10, 10) });
+			Frames(20);
+			var sword = (GameObject)Get(scroll, "_sword");
+			Assert.True(sword.activeSelf);
+			Input.SimulateTouch(new Touch { phase = TouchPhase.Ended, position = new Vector2(10, 10) });
+			Frames(1);
+			Assert.False(scroll.IsReady);
+
+			Walk(hero, 60f); // ten more points refill it
+			Assert.True(scroll.IsReady);
+		}
+
+		static void DeathZone(CharacterController hero)
+		{
+			var zone = new GameObject("Deathzone", typeof(BoxCollider2D)) { layer = 15 };
+			hero.gameObject.SendMessage("OnTriggerEnter2D", zone.GetComponent<Collider2D>());
+		}
+
+		[Fact]
+		public void TheHerosDeathOffersARevive_ThenGameOverKeepsTheBestScore_AndARestartResetsTheRun()
+		{
+			GameSettings.GameSessionsAmount = 3; // past the revive unlock round
+			var main = StartRun();
+			main.Game.Phase = 2;
+			var hero = main.Hero;
+			Walk(hero, 20f);
+			var points = (int)GameController.Points;
+			Assert.True(points > 0);
+
+			DeathZone(hero);
+			Assert.True(hero.IsDead);
+			Frames(90); // slow motion, then the offer
+			var gameOver = main.UI.GameOverScreen;
+			var revive = (ReviveOffer)Get(gameOver, "_reviveOffer");
+			Assert.True(revive.gameObject.activeSelf);
+			Assert.False(GameController.isGameStarted);
+
+			((UnityEngine.UI.Button)Get(revive, "_yesButton")).onClick.Invoke(); // the first revive is free
+			Assert.False(revive.gameObject.activeSelf);
+			Assert.False(hero.IsDead);
+			Assert.True(GameController.isGameStarted);
+			Frames(60);
+			Assert.True(hero.gameObject.activeSelf);
+			Frames(160); // invulnerable for five seconds after a revive
+
+			DeathZone(hero);
+			Frames(150);
+			Assert.True(main.Game.isGameOver);
+			Assert.Equal(points, GameData.GetWorldHighscore(WorldName.Summerland));
+
+			Click((ButtonComponent)Get(gameOver, "_restartButton"));
+			Assert.False(main.Game.isGameOver);
+			Assert.Equal(0, (int)GameController.Points);
+			Assert.NotSame(hero, main.Hero);
+			Assert.False(main.Hero.IsDead);
+			Assert.Equal(points, GameData.GetWorldHighscore(WorldName.Summerland));
+		}
+
+		[Fact]
+		public void TheVolcanoPortalTakesTheRunToVolcanoAndTheAdventuresPortalSpendsEnergyToStartTropics()
+		{
+			var main = StartRun();
+			var hero = main.Hero;
+			var volcanoBlock = main.Scene.Prefab<LevelBlock>("VolcanoBlock");
+			volcanoBlock.CheckPoint = new GameObject("CheckPoint");
+			volcanoBlock.CheckPoint.transform.SetParent(volcanoBlock.transform, false);
+			Set(main.Level, "_volcanoBlocks_1", new[] { volcanoBlock });
+			Set(main.Level, "_portalFromSummerlandPref", main.Scene.Prefab<PortalScript>("PortalBack", typeof(Animator), typeof(AudioSource)));
+			var portal = Part<PortalScript>(main.Scene.Root.transform, "VolcanoPortal", typeof(Animator), typeof(AudioSource));
+			Set(portal, "_worldName", WorldName.Volcano);
+			Set(portal, "_activationTimout", 0.3f);
+			Frames(1);
+
+			portal.gameObject.SendMessage("OnTriggerEnter2D", hero.GetComponent<Collider2D>());
+			Frames(60);
+			Assert.Equal(WorldName.Volcano, LevelController.CurrentWorldName.Value);
+			Frames(30);
+			Assert.True(hero.gameObject.activeSelf);
+			Assert.True(GameController.isGameStarted);
+
+			// a new run at the adventures portal: the window it opens spends an energy to start Tropics
+			LevelController.CurrentWorldName.Value = WorldName.Summerland;
+			GameData.Resources.Energy.Value = 2;
+			var window = main.UI.AdventuresWindow;
+			window.Show();
+			Assert.Equal(0f, Time.timeScale); // the run waits
+			Click((ButtonComponent)Get(window, "_startTropics"));
+			Assert.Equal(1, (int)GameData.Resources.Energy);
+			Assert.False(window.gameObject.activeSelf);
+			Assert.False(GameController.isGameStarted); // teleporting
+			Assert.Equal(WorldName.Tropics, (WorldName)Get(main.Level, "_teleportDestinationWorldName"));
+
+			GameData.Resources.Energy.Value = 0; // no energy: it offers to restore some instead
+			window.Show();
+			Click((ButtonComponent)Get(window, "_startGhostland"));
+			Assert.True(window.gameObject.activeSelf);
+			Assert.True(((Component)Get(window, "_restoreEnergyWindow")).gameObject.activeSelf);
+			Assert.Equal(WorldName.Tropics, (WorldName)Get(main.Level, "_teleportDestinationWorldName"));
+		}
+
+		[Fact]
+		public void ThePrincessReachedInARunIsSavedAsAFollowerWhoThenAttacksAMonster()
+		{
+			var main = StartRun();
+			main.Game.Phase = 1; // the princess is the follower of the first phase
+			var hero = main.Hero;
+			var trigger = Part<PrincessTriggerScript>(main.Scene.Root.transform, "PrincessTrigger", typeof(BoxCollider2D));
+			Frames(1);
+
+			trigger.gameObject.SendMessage("OnTriggerEnter2D", hero.GetComponent<Collider2D>());
+			Assert.True(GameData.Followers.GetWasFollowerSaved(Assets.Scripts.Player.Followers.FollowerType.Princess));
+			Assert.False(GameController.isGameStarted); // the run stops for the rescue
+			Assert.False(trigger.gameObject.activeSelf);
+
+			main.Game.GameReset(); // the next run: the princess stands beside the hero
+			var princess = UnityEngine.Object.FindObjectsOfType<Assets.Scripts.Player.Followers.Princess>().Single();
+			var monster = MakeMonster(2f, princess.transform.position + Vector3.right);
+			Frames(1);
+			princess.gameObject.SendMessage("OnTriggerEnter2D", monster.GetComponent<Collider2D>());
+			Assert.Equal(1f, monster.HitPoints);
+		}
+
+		[Fact]
+		public void AnOpenedChestGivesOrImprovesAWeaponAndTheWeaponBarSwitchesIt()
+		{
+			var main = StartRun();
+			var hero = main.Hero;
+			var weapons = hero.GetComponentsInChildren<Weapon>(true);
+			var sword = weapons.Single(w => w.Type == WeaponType.Sword);
+			var lance = weapons.Single(w => w.Type == WeaponType.Lance);
+
+			var chest = OpenChest(main);
+			var taken = hero.GetActiveWeapon();
+			Assert.NotEqual(WeaponType.None, taken.Type);
+			Assert.Equal(1, taken.Level.Value);
+			Assert.Equal(12, chest.gameObject.layer); // opened
+			Assert.True(GameData.HadWeapon);
+
+			for (int i = 0; i < 30 && (sword.Level.Value == 0 || lance.Level.Value == 0); i++) OpenChest(main);
+			Assert.True(sword.Level.Value >= 1 && lance.Level.Value >= 1);
+			Assert.True(sword.Level.Value + lance.Level.Value >= 2);
+
+			var other = hero.GetActiveWeapon() == sword ? lance : sword;
+			var slot = UnityEngine.Object.FindObjectsOfType<WeaponSlot>().Single(s => Get(s, "_weapon") == other);
+			var button = (UnityEngine.UI.Button)Get(slot, "_button");
+			Assert.True(button.interactable);
+			button.onClick.Invoke();
+			Assert.Same(other, hero.GetActiveWeapon());
+			Assert.True(other.IsActive.Value);
+		}
+
+		static T Part<T>(Component parent, string name, params Type[] others) where T : Component
+		{
+			var go = new GameObject(name, others);
+			go.transform.SetParent(parent.transform, false);
+			return go.AddComponent<T>();
+		}
+
+		static ButtonComponent ButtonPart(Component parent, string name)
+		{
+			var button = Part<ButtonComponent>(parent, name, typeof(UnityEngine.UI.Button));
+			Set(button, "_button", button.GetComponent<UnityEngine.UI.Button>());
+			return button;
+		}
+
+		static void Click(ButtonComponent button) => ((UnityEngine.UI.Button)Get(button, "_button")).onClick.Invoke();
+
+		/// <summary>The tower screen as the main scene holds it (inactive until opened): a block per tower level, each with its spell toggles.</summary>
+		static TowerScreen MakeTowerScreen(MainScene main)
+		{
+			var go = new GameObject("TowerScreen");
+			go.SetActive(false);
+			var screen = go.AddComponent<TowerScreen>();
+			Set(screen, "_closeButton", ButtonPart(screen, "Close"));
+			Set(screen, "_upgradePowerButton", ButtonPart(screen, "UpgradePower"));
+			Set(screen, "_powerLabel", Part<TMPro.TextMeshProUGUI>(screen, "Power"));
+			Set(screen, "_powerPriceLabel", Part<TMPro.TextMeshProUGUI>(screen, "PowerPrice"));
+			var container = new GameObject("Levels");
+			container.transform.SetParent(go.transform, false);
+			Set(screen, "_levelBlocksContainer", container.transform);
+			for (int level = 0; level < GameData.Tower.MaxLevel; level++)
+			{
+				var block = Part<TowerLevelBlock>(container.transform, "Level" + level);
+				Set(block, "_level", level);
+				Set(block, "_buildButton", ButtonPart(block, "Build"));
+				Set(block, "_priceLabel", Part<TMPro.TextMeshProUGUI>(block, "Price"));
+				Set(block, "_spellToggles", Enumerable.Range(0, 4).Select(i => Part<ToggleComponent>(block, "Spell" + i, typeof(Animator))).ToArray());
+				Set(block, "_spellIcons", new UnityEngine.UI.Image[0]);
+				Set(block, "_spellInfoButtons", new ButtonComponent[0]);
+			}
+			return screen;
+		}
+
+		[Fact]
+		public void BuildingATowerLevelTakesItsStarPriceAndRaisesTheLevelThenASpellIsChosenAndItsPowerUpgraded()
+		{
+			var main = new MainScene();
+			_main = main;
+			main.Start();
+			var screen = MakeTowerScreen(main);
+			GameData.Resources.Stars.Value = 25;
+
+			screen.Show();
+			var blocks = screen.GetComponentsInChildren<TowerLevelBlock>(true);
+			Assert.True(blocks[0].BuildButton.gameObject.activeSelf);
+			Assert.False(blocks[1].BuildButton.gameObject.activeSelf);
+
+			Click(blocks[0].BuildButton);
+			Assert.Equal(1, (int)GameData.Tower.CurrentLevel);
+			Assert.Equal(15, (int)GameData.Resources.Stars);
+			Assert.Single(main.Tower.Tower);
+			Assert.True(blocks[1].BuildButton.gameObject.activeSelf);
+
+			// the first spell of the level is free: chosen with its toggle
+			var toggle = blocks[0].GetComponentInChildren<ToggleComponent>(true);
+			((UnityEngine.EventSystems.IPointerClickHandler)toggle).OnPointerClick(null);
+			Assert.Equal(Assets.Scripts.Player.Spells.SpellType.Dive, GameData.Tower.SelectedSpellType.Value);
+			Assert.True(GameData.Tower.GetSpellAcquisitionState(Assets.Scripts.Player.Spells.SpellType.Dive));
+
+			Click((ButtonComponent)Get(screen, "_upgradePowerButton"));
+			Assert.Equal(2, (int)GameData.Tower.Power);
+			Assert.Equal(5, (int)GameData.Resources.Stars);
+
+			// the next level costs 30 stars: not enough
+			Click(blocks[1].BuildButton);
+			Assert.Equal(1, (int)GameData.Tower.CurrentLevel);
+			Assert.Equal(5, (int)GameData.Resources.Stars);
+
+			// a spell of an unbuilt level can't be chosen
+			((UnityEngine.EventSystems.IPointerClickHandler)blocks[1].GetComponentInChildren<ToggleComponent>(true)).OnPointerClick(null);
+			Assert.Equal(Assets.Scripts.Player.Spells.SpellType.Dive, GameData.Tower.SelectedSpellType.Value);
+		}
+
+		[Fact]
+		public void DayNightControllerTintsARegisteredSprite()
+		{
+			var dayData = Make<DayData>();
+			JsonUtility.FromJsonOverwrite("{\"_dayPartDescriptions\":[{\"_spritesColor\":{\"r\":1,\"g\":1,\"b\":1,\"a\":1},\"_length\":10},{\"_spritesColor\":{\"r\":0,\"g\":0,\"b\":0.5,\"a\":1},\"_length\":10}]}", dayData);
+			foreach (var part in dayData.DayPartDescriptions)
+				foreach (var curve in new[] { "_colorEffectCurve", "_particlesEffectCurve", "_trailEffectCurve", "_gradientOffset" })
+					Set(part, curve, Linear());
+			var controller = new GameObject("DayNight");
+			controller.SetActive(false);
+			Set(controller.AddComponent<DayNightController>(), "_dayData", dayData);
+			controller.SetActive(true);
+
+			var tree = new GameObject("Tree");
+			var sprite = tree.AddComponent<SpriteRenderer>();
+			tree.AddComponent<DayNightSpritesController>();
+
+			Frames(150, 0.1f); // 15 s: half way from day to night
+			Assert.Equal(0.5f, sprite.color.r, 2);
+			Assert.Equal(0.75f, sprite.color.b, 2);
+
+			Frames(55, 0.1f); // 20.5 s: a new day
+			Assert.True(sprite.color.r > 0.9f);
+		}
+	}
+}

@@ -1,0 +1,282 @@
+using System;
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+using Analytics;
+using AndroidDevice;
+using Assets.Scripts;
+using Assets.Scripts.Extentions;
+using Assets.Scripts.Localization;
+using Assets.Scripts.Services;
+using Assets.Scripts.Services.ContentSharing;
+using Assets.Scripts.UI;
+using Assets.Scripts.UI.Components;
+using Assets.Scripts.UI.Effects;
+using Assets.Scripts.UI.LockedChests;
+using Assets.Scripts.UI.Windows;
+using Assets.Scripts.UI.Windows.RewardWindows;
+using GameAnalyticsSDK;
+using PartaGames.Android;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using WillHero.PushNotificationsSystem;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>Jobs 24 to 27 and 29: settings, texts in the chosen language, local notifications, analytics, last moments.</summary>
+	public class NotificationsLocalizationTests : GameTest
+	{
+		public NotificationsLocalizationTests()
+		{
+			ResetState();
+		}
+
+		public override void Dispose()
+		{
+			ResetState();
+			base.Dispose();
+		}
+
+		/// <summary>The chosen language, what GameData and GameSettings keep in static fields, and what the stand-ins were sent.</summary>
+		static void ResetState()
+		{
+			LocalizationText.Language.Value = SystemLanguage.English;
+			foreach (var type in typeof(GameData).GetNestedTypes(BindingFlags.NonPublic | BindingFlags.Public).Concat(new[] { typeof(GameSettings) }))
+			foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
+			{
+				if (field.IsLiteral || field.FieldType.IsValueType || field.Name == "_instance") continue;
+				var value = field.GetValue(null);
+				if (value is IList list && !list.IsFixedSize) list.Clear();
+				else if (!field.IsInitOnly && !(value is Array)) field.SetValue(null, null);
+			}
+			LocalNotificationUnity.Reset();
+			GameAnalytics.Events.Clear();
+			Flurry.Events.Clear();
+			AppsFlyer.Events.Clear();
+			ShareSheet.SharedImages.Clear();
+			GameController.isGameStarted = false;
+			GameController.IsNoBlood = false;
+			UnityEngine.PlayerPrefs.DeleteAll();
+		}
+
+		[Fact]
+		public void ChoosingRussianReRendersTextsAndAnUnknownKeyShowsItself()
+		{
+			var label = new GameObject("label").AddComponent<TextMeshProUGUI>();
+			label.text = "Save Princess";
+			label.gameObject.AddComponent<TextLocalizator>();
+			var unknown = new GameObject("unknown").AddComponent<TextMeshProUGUI>();
+			unknown.gameObject.AddComponent<TextLocalizator>().SetLocalizationKey("Nobody wrote this");
+			var russian = Build<ButtonComponent>();
+			russian.gameObject.name = "Russian";
+			var window = Build<LanguageWindow>(active: false);
+			Set(window, "_buttonComponents", new[] { russian });
+			window.gameObject.SetActive(true);
+
+			Field<Button>(russian, "_button").onClick.Invoke();
+
+			Assert.Equal("Спаси принцессу", label.text);
+			Assert.Equal("Nobody wrote this", unknown.text);
+		}
+
+		[Fact]
+		public void AChestPutToUnlockSchedulesItsSlotNotificationAndFinishingItNowCancelsIt()
+		{
+			var description = SingletonResourcesAsset<LockedChestsDescriptions>.Instance[LockedChestRarity.Rare];
+			GameData.LockedChests.SetLockedChestRarityBySlotIndex(2, LockedChestRarity.Rare);
+
+			ChestSlot.StartUnlocking(2, description);
+
+			var notification = LocalNotificationUnity.Scheduled[(int)PushNotificationId.LockedChest2Unlocked];
+			Assert.Equal(GameData.LockedChests.GetUnlockDateTime(2), notification.FireDate);
+			Assert.Equal("Rare chest has been unlocked!", notification.Text);
+
+			Build<UiAudioManager>(requiring: typeof(AudioSource));
+			Build<ResourcesSpawner>();
+			Controller();
+			var window = Build<ChestWindow>(active: false);
+			Set(window, "_starsRewardLabel", Build<TextResourceLabel>());
+			window.gameObject.SetActive(true);
+			window.DisplayUnlockInProgressState(description, 2);
+			GameData.Resources.Crowns.Value = 1000;
+			Click(Field<ButtonComponent>(window, "_finishNowButton"));
+
+			Assert.False(LocalNotificationUnity.Scheduled.ContainsKey((int)PushNotificationId.LockedChest2Unlocked));
+		}
+
+		[Fact]
+		public void KingsRewardNotificationsFollowTheSpawnInterval()
+		{
+			var notifications = Build<PushNotifications>(active: false);
+			Set(notifications, "_kingsChestSpawnIntervals", new[] { 60, 300, 900, 1800, 3600, 7200 });
+			notifications.gameObject.SetActive(true);
+			var controller = Bare<GameController>();
+
+			GameSettings.KingChestsAmount.Value = 1;
+			controller.ScheduleGift();
+			var first = LocalNotificationUnity.Scheduled[(int)PushNotificationId.FirstKingsRewardNotification].FireDate;
+			Assert.InRange((first - DateTime.Now).TotalSeconds, 290, 300);
+			var second = LocalNotificationUnity.Scheduled[(int)PushNotificationId.SecondKingsRewardNotification].FireDate;
+			Assert.InRange((second - first).TotalSeconds, 3599, 3601);
+			Assert.True(LocalNotificationUnity.Scheduled.ContainsKey((int)PushNotificationId.ThirdKingsRewardNotification));
+
+			GameSettings.KingChestsAmount.Value = 9;
+			controller.ScheduleGift();
+			first = LocalNotificationUnity.Scheduled[(int)PushNotificationId.FirstKingsRewardNotification].FireDate;
+			Assert.InRange((first - DateTime.Now).TotalSeconds, 7190, 7200);
+		}
+
+		[Fact]
+		public void AFinishedRoundSendsTheRoundEventsToAnalytics()
+		{
+			Build<MusicScript>();
+			Frames(1);
+			var controller = Controller();
+			GameSettings.GameSessionsAmount = 1;
+			GameController.Points = 42;
+			GameController.Coins = GameData.Resources.Coins;
+
+			controller.OnGameOver(false);
+
+			Assert.Contains("progression:Complete:Level:42", GameAnalytics.Events);
+			Assert.Contains("design:GameNum_1", GameAnalytics.Events);
+			Assert.Contains("GameNum_1", Flurry.Events);
+			Assert.Contains(AppsFlyer.Events, e => e.Key == "GameNum_1");
+		}
+
+		[Fact]
+		public void SettingsTogglesChangeTheGameSettings()
+		{
+			var audio = Build<UiAudioManager>(requiring: typeof(AudioSource));
+			audio.GetComponent<AudioSource>().volume = 1;
+			var music = Build<MusicScript>();
+			Frames(1);
+			var settings = Build<SettingsWindow>();
+
+			Tap(Field<ToggleComponent>(settings, "_soundToggle"));
+			Tap(Field<ToggleComponent>(settings, "_musicToggle"));
+			Tap(Field<ToggleComponent>(settings, "_bloodToggle"));
+
+			Assert.True(GameData.Settings.IsSoundsTurnedOff);
+			Assert.Equal(0, audio.GetComponent<AudioSource>().volume);
+			Assert.True(GameData.Settings.IsMusicTurnedOff);
+			Assert.False(music.enabled);
+			Assert.True(GameData.Settings.IsBloodTurnedOff);
+			Assert.True(GameController.IsNoBlood);
+
+			Tap(Field<ToggleComponent>(settings, "_soundToggle"));
+			Assert.False(GameData.Settings.IsSoundsTurnedOff);
+			Assert.Equal(1, audio.GetComponent<AudioSource>().volume);
+		}
+
+		[Fact]
+		public void FramesRecordedInARunComeBackAtGameOverAndAreShared()
+		{
+			var camera = Make<Camera>("Main Camera");
+			camera.gameObject.tag = "MainCamera";
+			var recorder = Make<FramesRecorder>();
+			GameController.isGameStarted = true;
+			Frames(100, recorder.FrameTime);
+			GameController.isGameStarted = false;
+			Frames(10, recorder.FrameTime);
+
+			Controller();
+			var window = Build<ShareLastMomentsWindow>(active: false);
+			window.Show();
+
+			var shown = Field<System.Collections.Generic.List<RenderTexture>>(Field<LastMoments>(window, "_lastMoments"), "_frames");
+			Assert.Equal(30, shown.Count);
+			Assert.Same(recorder.LastFrame, shown.Last());
+			Click(Field<ButtonComponent>(window, "_shareButton"));
+			Assert.Same(recorder.LastFrame, ShareSheet.SharedImages.Single());
+		}
+
+		/// <summary>The scene's GameController, awake, its UI parts present but inactive (no frame is stepped after it: Start is not wanted).</summary>
+		static GameController Controller()
+		{
+			var controller = Bare<GameController>();
+			controller.UIController = Bare<UIController>(fill: true);
+			controller.CameraScript = Bare<CameraScript>();
+			controller.ItemsManager = Bare<ItemsManager>();
+			controller.ItemsManager.GameController = controller;
+			Set(controller, "_backButtonHandler", Bare<BackButtonHandler>());
+			controller.gameObject.SetActive(true);
+			return controller;
+		}
+
+		/// <summary>A new inactive GameObject holding <typeparamref name="T"/>; with <paramref name="fill"/>, each serialized component or GameObject field gets a new inactive object.</summary>
+		static T Bare<T>(bool fill = false) where T : Component => (T)Bare(typeof(T), fill);
+
+		static Component Bare(Type type, bool fill)
+		{
+			var go = new GameObject(type.Name);
+			go.SetActive(false);
+			var component = go.AddComponent(type);
+			for (var t = type; fill && t != null && t.Assembly == typeof(GameController).Assembly; t = t.BaseType)
+			foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null || field.GetValue(component) != null) continue;
+				if (field.FieldType == typeof(GameObject)) { var child = new GameObject(field.Name); child.SetActive(false); field.SetValue(component, child); }
+				else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract && field.FieldType != typeof(Transform)) field.SetValue(component, Bare(field.FieldType, false));
+			}
+			return component;
+		}
+
+		static void Tap(ToggleComponent toggle) => ((IPointerClickHandler)toggle).OnPointerClick(null);
+
+		static void Click(ButtonComponent button) => Field<Button>(button, "_button").onClick.Invoke();
+
+		/// <summary>
+		/// A new GameObject holding <typeparamref name="T"/> with each serialized field of a component or GameObject type
+		/// filled with a new child, as a scene would hold them.
+		/// </summary>
+		static T Build<T>(bool active = true, Type requiring = null) where T : Component => (T)Build(typeof(T), null, 3, active, requiring);
+
+		static Component Build(Type type, Transform parent, int depth, bool active = true, Type requiring = null)
+		{
+			var go = new GameObject(type.Name, typeof(RectTransform));
+			go.SetActive(false);
+			if (parent != null) go.transform.SetParent(parent, false);
+			if (requiring != null) go.AddComponent(requiring);
+			if (typeof(TextLocalizator).IsAssignableFrom(type)) go.AddComponent(type == typeof(TextMeshLocalizator) ? typeof(TextMeshPro) : typeof(TextMeshProUGUI));
+			foreach (var required in type.GetCustomAttributes<RequireComponent>(true))
+			foreach (var requiredType in new[] { required.m_Type0, required.m_Type1, required.m_Type2 })
+				if (requiredType != null && go.GetComponent(requiredType) == null) go.AddComponent(requiredType);
+			var component = go.AddComponent(type);
+			for (var t = type; t != null && t.Assembly == typeof(GameController).Assembly; t = t.BaseType)
+			foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null || field.GetValue(component) != null) continue;
+				if (field.FieldType == typeof(GameObject))
+				{
+					var child = new GameObject(field.Name);
+					child.transform.SetParent(go.transform, false);
+					field.SetValue(component, child);
+				}
+				else if (typeof(Component).IsAssignableFrom(field.FieldType) && depth > 0 && !field.FieldType.IsAbstract)
+				{
+					field.SetValue(component, Build(field.FieldType, go.transform, depth - 1));
+				}
+			}
+			go.SetActive(active);
+			return component;
+		}
+
+		static FieldInfo FindField(Type type, string name)
+		{
+			for (var t = type; t != null; t = t.BaseType)
+			{
+				var field = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+				if (field != null) return field;
+			}
+			throw new MissingFieldException(type.Name, name);
+		}
+
+		static T Field<T>(object target, string name) => (T)FindField(target.GetType(), name).GetValue(target);
+
+		static void Set(object target, string name, object value) => FindField(target.GetType(), name).SetValue(target, value);
+	}
+}

@@ -1,0 +1,361 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Assets.Scripts;
+using Assets.Scripts.DailyQuests;
+using Assets.Scripts.DailyQuests.Models;
+using Assets.Scripts.Extentions;
+using Assets.Scripts.Localization;
+using Assets.Scripts.Player.Followers;
+using Assets.Scripts.Services;
+using Assets.Scripts.Tutorial;
+using Assets.Scripts.UI;
+using Assets.Scripts.UI.Components;
+using Assets.Scripts.UI.Effects;
+using Assets.Scripts.UI.Followers;
+using Assets.Scripts.UI.LockedChests;
+using Assets.Scripts.UI.Windows;
+using Assets.Scripts.UI.Windows.RewardWindows;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using WillHero.PushNotificationsSystem;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>Jobs 12 and 14 to 17: tutorial, followers bought with stars, daily quests, locked chests, the king's chest.</summary>
+	public class QuestsChestsFollowersTests : GameTest
+	{
+		readonly ShopScene _scene;
+
+		public QuestsChestsFollowersTests()
+		{
+			ForgetStatics();
+			_scene = new ShopScene(); // after the engine's reset
+			_scene.Get<UiAudioManager>();
+		}
+
+		public override void Dispose()
+		{
+			base.Dispose();
+			ForgetStatics();
+			// texts of the destroyed screens stop listening to the chosen language
+			var changed = typeof(Observable<SystemLanguage>).GetField("Changed", BindingFlags.Instance | BindingFlags.NonPublic);
+			var handlers = (Delegate)changed.GetValue(LocalizationText.Language);
+			foreach (var handler in handlers?.GetInvocationList() ?? new Delegate[0])
+				if (handler.Target is UnityEngine.Object o && o == null) handlers = Delegate.Remove(handlers, handler);
+			changed.SetValue(LocalizationText.Language, handlers);
+		}
+
+		/// <summary>GameData, GameSettings and the screens keep what they read in static fields: drop them.</summary>
+		static void ForgetStatics()
+		{
+			foreach (var type in typeof(GameData).GetNestedTypes(BindingFlags.NonPublic | BindingFlags.Public).Concat(new[] { typeof(GameData), typeof(GameSettings) }))
+			foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
+			{
+				if (field.IsLiteral || field.FieldType.IsValueType || field.Name == "_instance") continue;
+				var value = field.GetValue(null);
+				if (value is IList list && !list.IsFixedSize) list.Clear();
+				else if (!field.IsInitOnly && !(value is Array)) field.SetValue(null, null);
+			}
+			GameController.isGameStarted = false;
+			DailyQuestsWindow.WasDisplayed = false;
+			// the data assets afresh, their prefabs untouched by other tests
+			var loaded = (IDictionary)typeof(Resources).GetField("Loaded", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			foreach (var asset in new[] { typeof(FollowersData), typeof(LockedChestsDescriptions), typeof(DailyQuestsDescriptions) })
+			{
+				loaded.Remove(asset.Name);
+				asset.BaseType.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+			}
+		}
+
+		static T Get<T>(object target, string name) => (T)Field(target, name).GetValue(target);
+
+		static void Set(object target, string name, object value) => Field(target, name).SetValue(target, value);
+
+		static FieldInfo Field(object target, string name)
+		{
+			for (var t = target.GetType(); t != null; t = t.BaseType)
+			{
+				var f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+				if (f != null) return f;
+			}
+			throw new MissingFieldException(target.GetType().Name, name);
+		}
+
+		static void Click(ButtonComponent button) => Get<Button>(button, "_button").onClick.Invoke();
+
+		/// <summary>Raises a static event of the game to the quest models (its other listeners need the whole scene).</summary>
+		static void Raise(Type owner, string name, params object[] args)
+		{
+			var handlers = (Delegate)owner.GetField(name, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			foreach (var handler in handlers?.GetInvocationList() ?? new Delegate[0])
+				if (handler.Target is DailyQuestModel) handler.DynamicInvoke(args);
+		}
+
+		static void Round(Action play)
+		{
+			Raise(typeof(GameController), "RoundStarted");
+			play();
+			Raise(typeof(GameController), "RoundFinished");
+		}
+
+		static void Kill() => Raise(typeof(Monster), "Died", null, null, DeathType.None);
+
+		static RewardInformation Reward(ResourceType type, int amount) =>
+			JsonUtility.FromJson<RewardInformation>(
+				$"{{\"_resourceType\": {(int)type}, \"_minResourceAmount\": {amount}, \"_maxResourceAmount\": {amount}}}");
+
+		/// <summary>A reward window paying <paramref name="amount"/> of a resource, with its label.</summary>
+		void GiveRewards(RewardWindow window, ResourceType type, int amount)
+		{
+			var label = _scene.Add<TextResourceLabel>();
+			Set(label, "_resourceType", type);
+			Set(window, "_rewardLabels", new List<ResourceLabel> { label });
+			Set(window, "_rewards", new List<RewardInformation> { Reward(type, amount) });
+		}
+
+		static DateTime Now => UnbiasedTime.Instance.Now();
+
+		/// <summary>The scene's game controller, as far as these screens reach it; its own start-up is another job.</summary>
+		GameController Game()
+		{
+			var game = Make<GameController>();
+			game.enabled = false;
+			game.ItemsManager = Make<ItemsManager>();
+			game.UIController = Make<UIController>();
+			game.UIController.enabled = false;
+			var shared = Get<Dictionary<Type, Component>>(_scene, "_shared");
+			shared[typeof(GameController)] = game;
+			shared[typeof(UIController)] = game.UIController;
+			return game;
+		}
+
+		/// <summary>A prefab the scene instantiates: an asset holding its parts as children, not a live object.</summary>
+		static void Prefab(object owner, string field)
+		{
+			var prefab = Get<Component>(owner, field);
+			var assets = new GameObject("assets");
+			assets.SetActive(false);
+			prefab.transform.SetParent(assets.transform, false);
+			Nest(prefab, prefab.transform, 0);
+		}
+
+		static void Nest(Component part, Transform prefab, int depth)
+		{
+			for (var t = part.GetType(); depth < 4 && t != typeof(MonoBehaviour) && t.Namespace?.StartsWith("UnityEngine") != true; t = t.BaseType)
+			foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+			{
+				var value = f.GetValue(part);
+				var go = value is Component c ? c.gameObject : value as GameObject;
+				if (go == null || go.transform.parent == prefab || go.transform == prefab || f.FieldType.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy) != null) continue;
+				go.transform.SetParent(prefab, false);
+				if (value is Component inner) Nest(inner, prefab, depth + 1);
+			}
+		}
+
+		[Fact]
+		public void QuestCountsKillsInRoundsPaysItsRewardThenTheSlotWaitsUntilCrownsSkipTheWait()
+		{
+			GameData.DailyQuests.SetQuestId(0, 0); // kill 50 monsters
+			GameData.DailyQuests.SetQuestId(1, 2);
+			GameData.DailyQuests.SetQuestId(2, 3);
+			GameData.Resources.Crowns.Value = 0;
+			Get<Dictionary<Type, Component>>(_scene, "_shared")[typeof(TutorialController)] = Make<TutorialController>(); // no tutorial stage here
+			var window = _scene.Get<DailyQuestsWindow>();
+			var rewardWindow = Get<DailyQuestRewardWindow>(window, "_rewardWindow");
+			GiveRewards(rewardWindow, ResourceType.Crowns, 5);
+			Prefab(window, "_buttonPrefab");
+			_scene.Get<ResourcesSpawner>();
+			_scene.Get<DailyQuestsManager>();
+			_scene.Load();
+			Frames(1);
+			Assert.True(DailyQuestsManager.IsInitialized.Value);
+			window.Initialize();
+			var quest = DailyQuestsManager.DailyQuestsModels.ElementAt(0);
+
+			Kill(); // not in a round
+			Round(() => { for (var i = 0; i < 49; i++) Kill(); });
+			Assert.Equal(49, GameData.DailyQuests.GetModelProgressCounter(0));
+			Assert.False(quest.IsComplete);
+			Round(() => { Kill(); Kill(); });
+			Assert.True(quest.IsComplete);
+			Assert.Equal(50, (int)quest.Counter);
+
+			window.Show(true);
+			var view = Get<List<DailyQuestView>>(window, "_views")[0];
+			Click(view);
+			Frames(2);
+			Click(Get<OpenQuestChestButton>(rewardWindow, "_openQuestChestButtonLeft"));
+			Frames(30);
+			Assert.Equal(5, (int)GameData.Resources.Crowns);
+			Assert.Null(DailyQuestsManager.DailyQuestsModels.ElementAt(0));
+			Assert.Equal(-1, GameData.DailyQuests.GetQuestId(0));
+			Assert.InRange((GameData.DailyQuests.GetNextDailyQuestDateTime(0) - Now).TotalSeconds,
+				DailyQuestsManager.SecondsBetweenQuests - 60, DailyQuestsManager.SecondsBetweenQuests);
+
+			GameData.Resources.Crowns.Value = 100;
+			Frames(1);
+			var price = int.Parse(Get<TextMeshProUGUI>(view, "_renewPrice").text);
+			Assert.Equal(Mathf.CeilToInt(DailyQuestsManager.SecondsBetweenQuests / 1200f), price);
+			view.AdditionalButton.onClick.Invoke();
+			Assert.Equal(100 - price, (int)GameData.Resources.Crowns);
+			var next = DailyQuestsManager.DailyQuestsModels.ElementAt(0);
+			Assert.NotNull(next);
+			Assert.DoesNotContain(next.QuestId, new[] { 0, 2, 3 });
+		}
+
+		[Fact]
+		public void LockedChestTakesASlotUnlocksInTimeOrForCrownsInParallelAndGivesItsContents()
+		{
+			Game();
+			var panel = _scene.Get<ChestPanel>();
+			Set(panel, "_slotsCount", 4);
+			var chestWindow = Get<ChestWindow>(panel, "_chestWindow");
+			var unlock = Get<ButtonComponent>(chestWindow, "_unlockButton");
+			Prefab(panel, "_slotPrefab");
+			Set(chestWindow, "_starsRewardLabel", _scene.Add<TextResourceLabel>());
+			_scene.Get<ResourcesSpawner>();
+			GameData.Resources.Coins.Value = 1000;
+			GameData.Resources.Crowns.Value = 100;
+			_scene.Load();
+			Frames(1);
+			var slots = panel.Slots.ToList();
+			var hero = new GameObject("hero") { layer = 16 }.AddComponent<BoxCollider2D>();
+			Action<LockedChestRarity> pickUp = rarity =>
+			{
+				var chest = UnityEngine.Object.Instantiate(LockedChestsDescriptions.Instance[rarity].ChestPrefab);
+				chest.SendMessage("OnTriggerEnter2D", hero);
+				Frames(1);
+				Assert.True(chest == null);
+			};
+
+			pickUp(LockedChestRarity.Common);
+			Assert.Equal(ChestSlot.SlotState.Occupied, slots[0].State.Value);
+			Assert.Equal(1, GameData.LockedChests.GetGatheredLockedChestsCountByRarity(LockedChestRarity.Common));
+			Click(slots[0]);
+			Frames(15);
+			Click(unlock);
+			Assert.Equal(ChestSlot.SlotState.UnlockInProgress, slots[0].State.Value);
+			Assert.Equal(900, (int)GameData.Resources.Coins);
+
+			pickUp(LockedChestRarity.Rare);
+			Assert.Equal(ChestSlot.SlotState.Occupied, slots[1].State.Value);
+			Click(slots[1]);
+			Frames(15);
+			Click(unlock); // another one is unlocking: pay for a parallel unlock
+			Click(Get<ButtonComponent>(Get<ParallelChestUnlockWindow>(chestWindow, "_parallelChestsUnlockWindow"), "_payCrowns"));
+			Assert.Equal(100 - GameSettings.ParallelChestUnlockPrice, (int)GameData.Resources.Crowns);
+			Assert.Equal(600, (int)GameData.Resources.Coins);
+			Assert.Equal(ChestSlot.SlotState.UnlockInProgress, slots[1].State.Value);
+
+			Click(slots[1]);
+			Frames(15);
+			var price = int.Parse(Get<TextMeshProUGUI>(Get<LockedChestUnlockProgress>(chestWindow, "_progress"), "_unlockPrice").text);
+			Assert.Equal(18, price); // three hours left, a crown per ten minutes
+			var crowns = (int)GameData.Resources.Crowns;
+			Click(Get<ButtonComponent>(chestWindow, "_finishNowButton"));
+			Frames(45);
+			chestWindow.Hide();
+			Assert.Equal(crowns - price, (int)GameData.Resources.Crowns);
+			Assert.Equal(ChestSlot.SlotState.Empty, slots[1].State.Value);
+			Assert.Contains(LockedChestsDescriptions.Instance[LockedChestRarity.Rare].Helmets, h => GameData.Characters.IsCollected(h.Id));
+			Assert.Equal(25, (int)GameData.Resources.Stars);
+
+			GameData.LockedChests.SetUnlockDateTime(0, Now.AddSeconds(-1)); // its time has passed
+			slots[0].UpdateState();
+			Assert.Equal(ChestSlot.SlotState.Unlocked, slots[0].State.Value);
+			Click(slots[0]);
+			Frames(45);
+			chestWindow.Hide();
+			Assert.Equal(ChestSlot.SlotState.Empty, slots[0].State.Value);
+			Assert.Contains(LockedChestsDescriptions.Instance[LockedChestRarity.Common].Helmets, h => GameData.Characters.IsCollected(h.Id));
+			Assert.Equal(35, (int)GameData.Resources.Stars);
+		}
+
+		[Fact]
+		public void KingsChestIsFreeWhenItsTimeHasComeAndNotBefore()
+		{
+			var ui = Game().UIController;
+			var shop = _scene.Get<ShopController>();
+			var button = Get<KingRewardButton>(shop, "_kingRewardButton");
+			Set(ui, "_kingsChestWindow", _scene.Add<KingsChestWindow>());
+			GiveRewards(ui.KingsChestWindow, ResourceType.Coins, 10);
+			_scene.Get<ResourcesSpawner>();
+			Set(_scene.Get<PushNotifications>(), "_kingsChestSpawnIntervals", new[] { 600, 3600, 7200, 14400, 28800, 43200 });
+			GameData.NextGiftTime.Value = Now.AddHours(1);
+			_scene.Load();
+			Frames(2);
+			Assert.False(button.IsInteractable);
+
+			GameData.NextGiftTime.Value = Now.AddSeconds(-1);
+			Frames(2);
+			Assert.True(button.IsInteractable);
+			Click(button);
+			Frames(45);
+			Assert.Equal(1, (int)GameSettings.KingChestsAmount);
+			Assert.Equal(GameSettings.KingsChestStartCoinsReward, (int)GameData.Resources.Coins);
+			Assert.InRange((GameData.NextGiftTime.Value - Now).TotalSeconds, 500, 600);
+		}
+
+		[Fact]
+		public void FollowerBoughtWithStarsIsOwnedAndSelectedOneTooDearIsRefused()
+		{
+			var ui = Game().UIController;
+			var notEnough = _scene.Get<NotEnoughCrownsScreen>();
+			Set(ui, "_followersWindow", _scene.Add<FollowersWindow>());
+			Set(ui, "_buyFollowerConfirmationDialog", _scene.Add<BuyFollowerConfirmationDialog>());
+			Prefab(ui.FollowersWindow, "_item");
+			GameData.Resources.Stars.Value = 300;
+			_scene.Load();
+			Frames(2);
+			ui.FollowersWindow.Initialize(); // as UIController.Initialize does
+			ui.FollowersWindow.Show();
+			Func<FollowerType, FollowersWindowItem> item = type => Get<RectTransform>(ui.FollowersWindow, "_content")
+				.GetComponentsInChildren<FollowersWindowItem>(true).First(i => i.FollowerData.Key == type);
+			Action<FollowerType> buy = type =>
+			{
+				Click(Get<ButtonComponent>(item(type), "_buyButton"));
+				Click(Get<ButtonComponent>(ui.BuyFollowerConfirmationDialog, "_mainButton"));
+			};
+
+			buy(FollowerType.Elf);
+			Assert.True(GameData.Followers.GetIsFollowerAvailable(FollowerType.Elf));
+			Assert.Equal(50, (int)GameData.Resources.Stars);
+			((IPointerClickHandler)Get<ToggleComponent>(item(FollowerType.Elf), "_selectionToggle")).OnPointerClick(null);
+			Assert.Equal(FollowerType.Elf, GameData.Followers.SelectedFollowerType.Value);
+
+			buy(FollowerType.Wizard); // 200 stars
+			Assert.True(Get<GameObject>(notEnough, "_starsTest").activeSelf);
+			Assert.False(GameData.Followers.GetIsFollowerAvailable(FollowerType.Wizard));
+			Assert.Equal(50, (int)GameData.Resources.Stars);
+		}
+
+		[Fact]
+		public void TutorialMovesFromStageToStageAsItsStepsAreDone()
+		{
+			GameSettings.GameSessionsAmount = 2;
+			GameData.LockedChests.SetLockedChestRarityBySlotIndex(0, LockedChestRarity.Common);
+			GameData.LockedChests.GetChestSlotState(0).Value = ChestSlot.SlotState.Occupied;
+			GameData.NextGiftTime.Value = Now.AddSeconds(-1);
+			var tutorial = _scene.Get<TutorialController>();
+			Set(Get<ChestPanel>(tutorial, "_chestPanel"), "_slotsCount", 4);
+			var startMenu = _scene.Get<StartMenuScreen>();
+			_scene.Load();
+			Frames(1);
+
+			startMenu.Show(true); // no king's chest taken yet and a chest in a slot: the shop's turn
+			Assert.Equal(TutorialStage.KingsShop, GameData.TutorialStage);
+			Get<Button>(tutorial, "_shopButton").onClick.Invoke();
+			Assert.Equal(TutorialStage.KingsShop, GameData.TutorialStage);
+			Click(Get<KingRewardButton>(tutorial, "_kingRewardButton"));
+			Assert.Equal(TutorialStage.KingsShopComplete, GameData.TutorialStage);
+			Get<Button>(tutorial, "_rewardWindowCloseButton").onClick.Invoke();
+			Assert.Equal(TutorialStage.None, GameData.TutorialStage);
+		}
+	}
+}

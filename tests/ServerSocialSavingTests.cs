@@ -1,0 +1,266 @@
+using System;
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Assets.Scripts.Game;
+using Assets.Scripts.Services;
+using Assets.Scripts.Services.ProgressSavingSystem;
+using Assets.Scripts.Services.ServerAPI;
+using Assets.Scripts.UI.Components;
+using Assets.Scripts.UI.Leaderboards;
+using Assets.Scripts.UI.ProgressSavingSystem;
+using Assets.Scripts.UI.Windows;
+using Server;
+using ServerSharedCode.Highscores;
+using ServerSharedCode.ProgressSaving;
+using ServerSharedCode.Tracking;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>Jobs 22, 23 and 28: cloud save, leaderboards and the version check, against the server stand-in.</summary>
+	public class ServerSocialSavingTests : GameTest
+	{
+		const string LocalUserId = "local-player"; // Resources/LocalUserSettings.json
+		readonly GameServer _server = new GameServer("2.0.0");
+
+		public ServerSocialSavingTests()
+		{
+			ForgetCachedSaveData();
+			Social.Active = new UnityEngine.SocialPlatforms.Local();
+			_server.Start();
+			Field(Client.Instance, "_serverUrl", _server.Url);
+		}
+
+		public override void Dispose()
+		{
+			_server.Stop();
+			ForgetCachedSaveData();
+			base.Dispose();
+		}
+
+		[Fact]
+		public void FriendsLeaderboardListsFriendsInOrderWithThePlayerAndTheServersBest()
+		{
+			var answers = 0;
+			Action<SetHighscoreResponseModel> count = r => answers++;
+			Client.Instance.ReceivedSetHighscoreResponse += count;
+			Client.Instance.SetHighscore("fb-friend-1", 300, WorldName.Summerland); // Resources/FacebookSettings.json
+			Client.Instance.SetHighscore("fb-friend-2", 100, WorldName.Volcano);
+			Client.Instance.SetHighscore("fb-player", 250, WorldName.Summerland); // a best from another device
+			Until(() => answers == 3);
+			Client.Instance.ReceivedSetHighscoreResponse -= count;
+			GameData.SetWorldHighscore(WorldName.Volcano, 200);
+			GameSettings.Instance.IsConnectedToFacebook = true;
+
+			var leaderboard = Build<Leaderboard>(active: false);
+			Field(leaderboard, "_maxRecordsAmount", 5);
+			leaderboard.Initialize(); // GameOverScreen.Awake
+			leaderboard.Show(true); // GameOverScreen.OpenLeaderboardButtonOnClick
+
+			var parent = Field<RectTransform>(leaderboard, "_recordsParent");
+			Until(() => parent.GetComponentsInChildren<LeaderboardRecord>().Length == 3 && GameData.GetWorldHighscore(WorldName.Summerland) == 250);
+			var rows = parent.GetComponentsInChildren<LeaderboardRecord>().OrderBy(r => r.Position)
+				.Select(r => (r.Position, r.Nickname, r.Score, r.IsUserRecord)).ToArray();
+			Assert.Equal(new[] { (1, "Friend 1", 300, false), (2, "Player", 250, true), (3, "Friend 2", 100, false) }, rows);
+			Assert.Equal(250, GameData.GetWorldHighscore(WorldName.Summerland));
+		}
+
+		[Fact]
+		public void SettingsToggleSavesTheDeviceProgressToAnEmptyCloud()
+		{
+			GameData.Resources.Stars.Value = 7;
+			var settings = BuildSettings();
+
+			Field<ToggleComponent>(settings, "_saveProgressToggle").State.Value = true;
+
+			Until(() => GameData.ProgressSynchronization.GameProgressIsSyncActivated);
+			Assert.Equal(LocalUserId, GameData.ProgressSynchronization.GameProgressSyncAccountId);
+			var cloud = Call<GetGameProgressResponseModel>(cb => Client.Instance.LoadGameProgress(LocalUserId, cb));
+			Assert.Equal(7, GameProgress.FromByteArray(cloud.GameProgress).StarsCount);
+		}
+
+		[Fact]
+		public void ChoosingTheCloudCopyInAConflictGivesGameDataTheCloudsStarsAndHelmets()
+		{
+			var helmet = GameSettings.CharactersList[1].Id;
+			GameData.Resources.Stars.Value = 40;
+			GameData.Characters.Unlock(helmet);
+			Assert.True(Call<SetGameProgressResponseModel>(cb => Client.Instance.SaveGameProgress(LocalUserId, GameProgress.Local, cb)).IsSucceeded);
+			UnityEngine.PlayerPrefs.DeleteAll();
+			ForgetCachedSaveData();
+			GameData.Resources.Stars.Value = 3;
+			var settings = BuildSettings();
+			var conflict = Field<DifferenceDialog>(ProgressSavingSystemController.Instance, "_differenceDialog");
+
+			Field<ToggleComponent>(settings, "_saveProgressToggle").State.Value = true;
+			Until(() => conflict.gameObject.activeSelf);
+			Field<Button>(conflict, "_useCloudDataButton").onClick.Invoke();
+			Field<Button>(Field<ConfirmationDialog>(conflict, "_cloudConfirmationDialog"), "_yesButton").onClick.Invoke();
+
+			Assert.Equal(40, (int)GameData.Resources.Stars);
+			Assert.True(GameData.Characters.IsUnlocked(helmet));
+			Assert.True(GameData.ProgressSynchronization.GameProgressIsSyncActivated);
+			Assert.True(Field<ToggleComponent>(settings, "_saveProgressToggle").State.Value);
+		}
+
+		[Fact]
+		public void AnOlderVersionGetsTheUpdateAnswerAndTheCurrentOneNone()
+		{
+			try
+			{
+				Make<WillHero.VersionHandler>(); // Application.version is older than the server's 2.0.0
+				Until(() => WillHero.VersionHandler.IsNewVersionAvailable);
+
+				var answered = false;
+				CheckVersionResponseModel answer = new CheckVersionResponseModel();
+				Client.Instance.CheckVersion("2.0.0", r => { answer = r; answered = true; });
+				Until(() => answered);
+				Assert.Null(answer);
+			}
+			finally
+			{
+				typeof(WillHero.VersionHandler).GetProperty("IsNewVersionAvailable").SetValue(null, false);
+			}
+		}
+
+		[Fact]
+		public void AServerThatIsDownGivesNullResponsesAndTheFailureWindow()
+		{
+			_server.Stop();
+			SetHighscoreResponseModel setHighscore = new SetHighscoreResponseModel();
+			var answered = false;
+			Action<SetHighscoreResponseModel> onResponse = r => { setHighscore = r; answered = true; };
+			Client.Instance.ReceivedSetHighscoreResponse += onResponse;
+			try
+			{
+				Client.Instance.SetHighscore("fb-player", 10, WorldName.Tropics);
+				Until(() => answered);
+			}
+			finally
+			{
+				Client.Instance.ReceivedSetHighscoreResponse -= onResponse;
+			}
+			Assert.Null(setHighscore);
+
+			var settings = BuildSettings();
+			var failedWindow = ProgressSavingSystemController.SyncronizationFailedWindow;
+			Field<ToggleComponent>(settings, "_saveProgressToggle").State.Value = true;
+
+			Until(() => failedWindow.gameObject.activeSelf);
+			Assert.False(Field<ToggleComponent>(settings, "_saveProgressToggle").State.Value);
+			Assert.False(GameData.ProgressSynchronization.GameProgressIsSyncActivated);
+		}
+
+		/// <summary>The Settings window and the progress-saving dialogs as the scene holds them: dialogs hidden.</summary>
+		static SettingsWindow BuildSettings()
+		{
+			var controller = Build<ProgressSavingSystemController>();
+			foreach (var name in new[] { "_accountsMismatchDialog", "_differenceDialog", "_waitingScreen", "_syncronizationFailedWindow" })
+			{
+				var part = Field<object>(controller, name);
+				(part as GameObject ?? ((Component)part).gameObject).SetActive(false);
+			}
+			var conflict = Field<DifferenceDialog>(controller, "_differenceDialog");
+			foreach (var name in new[] { "_cloudConfirmationDialog", "_deviceConfirmationDialog" })
+			{
+				var confirmation = Field<ConfirmationDialog>(conflict, name).gameObject; // the conflict dialog's sibling
+				confirmation.transform.SetParent(null, false);
+				confirmation.SetActive(false);
+			}
+			return Build<SettingsWindow>();
+		}
+
+		/// <summary>Steps frames until the server's answer has come back on the main thread.</summary>
+		static void Until(Func<bool> done)
+		{
+			for (int i = 0; i < 1000 && !done(); i++)
+			{
+				Thread.Sleep(5);
+				Frames(1);
+			}
+			Assert.True(done());
+		}
+
+		static T Call<T>(Action<Action<T>> request) where T : class
+		{
+			T response = null;
+			var answered = false;
+			request(r => { response = r; answered = true; });
+			Until(() => answered);
+			return response;
+		}
+
+		/// <summary>
+		/// A new GameObject holding <typeparamref name="T"/> with every serialized field of a component or GameObject type
+		/// filled with a new child, as a scene or prefab would hold them.
+		/// </summary>
+		static T Build<T>(bool active = true) where T : Component => (T)Build(typeof(T), null, 5, active);
+
+		static Component Build(Type type, Transform parent, int depth, bool active = true)
+		{
+			var go = typeof(Transform).IsAssignableFrom(type) ? new GameObject(type.Name, type) : new GameObject(type.Name);
+			go.SetActive(false);
+			if (parent != null) go.transform.SetParent(parent, false);
+			var required = type.GetCustomAttributes<RequireComponent>(true).SelectMany(r => new[] { r.m_Type0, r.m_Type1, r.m_Type2 });
+			if (type == typeof(TextLocalizator)) required = required.Append(typeof(TMPro.TextMeshProUGUI)); // the label it translates
+			foreach (var requiredType in required)
+				if (requiredType != null && go.GetComponent(requiredType) == null) go.AddComponent(requiredType);
+			var component = go.GetComponent(type) ?? go.AddComponent(type);
+			for (var t = type; t != null && t.Assembly == typeof(Client).Assembly; t = t.BaseType)
+			foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null || field.GetValue(component) != null) continue;
+				if (field.FieldType == typeof(GameObject))
+				{
+					var child = new GameObject(field.Name);
+					child.transform.SetParent(go.transform, false);
+					field.SetValue(component, child);
+				}
+				else if (typeof(Component).IsAssignableFrom(field.FieldType) && depth > 0 && !field.FieldType.IsAbstract)
+					field.SetValue(component, Build(field.FieldType, go.transform, depth - 1));
+			}
+			go.SetActive(active);
+			return component;
+		}
+
+		static T Field<T>(object target, string name)
+		{
+			return (T)FindField(target.GetType(), name).GetValue(target);
+		}
+
+		static void Field(object target, string name, object value)
+		{
+			FindField(target.GetType(), name).SetValue(target, value);
+		}
+
+		static FieldInfo FindField(Type type, string name)
+		{
+			for (; type != null; type = type.BaseType)
+			{
+				var field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+				if (field != null) return field;
+			}
+			throw new MissingFieldException(name);
+		}
+
+		/// <summary>GameData and GameSettings keep what they read from PlayerPrefs in static fields: drop them.</summary>
+		static void ForgetCachedSaveData()
+		{
+			var types = typeof(GameData).GetNestedTypes(BindingFlags.NonPublic | BindingFlags.Public)
+				.Concat(new[] { typeof(GameData), typeof(GameSettings) });
+			foreach (var type in types)
+			foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
+			{
+				if (field.IsLiteral || field.FieldType.IsValueType || field.Name == "_instance") continue;
+				var value = field.GetValue(null);
+				if (value is IDictionary dictionary) dictionary.Clear();
+				else if (value is IList list && !list.IsFixedSize) list.Clear();
+				else if (!field.IsInitOnly && !(value is Array)) field.SetValue(null, null);
+			}
+		}
+	}
+}
