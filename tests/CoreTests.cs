@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Linq;
 using System.Reflection;
 using Assets.Scripts.Game;
@@ -14,30 +13,6 @@ namespace Tests
     /// <summary>Job 21 (local save and cloud-save blob) and the GameData rules other jobs rest on.</summary>
     public class CoreTests : GameTest
     {
-        public CoreTests() => ForgetCachedSaveData();
-
-        public override void Dispose()
-        {
-            ForgetCachedSaveData();
-            base.Dispose();
-        }
-
-        /// <summary>GameData and GameSettings keep what they read from PlayerPrefs in static fields: drop them.</summary>
-        static void ForgetCachedSaveData()
-        {
-            var types = typeof(GameData).GetNestedTypes(BindingFlags.NonPublic | BindingFlags.Public)
-                .Concat(new[] { typeof(GameData), typeof(GameSettings) });
-            foreach (var type in types)
-            foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
-            {
-                if (field.IsLiteral || field.FieldType.IsValueType || field.Name == "_instance") continue;
-                var value = field.GetValue(null);
-                if (value is IDictionary dictionary) dictionary.Clear();
-                else if (value is IList list && !list.IsFixedSize) list.Clear();
-                else if (!field.IsInitOnly && !(value is Array)) field.SetValue(null, null);
-            }
-        }
-
         /// <summary>Drops the engine's in-memory PlayerPrefs, so that the next read loads the saved file, as a new start does.</summary>
         static void ReloadPlayerPrefs()
         {

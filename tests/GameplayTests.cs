@@ -36,19 +36,9 @@ namespace Tests
 			ForgetStatics();
 		}
 
-		/// <summary>GameData keeps what it read from PlayerPrefs in static fields, the run keeps its state in statics: drop them.</summary>
+		/// <summary>The run keeps its state in statics: drop them.</summary>
 		static void ForgetStatics()
 		{
-			var types = typeof(GameData).GetNestedTypes(BindingFlags.NonPublic | BindingFlags.Public).Concat(new[] { typeof(GameData) });
-			foreach (var type in types)
-			foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
-			{
-				if (field.IsLiteral || field.FieldType.IsValueType || field.Name == "_instance") continue;
-				var value = field.GetValue(null);
-				if (value is IDictionary dictionary) dictionary.Clear();
-				else if (value is IList list && !list.IsFixedSize) list.Clear();
-				else if (!field.IsInitOnly && !(value is Array)) field.SetValue(null, null);
-			}
 			LevelController.CurrentWorldName.Value = WorldName.Summerland;
 			Combo.Points.Value = 0;
 			GameController.isGameStarted = false;
@@ -60,28 +50,7 @@ namespace Tests
 
 		// ---------- the scene ----------
 
-		/// <summary>Sets a field by name, public or serialized private, as the inspector does.</summary>
-		static T Set<T>(T target, string field, object value)
-		{
-			for (var type = target.GetType(); type != null; type = type.BaseType)
-			{
-				var f = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null) { f.SetValue(target, value); return target; }
-			}
-			throw new ArgumentException(target.GetType().Name + " has no field " + field);
-		}
-
 		static AnimationCurve Linear() => new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
-
-		static object Get(object target, string field)
-		{
-			for (var type = target.GetType(); type != null; type = type.BaseType)
-			{
-				var f = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null) return f.GetValue(target);
-			}
-			throw new ArgumentException(target.GetType().Name + " has no field " + field);
-		}
 
 		/// <summary>
 		/// A scene under construction: objects are made under an inactive root (no Awake yet), their inspector fields filled
@@ -198,16 +167,16 @@ namespace Tests
 			hero.PushTime = 0.1f;
 			hero.BumpTime = 0.1f;
 			hero.FlyingFollowers = new List<FlyingFollower>();
-			Set(hero, "_passiveSpells", new List<Scroll>());
+			SetField(hero, "_passiveSpells", new List<Scroll>());
 			var flash = scene.Prefab("Flash");
 			flash.AddComponent<Animator>();
-			Set(hero, "_flashPrefab", flash);
-			Set(hero, "_reviveLight", scene.Prefab("ReviveLight"));
+			SetField(hero, "_flashPrefab", flash);
+			SetField(hero, "_reviveLight", scene.Prefab("ReviveLight"));
 			hero.WhiteParticles = new GameObject("WhiteParticles").AddComponent<ParticleSystem>();
 			hero.WhiteParticles.transform.SetParent(hero.transform, false);
 			var trail = new GameObject("Trail").AddComponent<TrailRenderer>();
 			trail.transform.SetParent(hero.transform, false);
-			Set(hero, "_shortTrail", trail);
+			SetField(hero, "_shortTrail", trail);
 
 			var weapons = scene.Prefab<WeaponsController>("Weapons");
 			UnityEngine.Object.DestroyImmediate(weapons.GetComponent<CharacterController>()); // added for its RequireComponent; the hero holds the weapons
@@ -219,26 +188,26 @@ namespace Tests
 				{
 					var go = new GameObject(part);
 					go.transform.SetParent(weapon.transform, false);
-					Set(weapon, part, go);
+					SetField(weapon, part, go);
 				}
-				Set(weapon, "_localizationKey", weapon.GetType().Name);
+				SetField(weapon, "_localizationKey", weapon.GetType().Name);
 			}
-			Set(sword, "_animator", sword.GetComponent<Animator>());
-			Set(sword, "_collider", sword.GetComponent<CircleCollider2D>());
-			Set(sword, "_sword", ((GameObject)Get(sword, "_active")));
+			SetField(sword, "_animator", sword.GetComponent<Animator>());
+			SetField(sword, "_collider", sword.GetComponent<CircleCollider2D>());
+			SetField(sword, "_sword", Field<GameObject>(sword, "_active"));
 			JsonUtility.FromJsonOverwrite("{\"_levelParameters\":[{\"_damage\":1,\"_animationName\":\"Hit1\",\"_swipeDuration\":0.1},{\"_damage\":2,\"_animationName\":\"Hit2\",\"_swipeDuration\":0.1}]}", sword);
 			var lance = scene.Prefab<Lance>("Lance", typeof(Animator), typeof(AudioSource));
 			foreach (var part in new[] { "_active", "_backpacked", "_lanceHead" })
 			{
 				var go = new GameObject(part);
 				go.transform.SetParent(lance.transform, false);
-				Set(lance, part, go);
+				SetField(lance, part, go);
 			}
-			Set(lance, "_animator", lance.GetComponent<Animator>());
-			Set(lance, "_localizationKey", "Lance");
+			SetField(lance, "_animator", lance.GetComponent<Animator>());
+			SetField(lance, "_localizationKey", "Lance");
 			JsonUtility.FromJsonOverwrite("{\"_levelParameters\":[{},{}]}", lance);
-			Set(weapons, "_availableWeapons", new List<Weapon> { noWeapon, sword, lance });
-			Set(hero, "_weaponsPrefab", weapons);
+			SetField(weapons, "_availableWeapons", new List<Weapon> { noWeapon, sword, lance });
+			SetField(hero, "_weaponsPrefab", weapons);
 			return hero;
 		}
 
@@ -277,7 +246,7 @@ namespace Tests
 				Scene.Add<TeleportActivationBar>();
 				Scene.Add<Assets.Scripts.Player.Followers.FollowersManager>().PrincessStealTimeout = 3600f;
 				var combo = Scene.Add<Combo>("Combo", typeof(TextLocalizator), typeof(TMPro.TextMeshProUGUI), typeof(Animator));
-				Set(combo, "_displayTime", 1f);
+				SetField(combo, "_displayTime", 1f);
 
 				HeroPrefab = HeroPrefab(Scene, heroId);
 				_savedCharacters = GameSettings.CharactersList.ToList();
@@ -314,22 +283,22 @@ namespace Tests
 				coin.gameObject.SetActive(false);
 				coin.LifeTime = 0.5f;
 				var coins = FindShared<CoinPullScript>();
-				Set(coins, "_smallCoinPref", coin);
-				Set(coins, "_bigCoinPref", coin);
+				SetField(coins, "_smallCoinPref", coin);
+				SetField(coins, "_bigCoinPref", coin);
 
 				foreach (var c in new Component[] { Game, UI, Level, Tower })
 				{
 					Scene.Fill(c, c == UI ? 3 : 2);
 				}
 				block.RevivePoint = null;
-				var gameOver = (GameOverScreen)Get(UI, "_gameOverScreen");
-				Set(gameOver, "_leaderboards", new[] { Part<Assets.Scripts.UI.Leaderboards.Leaderboard>(gameOver, "Leaderboard") });
-				Set(Get(gameOver, "_reviveOffer"), "_availableTime", 5f);
+				var gameOver = Field<GameOverScreen>(UI, "_gameOverScreen");
+				SetField(gameOver, "_leaderboards", new[] { Part<Assets.Scripts.UI.Leaderboards.Leaderboard>(gameOver, "Leaderboard") });
+				SetField(Field<object>(gameOver, "_reviveOffer"), "_availableTime", 5f);
 				foreach (var c in Scene.Root.GetComponentsInChildren<MonoBehaviour>(true).ToArray())
 				{
 					Scene.Fill(c, 1);
 				}
-				((GameObject)Get(FindShared<RoundProgressView>(), "_hero")).AddComponent<UnityEngine.UI.Image>();
+				(Field<GameObject>(FindShared<RoundProgressView>(), "_hero")).AddComponent<UnityEngine.UI.Image>();
 			}
 
 			public CharacterController Hero => GameController.PlayerCharacter;
@@ -387,7 +356,7 @@ namespace Tests
 			monster.WhiteBloodParticles.transform.SetParent(go.transform, false);
 			monster.Helm = new GameObject("Helm", typeof(Rigidbody2D)).AddComponent<HelmScript>();
 			monster.Helm.transform.SetParent(go.transform, false);
-			Set(monster, "_spriteRenderer", go.GetComponent<SpriteRenderer>());
+			SetField(monster, "_spriteRenderer", go.GetComponent<SpriteRenderer>());
 			go.SetActive(true);
 			return monster;
 		}
@@ -428,6 +397,27 @@ namespace Tests
 		}
 
 		// ---------- tests ----------
+
+		[Fact]
+		public void StartUpUnlocksTheBaseHelmetMigratesAnOlderSaveRestoresEnergyByTimeAndShowsTheStartMenu()
+		{
+			GameSettings.GameSessionsAmount = 1;
+			Assets.Scripts.Services.PlayerPrefs.SetString("NextIntroTime", DateTime.Now.AddDays(1).ToString());
+			GameData.GameVersion = "1.2.0"; // saved by a version before the highscore check
+			GameData.SetWorldHighscore(WorldName.Summerland, 9999);
+			GameData.Resources.Energy.Value = 1;
+			GameData.Resources.NextEnergyRestoreTime = DateTime.Now.AddSeconds(-GameSettings.EnergyRestorePeriod - 5);
+			var main = _main = new MainScene(GameSettings.CharactersList[2].Id);
+			main.Scene.Add<WillHero.VersionHandler>();
+
+			main.Start();
+
+			Assert.True(GameData.Characters.IsUnlocked(GameSettings.CharactersList[0].Id, false));
+			Assert.Equal(0, GameData.GetWorldHighscore(WorldName.Summerland));
+			Assert.Equal(Application.version, GameData.GameVersion);
+			Assert.Equal(3, (int)GameData.Resources.Energy);
+			Assert.True(main.UI.TapText.gameObject.activeSelf);
+		}
 
 		[Fact]
 		public void ATapStartsTheRun()
@@ -487,8 +477,8 @@ namespace Tests
 			Assert.Equal(5, (int)GameController.Points);
 			Assert.Equal(5, main.Game.ScoreScript.Score);
 
-			Set(main.ChestPrefab, "_coinsNum", 2);
-			Set(main.ChestPrefab, "_coinValue", 5);
+			SetField(main.ChestPrefab, "_coinsNum", 2);
+			SetField(main.ChestPrefab, "_coinValue", 5);
 			var coins = (int)GameController.Coins;
 			OpenChest(main);
 			Frames(30);
@@ -514,9 +504,9 @@ namespace Tests
 			var hero = main.Hero;
 			var item = Part<ScrollItem>(main.Scene.Root.transform, "ScrollItem", typeof(Animator), typeof(BoxCollider2D));
 			item.gameObject.SetActive(false);
-			Set(item, "_spellType", Assets.Scripts.Player.Spells.SpellType.MagicSword);
-			Set(item, "_icon", Part<SpriteRenderer>(item, "Icon"));
-			Set(item, "_backgroundImage", Part<SpriteRenderer>(item, "Background"));
+			SetField(item, "_spellType", Assets.Scripts.Player.Spells.SpellType.MagicSword);
+			SetField(item, "_icon", Part<SpriteRenderer>(item, "Icon"));
+			SetField(item, "_backgroundImage", Part<SpriteRenderer>(item, "Background"));
 			item.gameObject.SetActive(true);
 			Frames(1);
 
@@ -531,7 +521,7 @@ namespace Tests
 			// hold the touch: the spell is cast; release: it is used and spends its energy
 			Input.SimulateTouch(new Touch { phase = TouchPhase.Began, position = new Vector2(10, 10) });
 			Frames(20);
-			var sword = (GameObject)Get(scroll, "_sword");
+			var sword = Field<GameObject>(scroll, "_sword");
 			Assert.True(sword.activeSelf);
 			Input.SimulateTouch(new Touch { phase = TouchPhase.Ended, position = new Vector2(10, 10) });
 			Frames(1);
@@ -562,11 +552,11 @@ namespace Tests
 			Assert.True(hero.IsDead);
 			Frames(90); // slow motion, then the offer
 			var gameOver = main.UI.GameOverScreen;
-			var revive = (ReviveOffer)Get(gameOver, "_reviveOffer");
+			var revive = Field<ReviveOffer>(gameOver, "_reviveOffer");
 			Assert.True(revive.gameObject.activeSelf);
 			Assert.False(GameController.isGameStarted);
 
-			((UnityEngine.UI.Button)Get(revive, "_yesButton")).onClick.Invoke(); // the first revive is free
+			(Field<UnityEngine.UI.Button>(revive, "_yesButton")).onClick.Invoke(); // the first revive is free
 			Assert.False(revive.gameObject.activeSelf);
 			Assert.False(hero.IsDead);
 			Assert.True(GameController.isGameStarted);
@@ -579,7 +569,7 @@ namespace Tests
 			Assert.True(main.Game.isGameOver);
 			Assert.Equal(points, GameData.GetWorldHighscore(WorldName.Summerland));
 
-			Click((ButtonComponent)Get(gameOver, "_restartButton"));
+			Click(Field<ButtonComponent>(gameOver, "_restartButton"));
 			Assert.False(main.Game.isGameOver);
 			Assert.Equal(0, (int)GameController.Points);
 			Assert.NotSame(hero, main.Hero);
@@ -595,11 +585,11 @@ namespace Tests
 			var volcanoBlock = main.Scene.Prefab<LevelBlock>("VolcanoBlock");
 			volcanoBlock.CheckPoint = new GameObject("CheckPoint");
 			volcanoBlock.CheckPoint.transform.SetParent(volcanoBlock.transform, false);
-			Set(main.Level, "_volcanoBlocks_1", new[] { volcanoBlock });
-			Set(main.Level, "_portalFromSummerlandPref", main.Scene.Prefab<PortalScript>("PortalBack", typeof(Animator), typeof(AudioSource)));
+			SetField(main.Level, "_volcanoBlocks_1", new[] { volcanoBlock });
+			SetField(main.Level, "_portalFromSummerlandPref", main.Scene.Prefab<PortalScript>("PortalBack", typeof(Animator), typeof(AudioSource)));
 			var portal = Part<PortalScript>(main.Scene.Root.transform, "VolcanoPortal", typeof(Animator), typeof(AudioSource));
-			Set(portal, "_worldName", WorldName.Volcano);
-			Set(portal, "_activationTimout", 0.3f);
+			SetField(portal, "_worldName", WorldName.Volcano);
+			SetField(portal, "_activationTimout", 0.3f);
 			Frames(1);
 
 			portal.gameObject.SendMessage("OnTriggerEnter2D", hero.GetComponent<Collider2D>());
@@ -615,18 +605,18 @@ namespace Tests
 			var window = main.UI.AdventuresWindow;
 			window.Show();
 			Assert.Equal(0f, Time.timeScale); // the run waits
-			Click((ButtonComponent)Get(window, "_startTropics"));
+			Click(Field<ButtonComponent>(window, "_startTropics"));
 			Assert.Equal(1, (int)GameData.Resources.Energy);
 			Assert.False(window.gameObject.activeSelf);
 			Assert.False(GameController.isGameStarted); // teleporting
-			Assert.Equal(WorldName.Tropics, (WorldName)Get(main.Level, "_teleportDestinationWorldName"));
+			Assert.Equal(WorldName.Tropics, Field<WorldName>(main.Level, "_teleportDestinationWorldName"));
 
 			GameData.Resources.Energy.Value = 0; // no energy: it offers to restore some instead
 			window.Show();
-			Click((ButtonComponent)Get(window, "_startGhostland"));
+			Click(Field<ButtonComponent>(window, "_startGhostland"));
 			Assert.True(window.gameObject.activeSelf);
-			Assert.True(((Component)Get(window, "_restoreEnergyWindow")).gameObject.activeSelf);
-			Assert.Equal(WorldName.Tropics, (WorldName)Get(main.Level, "_teleportDestinationWorldName"));
+			Assert.True((Field<Component>(window, "_restoreEnergyWindow")).gameObject.activeSelf);
+			Assert.Equal(WorldName.Tropics, Field<WorldName>(main.Level, "_teleportDestinationWorldName"));
 		}
 
 		[Fact]
@@ -672,8 +662,8 @@ namespace Tests
 			Assert.True(sword.Level.Value + lance.Level.Value >= 2);
 
 			var other = hero.GetActiveWeapon() == sword ? lance : sword;
-			var slot = UnityEngine.Object.FindObjectsOfType<WeaponSlot>().Single(s => Get(s, "_weapon") == other);
-			var button = (UnityEngine.UI.Button)Get(slot, "_button");
+			var slot = UnityEngine.Object.FindObjectsOfType<WeaponSlot>().Single(s => Field<object>(s, "_weapon") == other);
+			var button = Field<UnityEngine.UI.Button>(slot, "_button");
 			Assert.True(button.interactable);
 			button.onClick.Invoke();
 			Assert.Same(other, hero.GetActiveWeapon());
@@ -690,11 +680,10 @@ namespace Tests
 		static ButtonComponent ButtonPart(Component parent, string name)
 		{
 			var button = Part<ButtonComponent>(parent, name, typeof(UnityEngine.UI.Button));
-			Set(button, "_button", button.GetComponent<UnityEngine.UI.Button>());
+			SetField(button, "_button", button.GetComponent<UnityEngine.UI.Button>());
 			return button;
 		}
 
-		static void Click(ButtonComponent button) => ((UnityEngine.UI.Button)Get(button, "_button")).onClick.Invoke();
 
 		/// <summary>The tower screen as the main scene holds it (inactive until opened): a block per tower level, each with its spell toggles.</summary>
 		static TowerScreen MakeTowerScreen(MainScene main)
@@ -702,22 +691,22 @@ namespace Tests
 			var go = new GameObject("TowerScreen");
 			go.SetActive(false);
 			var screen = go.AddComponent<TowerScreen>();
-			Set(screen, "_closeButton", ButtonPart(screen, "Close"));
-			Set(screen, "_upgradePowerButton", ButtonPart(screen, "UpgradePower"));
-			Set(screen, "_powerLabel", Part<TMPro.TextMeshProUGUI>(screen, "Power"));
-			Set(screen, "_powerPriceLabel", Part<TMPro.TextMeshProUGUI>(screen, "PowerPrice"));
+			SetField(screen, "_closeButton", ButtonPart(screen, "Close"));
+			SetField(screen, "_upgradePowerButton", ButtonPart(screen, "UpgradePower"));
+			SetField(screen, "_powerLabel", Part<TMPro.TextMeshProUGUI>(screen, "Power"));
+			SetField(screen, "_powerPriceLabel", Part<TMPro.TextMeshProUGUI>(screen, "PowerPrice"));
 			var container = new GameObject("Levels");
 			container.transform.SetParent(go.transform, false);
-			Set(screen, "_levelBlocksContainer", container.transform);
+			SetField(screen, "_levelBlocksContainer", container.transform);
 			for (int level = 0; level < GameData.Tower.MaxLevel; level++)
 			{
 				var block = Part<TowerLevelBlock>(container.transform, "Level" + level);
-				Set(block, "_level", level);
-				Set(block, "_buildButton", ButtonPart(block, "Build"));
-				Set(block, "_priceLabel", Part<TMPro.TextMeshProUGUI>(block, "Price"));
-				Set(block, "_spellToggles", Enumerable.Range(0, 4).Select(i => Part<ToggleComponent>(block, "Spell" + i, typeof(Animator))).ToArray());
-				Set(block, "_spellIcons", new UnityEngine.UI.Image[0]);
-				Set(block, "_spellInfoButtons", new ButtonComponent[0]);
+				SetField(block, "_level", level);
+				SetField(block, "_buildButton", ButtonPart(block, "Build"));
+				SetField(block, "_priceLabel", Part<TMPro.TextMeshProUGUI>(block, "Price"));
+				SetField(block, "_spellToggles", Enumerable.Range(0, 4).Select(i => Part<ToggleComponent>(block, "Spell" + i, typeof(Animator))).ToArray());
+				SetField(block, "_spellIcons", new UnityEngine.UI.Image[0]);
+				SetField(block, "_spellInfoButtons", new ButtonComponent[0]);
 			}
 			return screen;
 		}
@@ -748,7 +737,7 @@ namespace Tests
 			Assert.Equal(Assets.Scripts.Player.Spells.SpellType.Dive, GameData.Tower.SelectedSpellType.Value);
 			Assert.True(GameData.Tower.GetSpellAcquisitionState(Assets.Scripts.Player.Spells.SpellType.Dive));
 
-			Click((ButtonComponent)Get(screen, "_upgradePowerButton"));
+			Click(Field<ButtonComponent>(screen, "_upgradePowerButton"));
 			Assert.Equal(2, (int)GameData.Tower.Power);
 			Assert.Equal(5, (int)GameData.Resources.Stars);
 
@@ -769,10 +758,10 @@ namespace Tests
 			JsonUtility.FromJsonOverwrite("{\"_dayPartDescriptions\":[{\"_spritesColor\":{\"r\":1,\"g\":1,\"b\":1,\"a\":1},\"_length\":10},{\"_spritesColor\":{\"r\":0,\"g\":0,\"b\":0.5,\"a\":1},\"_length\":10}]}", dayData);
 			foreach (var part in dayData.DayPartDescriptions)
 				foreach (var curve in new[] { "_colorEffectCurve", "_particlesEffectCurve", "_trailEffectCurve", "_gradientOffset" })
-					Set(part, curve, Linear());
+					SetField(part, curve, Linear());
 			var controller = new GameObject("DayNight");
 			controller.SetActive(false);
-			Set(controller.AddComponent<DayNightController>(), "_dayData", dayData);
+			SetField(controller.AddComponent<DayNightController>(), "_dayData", dayData);
 			controller.SetActive(true);
 
 			var tree = new GameObject("Tree");

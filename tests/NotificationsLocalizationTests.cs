@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Linq;
 using System.Reflection;
 using Analytics;
@@ -40,18 +39,10 @@ namespace Tests
 			base.Dispose();
 		}
 
-		/// <summary>The chosen language, what GameData and GameSettings keep in static fields, and what the stand-ins were sent.</summary>
+		/// <summary>The chosen language, the game's flags and what the stand-ins were sent.</summary>
 		static void ResetState()
 		{
 			LocalizationText.Language.Value = SystemLanguage.English;
-			foreach (var type in typeof(GameData).GetNestedTypes(BindingFlags.NonPublic | BindingFlags.Public).Concat(new[] { typeof(GameSettings) }))
-			foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
-			{
-				if (field.IsLiteral || field.FieldType.IsValueType || field.Name == "_instance") continue;
-				var value = field.GetValue(null);
-				if (value is IList list && !list.IsFixedSize) list.Clear();
-				else if (!field.IsInitOnly && !(value is Array)) field.SetValue(null, null);
-			}
 			LocalNotificationUnity.Reset();
 			GameAnalytics.Events.Clear();
 			Flurry.Events.Clear();
@@ -59,7 +50,6 @@ namespace Tests
 			ShareSheet.SharedImages.Clear();
 			GameController.isGameStarted = false;
 			GameController.IsNoBlood = false;
-			UnityEngine.PlayerPrefs.DeleteAll();
 		}
 
 		[Fact]
@@ -73,10 +63,10 @@ namespace Tests
 			var russian = Build<ButtonComponent>();
 			russian.gameObject.name = "Russian";
 			var window = Build<LanguageWindow>(active: false);
-			Set(window, "_buttonComponents", new[] { russian });
+			SetField(window, "_buttonComponents", new[] { russian });
 			window.gameObject.SetActive(true);
 
-			Field<Button>(russian, "_button").onClick.Invoke();
+			Click(russian);
 
 			Assert.Equal("Спаси принцессу", label.text);
 			Assert.Equal("Nobody wrote this", unknown.text);
@@ -94,11 +84,11 @@ namespace Tests
 			Assert.Equal(GameData.LockedChests.GetUnlockDateTime(2), notification.FireDate);
 			Assert.Equal("Rare chest has been unlocked!", notification.Text);
 
-			Build<UiAudioManager>(requiring: typeof(AudioSource));
+			Build<UiAudioManager>();
 			Build<ResourcesSpawner>();
 			Controller();
 			var window = Build<ChestWindow>(active: false);
-			Set(window, "_starsRewardLabel", Build<TextResourceLabel>());
+			SetField(window, "_starsRewardLabel", Build<TextResourceLabel>());
 			window.gameObject.SetActive(true);
 			window.DisplayUnlockInProgressState(description, 2);
 			GameData.Resources.Crowns.Value = 1000;
@@ -111,7 +101,7 @@ namespace Tests
 		public void KingsRewardNotificationsFollowTheSpawnInterval()
 		{
 			var notifications = Build<PushNotifications>(active: false);
-			Set(notifications, "_kingsChestSpawnIntervals", new[] { 60, 300, 900, 1800, 3600, 7200 });
+			SetField(notifications, "_kingsChestSpawnIntervals", new[] { 60, 300, 900, 1800, 3600, 7200 });
 			notifications.gameObject.SetActive(true);
 			var controller = Bare<GameController>();
 
@@ -150,7 +140,7 @@ namespace Tests
 		[Fact]
 		public void SettingsTogglesChangeTheGameSettings()
 		{
-			var audio = Build<UiAudioManager>(requiring: typeof(AudioSource));
+			var audio = Build<UiAudioManager>();
 			audio.GetComponent<AudioSource>().volume = 1;
 			var music = Build<MusicScript>();
 			Frames(1);
@@ -202,7 +192,7 @@ namespace Tests
 			controller.CameraScript = Bare<CameraScript>();
 			controller.ItemsManager = Bare<ItemsManager>();
 			controller.ItemsManager.GameController = controller;
-			Set(controller, "_backButtonHandler", Bare<BackButtonHandler>());
+			SetField(controller, "_backButtonHandler", Bare<BackButtonHandler>());
 			controller.gameObject.SetActive(true);
 			return controller;
 		}
@@ -226,57 +216,5 @@ namespace Tests
 		}
 
 		static void Tap(ToggleComponent toggle) => ((IPointerClickHandler)toggle).OnPointerClick(null);
-
-		static void Click(ButtonComponent button) => Field<Button>(button, "_button").onClick.Invoke();
-
-		/// <summary>
-		/// A new GameObject holding <typeparamref name="T"/> with each serialized field of a component or GameObject type
-		/// filled with a new child, as a scene would hold them.
-		/// </summary>
-		static T Build<T>(bool active = true, Type requiring = null) where T : Component => (T)Build(typeof(T), null, 3, active, requiring);
-
-		static Component Build(Type type, Transform parent, int depth, bool active = true, Type requiring = null)
-		{
-			var go = new GameObject(type.Name, typeof(RectTransform));
-			go.SetActive(false);
-			if (parent != null) go.transform.SetParent(parent, false);
-			if (requiring != null) go.AddComponent(requiring);
-			if (typeof(TextLocalizator).IsAssignableFrom(type)) go.AddComponent(type == typeof(TextMeshLocalizator) ? typeof(TextMeshPro) : typeof(TextMeshProUGUI));
-			foreach (var required in type.GetCustomAttributes<RequireComponent>(true))
-			foreach (var requiredType in new[] { required.m_Type0, required.m_Type1, required.m_Type2 })
-				if (requiredType != null && go.GetComponent(requiredType) == null) go.AddComponent(requiredType);
-			var component = go.AddComponent(type);
-			for (var t = type; t != null && t.Assembly == typeof(GameController).Assembly; t = t.BaseType)
-			foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-			{
-				if (!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null || field.GetValue(component) != null) continue;
-				if (field.FieldType == typeof(GameObject))
-				{
-					var child = new GameObject(field.Name);
-					child.transform.SetParent(go.transform, false);
-					field.SetValue(component, child);
-				}
-				else if (typeof(Component).IsAssignableFrom(field.FieldType) && depth > 0 && !field.FieldType.IsAbstract)
-				{
-					field.SetValue(component, Build(field.FieldType, go.transform, depth - 1));
-				}
-			}
-			go.SetActive(active);
-			return component;
-		}
-
-		static FieldInfo FindField(Type type, string name)
-		{
-			for (var t = type; t != null; t = t.BaseType)
-			{
-				var field = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (field != null) return field;
-			}
-			throw new MissingFieldException(type.Name, name);
-		}
-
-		static T Field<T>(object target, string name) => (T)FindField(target.GetType(), name).GetValue(target);
-
-		static void Set(object target, string name, object value) => FindField(target.GetType(), name).SetValue(target, value);
 	}
 }

@@ -51,17 +51,9 @@ namespace Tests
 			changed.SetValue(LocalizationText.Language, handlers);
 		}
 
-		/// <summary>GameData, GameSettings and the screens keep what they read in static fields: drop them.</summary>
+		/// <summary>The screens keep what they read in static fields: drop them.</summary>
 		static void ForgetStatics()
 		{
-			foreach (var type in typeof(GameData).GetNestedTypes(BindingFlags.NonPublic | BindingFlags.Public).Concat(new[] { typeof(GameData), typeof(GameSettings) }))
-			foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
-			{
-				if (field.IsLiteral || field.FieldType.IsValueType || field.Name == "_instance") continue;
-				var value = field.GetValue(null);
-				if (value is IList list && !list.IsFixedSize) list.Clear();
-				else if (!field.IsInitOnly && !(value is Array)) field.SetValue(null, null);
-			}
 			GameController.isGameStarted = false;
 			DailyQuestsWindow.WasDisplayed = false;
 			// the data assets afresh, their prefabs untouched by other tests
@@ -72,22 +64,6 @@ namespace Tests
 				asset.BaseType.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 			}
 		}
-
-		static T Get<T>(object target, string name) => (T)Field(target, name).GetValue(target);
-
-		static void Set(object target, string name, object value) => Field(target, name).SetValue(target, value);
-
-		static FieldInfo Field(object target, string name)
-		{
-			for (var t = target.GetType(); t != null; t = t.BaseType)
-			{
-				var f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-				if (f != null) return f;
-			}
-			throw new MissingFieldException(target.GetType().Name, name);
-		}
-
-		static void Click(ButtonComponent button) => Get<Button>(button, "_button").onClick.Invoke();
 
 		/// <summary>Raises a static event of the game to the quest models (its other listeners need the whole scene).</summary>
 		static void Raise(Type owner, string name, params object[] args)
@@ -114,9 +90,9 @@ namespace Tests
 		void GiveRewards(RewardWindow window, ResourceType type, int amount)
 		{
 			var label = _scene.Add<TextResourceLabel>();
-			Set(label, "_resourceType", type);
-			Set(window, "_rewardLabels", new List<ResourceLabel> { label });
-			Set(window, "_rewards", new List<RewardInformation> { Reward(type, amount) });
+			SetField(label, "_resourceType", type);
+			SetField(window, "_rewardLabels", new List<ResourceLabel> { label });
+			SetField(window, "_rewards", new List<RewardInformation> { Reward(type, amount) });
 		}
 
 		static DateTime Now => UnbiasedTime.Instance.Now();
@@ -129,7 +105,7 @@ namespace Tests
 			game.ItemsManager = Make<ItemsManager>();
 			game.UIController = Make<UIController>();
 			game.UIController.enabled = false;
-			var shared = Get<Dictionary<Type, Component>>(_scene, "_shared");
+			var shared = Field<Dictionary<Type, Component>>(_scene, "_shared");
 			shared[typeof(GameController)] = game;
 			shared[typeof(UIController)] = game.UIController;
 			return game;
@@ -138,7 +114,7 @@ namespace Tests
 		/// <summary>A prefab the scene instantiates: an asset holding its parts as children, not a live object.</summary>
 		static void Prefab(object owner, string field)
 		{
-			var prefab = Get<Component>(owner, field);
+			var prefab = Field<Component>(owner, field);
 			var assets = new GameObject("assets");
 			assets.SetActive(false);
 			prefab.transform.SetParent(assets.transform, false);
@@ -165,9 +141,9 @@ namespace Tests
 			GameData.DailyQuests.SetQuestId(1, 2);
 			GameData.DailyQuests.SetQuestId(2, 3);
 			GameData.Resources.Crowns.Value = 0;
-			Get<Dictionary<Type, Component>>(_scene, "_shared")[typeof(TutorialController)] = Make<TutorialController>(); // no tutorial stage here
+			Field<Dictionary<Type, Component>>(_scene, "_shared")[typeof(TutorialController)] = Make<TutorialController>(); // no tutorial stage here
 			var window = _scene.Get<DailyQuestsWindow>();
-			var rewardWindow = Get<DailyQuestRewardWindow>(window, "_rewardWindow");
+			var rewardWindow = Field<DailyQuestRewardWindow>(window, "_rewardWindow");
 			GiveRewards(rewardWindow, ResourceType.Crowns, 5);
 			Prefab(window, "_buttonPrefab");
 			_scene.Get<ResourcesSpawner>();
@@ -187,10 +163,10 @@ namespace Tests
 			Assert.Equal(50, (int)quest.Counter);
 
 			window.Show(true);
-			var view = Get<List<DailyQuestView>>(window, "_views")[0];
+			var view = Field<List<DailyQuestView>>(window, "_views")[0];
 			Click(view);
 			Frames(2);
-			Click(Get<OpenQuestChestButton>(rewardWindow, "_openQuestChestButtonLeft"));
+			Click(Field<OpenQuestChestButton>(rewardWindow, "_openQuestChestButtonLeft"));
 			Frames(30);
 			Assert.Equal(5, (int)GameData.Resources.Crowns);
 			Assert.Null(DailyQuestsManager.DailyQuestsModels.ElementAt(0));
@@ -200,7 +176,7 @@ namespace Tests
 
 			GameData.Resources.Crowns.Value = 100;
 			Frames(1);
-			var price = int.Parse(Get<TextMeshProUGUI>(view, "_renewPrice").text);
+			var price = int.Parse(Field<TextMeshProUGUI>(view, "_renewPrice").text);
 			Assert.Equal(Mathf.CeilToInt(DailyQuestsManager.SecondsBetweenQuests / 1200f), price);
 			view.AdditionalButton.onClick.Invoke();
 			Assert.Equal(100 - price, (int)GameData.Resources.Crowns);
@@ -214,11 +190,11 @@ namespace Tests
 		{
 			Game();
 			var panel = _scene.Get<ChestPanel>();
-			Set(panel, "_slotsCount", 4);
-			var chestWindow = Get<ChestWindow>(panel, "_chestWindow");
-			var unlock = Get<ButtonComponent>(chestWindow, "_unlockButton");
+			SetField(panel, "_slotsCount", 4);
+			var chestWindow = Field<ChestWindow>(panel, "_chestWindow");
+			var unlock = Field<ButtonComponent>(chestWindow, "_unlockButton");
 			Prefab(panel, "_slotPrefab");
-			Set(chestWindow, "_starsRewardLabel", _scene.Add<TextResourceLabel>());
+			SetField(chestWindow, "_starsRewardLabel", _scene.Add<TextResourceLabel>());
 			_scene.Get<ResourcesSpawner>();
 			GameData.Resources.Coins.Value = 1000;
 			GameData.Resources.Crowns.Value = 100;
@@ -248,17 +224,17 @@ namespace Tests
 			Click(slots[1]);
 			Frames(15);
 			Click(unlock); // another one is unlocking: pay for a parallel unlock
-			Click(Get<ButtonComponent>(Get<ParallelChestUnlockWindow>(chestWindow, "_parallelChestsUnlockWindow"), "_payCrowns"));
+			Click(Field<ButtonComponent>(Field<ParallelChestUnlockWindow>(chestWindow, "_parallelChestsUnlockWindow"), "_payCrowns"));
 			Assert.Equal(100 - GameSettings.ParallelChestUnlockPrice, (int)GameData.Resources.Crowns);
 			Assert.Equal(600, (int)GameData.Resources.Coins);
 			Assert.Equal(ChestSlot.SlotState.UnlockInProgress, slots[1].State.Value);
 
 			Click(slots[1]);
 			Frames(15);
-			var price = int.Parse(Get<TextMeshProUGUI>(Get<LockedChestUnlockProgress>(chestWindow, "_progress"), "_unlockPrice").text);
+			var price = int.Parse(Field<TextMeshProUGUI>(Field<LockedChestUnlockProgress>(chestWindow, "_progress"), "_unlockPrice").text);
 			Assert.Equal(18, price); // three hours left, a crown per ten minutes
 			var crowns = (int)GameData.Resources.Crowns;
-			Click(Get<ButtonComponent>(chestWindow, "_finishNowButton"));
+			Click(Field<ButtonComponent>(chestWindow, "_finishNowButton"));
 			Frames(45);
 			chestWindow.Hide();
 			Assert.Equal(crowns - price, (int)GameData.Resources.Crowns);
@@ -282,11 +258,11 @@ namespace Tests
 		{
 			var ui = Game().UIController;
 			var shop = _scene.Get<ShopController>();
-			var button = Get<KingRewardButton>(shop, "_kingRewardButton");
-			Set(ui, "_kingsChestWindow", _scene.Add<KingsChestWindow>());
+			var button = Field<KingRewardButton>(shop, "_kingRewardButton");
+			SetField(ui, "_kingsChestWindow", _scene.Add<KingsChestWindow>());
 			GiveRewards(ui.KingsChestWindow, ResourceType.Coins, 10);
 			_scene.Get<ResourcesSpawner>();
-			Set(_scene.Get<PushNotifications>(), "_kingsChestSpawnIntervals", new[] { 600, 3600, 7200, 14400, 28800, 43200 });
+			SetField(_scene.Get<PushNotifications>(), "_kingsChestSpawnIntervals", new[] { 600, 3600, 7200, 14400, 28800, 43200 });
 			GameData.NextGiftTime.Value = Now.AddHours(1);
 			_scene.Load();
 			Frames(2);
@@ -307,30 +283,30 @@ namespace Tests
 		{
 			var ui = Game().UIController;
 			var notEnough = _scene.Get<NotEnoughCrownsScreen>();
-			Set(ui, "_followersWindow", _scene.Add<FollowersWindow>());
-			Set(ui, "_buyFollowerConfirmationDialog", _scene.Add<BuyFollowerConfirmationDialog>());
+			SetField(ui, "_followersWindow", _scene.Add<FollowersWindow>());
+			SetField(ui, "_buyFollowerConfirmationDialog", _scene.Add<BuyFollowerConfirmationDialog>());
 			Prefab(ui.FollowersWindow, "_item");
 			GameData.Resources.Stars.Value = 300;
 			_scene.Load();
 			Frames(2);
 			ui.FollowersWindow.Initialize(); // as UIController.Initialize does
 			ui.FollowersWindow.Show();
-			Func<FollowerType, FollowersWindowItem> item = type => Get<RectTransform>(ui.FollowersWindow, "_content")
+			Func<FollowerType, FollowersWindowItem> item = type => Field<RectTransform>(ui.FollowersWindow, "_content")
 				.GetComponentsInChildren<FollowersWindowItem>(true).First(i => i.FollowerData.Key == type);
 			Action<FollowerType> buy = type =>
 			{
-				Click(Get<ButtonComponent>(item(type), "_buyButton"));
-				Click(Get<ButtonComponent>(ui.BuyFollowerConfirmationDialog, "_mainButton"));
+				Click(Field<ButtonComponent>(item(type), "_buyButton"));
+				Click(Field<ButtonComponent>(ui.BuyFollowerConfirmationDialog, "_mainButton"));
 			};
 
 			buy(FollowerType.Elf);
 			Assert.True(GameData.Followers.GetIsFollowerAvailable(FollowerType.Elf));
 			Assert.Equal(50, (int)GameData.Resources.Stars);
-			((IPointerClickHandler)Get<ToggleComponent>(item(FollowerType.Elf), "_selectionToggle")).OnPointerClick(null);
+			((IPointerClickHandler)Field<ToggleComponent>(item(FollowerType.Elf), "_selectionToggle")).OnPointerClick(null);
 			Assert.Equal(FollowerType.Elf, GameData.Followers.SelectedFollowerType.Value);
 
 			buy(FollowerType.Wizard); // 200 stars
-			Assert.True(Get<GameObject>(notEnough, "_starsTest").activeSelf);
+			Assert.True(Field<GameObject>(notEnough, "_starsTest").activeSelf);
 			Assert.False(GameData.Followers.GetIsFollowerAvailable(FollowerType.Wizard));
 			Assert.Equal(50, (int)GameData.Resources.Stars);
 		}
@@ -343,18 +319,18 @@ namespace Tests
 			GameData.LockedChests.GetChestSlotState(0).Value = ChestSlot.SlotState.Occupied;
 			GameData.NextGiftTime.Value = Now.AddSeconds(-1);
 			var tutorial = _scene.Get<TutorialController>();
-			Set(Get<ChestPanel>(tutorial, "_chestPanel"), "_slotsCount", 4);
+			SetField(Field<ChestPanel>(tutorial, "_chestPanel"), "_slotsCount", 4);
 			var startMenu = _scene.Get<StartMenuScreen>();
 			_scene.Load();
 			Frames(1);
 
 			startMenu.Show(true); // no king's chest taken yet and a chest in a slot: the shop's turn
 			Assert.Equal(TutorialStage.KingsShop, GameData.TutorialStage);
-			Get<Button>(tutorial, "_shopButton").onClick.Invoke();
+			Field<Button>(tutorial, "_shopButton").onClick.Invoke();
 			Assert.Equal(TutorialStage.KingsShop, GameData.TutorialStage);
-			Click(Get<KingRewardButton>(tutorial, "_kingRewardButton"));
+			Click(Field<KingRewardButton>(tutorial, "_kingRewardButton"));
 			Assert.Equal(TutorialStage.KingsShopComplete, GameData.TutorialStage);
-			Get<Button>(tutorial, "_rewardWindowCloseButton").onClick.Invoke();
+			Field<Button>(tutorial, "_rewardWindowCloseButton").onClick.Invoke();
 			Assert.Equal(TutorialStage.None, GameData.TutorialStage);
 		}
 	}

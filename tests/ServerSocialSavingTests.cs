@@ -1,7 +1,5 @@
 using System;
-using System.Collections;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using Assets.Scripts.Game;
 using Assets.Scripts.Services;
@@ -29,16 +27,14 @@ namespace Tests
 
 		public ServerSocialSavingTests()
 		{
-			ForgetCachedSaveData();
 			Social.Active = new UnityEngine.SocialPlatforms.Local();
 			_server.Start();
-			Field(Client.Instance, "_serverUrl", _server.Url);
+			SetField(Client.Instance, "_serverUrl", _server.Url);
 		}
 
 		public override void Dispose()
 		{
 			_server.Stop();
-			ForgetCachedSaveData();
 			base.Dispose();
 		}
 
@@ -56,8 +52,8 @@ namespace Tests
 			GameData.SetWorldHighscore(WorldName.Volcano, 200);
 			GameSettings.Instance.IsConnectedToFacebook = true;
 
-			var leaderboard = Build<Leaderboard>(active: false);
-			Field(leaderboard, "_maxRecordsAmount", 5);
+			var leaderboard = Build<Leaderboard>(active: false, depth: 5);
+			SetField(leaderboard, "_maxRecordsAmount", 5);
 			leaderboard.Initialize(); // GameOverScreen.Awake
 			leaderboard.Show(true); // GameOverScreen.OpenLeaderboardButtonOnClick
 
@@ -158,7 +154,7 @@ namespace Tests
 		/// <summary>The Settings window and the progress-saving dialogs as the scene holds them: dialogs hidden.</summary>
 		static SettingsWindow BuildSettings()
 		{
-			var controller = Build<ProgressSavingSystemController>();
+			var controller = Build<ProgressSavingSystemController>(depth: 5);
 			foreach (var name in new[] { "_accountsMismatchDialog", "_differenceDialog", "_waitingScreen", "_syncronizationFailedWindow" })
 			{
 				var part = Field<object>(controller, name);
@@ -171,7 +167,7 @@ namespace Tests
 				confirmation.transform.SetParent(null, false);
 				confirmation.SetActive(false);
 			}
-			return Build<SettingsWindow>();
+			return Build<SettingsWindow>(depth: 5);
 		}
 
 		/// <summary>Steps frames until the server's answer has come back on the main thread.</summary>
@@ -192,75 +188,6 @@ namespace Tests
 			request(r => { response = r; answered = true; });
 			Until(() => answered);
 			return response;
-		}
-
-		/// <summary>
-		/// A new GameObject holding <typeparamref name="T"/> with every serialized field of a component or GameObject type
-		/// filled with a new child, as a scene or prefab would hold them.
-		/// </summary>
-		static T Build<T>(bool active = true) where T : Component => (T)Build(typeof(T), null, 5, active);
-
-		static Component Build(Type type, Transform parent, int depth, bool active = true)
-		{
-			var go = typeof(Transform).IsAssignableFrom(type) ? new GameObject(type.Name, type) : new GameObject(type.Name);
-			go.SetActive(false);
-			if (parent != null) go.transform.SetParent(parent, false);
-			var required = type.GetCustomAttributes<RequireComponent>(true).SelectMany(r => new[] { r.m_Type0, r.m_Type1, r.m_Type2 });
-			if (type == typeof(TextLocalizator)) required = required.Append(typeof(TMPro.TextMeshProUGUI)); // the label it translates
-			foreach (var requiredType in required)
-				if (requiredType != null && go.GetComponent(requiredType) == null) go.AddComponent(requiredType);
-			var component = go.GetComponent(type) ?? go.AddComponent(type);
-			for (var t = type; t != null && t.Assembly == typeof(Client).Assembly; t = t.BaseType)
-			foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-			{
-				if (!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null || field.GetValue(component) != null) continue;
-				if (field.FieldType == typeof(GameObject))
-				{
-					var child = new GameObject(field.Name);
-					child.transform.SetParent(go.transform, false);
-					field.SetValue(component, child);
-				}
-				else if (typeof(Component).IsAssignableFrom(field.FieldType) && depth > 0 && !field.FieldType.IsAbstract)
-					field.SetValue(component, Build(field.FieldType, go.transform, depth - 1));
-			}
-			go.SetActive(active);
-			return component;
-		}
-
-		static T Field<T>(object target, string name)
-		{
-			return (T)FindField(target.GetType(), name).GetValue(target);
-		}
-
-		static void Field(object target, string name, object value)
-		{
-			FindField(target.GetType(), name).SetValue(target, value);
-		}
-
-		static FieldInfo FindField(Type type, string name)
-		{
-			for (; type != null; type = type.BaseType)
-			{
-				var field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (field != null) return field;
-			}
-			throw new MissingFieldException(name);
-		}
-
-		/// <summary>GameData and GameSettings keep what they read from PlayerPrefs in static fields: drop them.</summary>
-		static void ForgetCachedSaveData()
-		{
-			var types = typeof(GameData).GetNestedTypes(BindingFlags.NonPublic | BindingFlags.Public)
-				.Concat(new[] { typeof(GameData), typeof(GameSettings) });
-			foreach (var type in types)
-			foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
-			{
-				if (field.IsLiteral || field.FieldType.IsValueType || field.Name == "_instance") continue;
-				var value = field.GetValue(null);
-				if (value is IDictionary dictionary) dictionary.Clear();
-				else if (value is IList list && !list.IsFixedSize) list.Clear();
-				else if (!field.IsInitOnly && !(value is Array)) field.SetValue(null, null);
-			}
 		}
 	}
 }

@@ -228,7 +228,7 @@ namespace UnityEngine
         public static bool isEditor => false;
         public static bool isMobilePlatform => true;
         public static bool isPlaying => true;
-        public static string version => "1.0.0";
+        public static string version => "1.3.1"; // the newest version that the save migrations name
         public static string identifier => "com.willhero.game";
         public static string productName => "Will Hero";
         public static int targetFrameRate { get; set; } = -1;
