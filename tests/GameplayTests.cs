@@ -2,10 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Assets.Scripts;
 using Assets.Scripts.Enviroment;
-using Assets.Scripts.Extentions;
 using Assets.Scripts.Game;
 using Assets.Scripts.HeroTower;
 using Assets.Scripts.Monsters.DeathEffects;
@@ -51,111 +49,6 @@ namespace Tests
 		// ---------- the scene ----------
 
 		static AnimationCurve Linear() => new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
-
-		/// <summary>
-		/// A scene under construction: objects are made under an inactive root (no Awake yet), their inspector fields filled
-		/// with blank parts as the scene holds them, then the root is activated.
-		/// </summary>
-		sealed class Scene
-		{
-			public readonly GameObject Root = new GameObject("Scene");
-			public readonly GameObject Prefabs = new GameObject("Prefabs");
-			readonly Dictionary<Type, Component> _shared = new Dictionary<Type, Component>();
-
-			public Scene()
-			{
-				Root.SetActive(false);
-				Prefabs.SetActive(false);
-			}
-
-			/// <summary>A scene object holding <typeparamref name="T"/> (and the other components named), shared by every field of that type.</summary>
-			public T Add<T>(string name = null, params Type[] others) where T : Component
-			{
-				var go = new GameObject(name ?? typeof(T).Name);
-				go.transform.SetParent(Root.transform, false);
-				foreach (var other in others) go.AddComponent(other);
-				var c = go.AddComponent<T>();
-				_shared[typeof(T)] = c;
-				return c;
-			}
-
-			/// <summary>A prefab of a bare object.</summary>
-			public GameObject Prefab(string name)
-			{
-				var go = new GameObject(name);
-				go.transform.SetParent(Prefabs.transform, false);
-				return go;
-			}
-
-			/// <summary>A prefab: held under an inactive root, it lives only once instantiated.</summary>
-			public T Prefab<T>(string name = null, params Type[] others) where T : Component
-			{
-				var go = new GameObject(name ?? typeof(T).Name);
-				go.transform.SetParent(Prefabs.transform, false);
-				foreach (var other in others) go.AddComponent(other);
-				return go.AddComponent<T>();
-			}
-
-			/// <summary>Fills every empty inspector field of the component (and of the parts it gets, to the given depth) with a blank part.</summary>
-			public T Fill<T>(T component, int depth = 2) where T : Component
-			{
-				for (var type = component.GetType(); type != null && type.Assembly.GetName().Name == "Assets"; type = type.BaseType)
-				foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					if (f.IsInitOnly || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetCustomAttribute<NonSerializedAttribute>() != null) continue;
-					var value = f.GetValue(component);
-					if (value is UnityEngine.Object o ? o : value != null) continue;
-					var ft = f.FieldType;
-					if (ft == typeof(GameObject))
-					{
-						var go = new GameObject(f.Name, typeof(Animator));
-						go.transform.SetParent(component.transform, false);
-						f.SetValue(component, go);
-					}
-					else if (ft == typeof(Transform) || ft == typeof(RectTransform))
-					{
-						var go = ft == typeof(RectTransform) ? new GameObject(f.Name, typeof(RectTransform)) : new GameObject(f.Name);
-						go.transform.SetParent(component.transform, false);
-						f.SetValue(component, go.transform);
-					}
-					else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !typeof(Assets.Scripts.Units.Unit).IsAssignableFrom(ft))
-					{
-						if (_shared.TryGetValue(ft, out var shared)) { f.SetValue(component, shared); continue; }
-						var go = new GameObject(f.Name);
-						go.transform.SetParent(component.transform, false);
-						if (ft != typeof(Animator)) go.AddComponent<Animator>();
-						var singleton = IsSingleton(ft);
-						if (IsWindow(ft)) go.SetActive(false);
-						if (ft == typeof(TextLocalizator) || ft.Name == "TextMeshLocalizator") go.AddComponent<TMPro.TextMeshProUGUI>();
-						var part = go.AddComponent(ft);
-						if (singleton) _shared[ft] = part;
-						f.SetValue(component, part);
-						if (depth > 0) Fill(part, depth - 1);
-					}
-					else if (ft.IsArray) f.SetValue(component, Array.CreateInstance(ft.GetElementType(), 0));
-					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(component, Activator.CreateInstance(ft));
-					else if (ft == typeof(string)) f.SetValue(component, "");
-					else if (ft == typeof(AnimationCurve)) f.SetValue(component, Linear());
-				}
-				return component;
-			}
-
-			/// <summary>Windows and screens wait inactive in the scene until they are shown.</summary>
-			static bool IsWindow(Type type) => typeof(Window).IsAssignableFrom(type) || type == typeof(ReviveOffer) || type == typeof(CoinScript)
-				|| new[] { "Window", "Dialog", "Notification" }.Any(w => type.Name.EndsWith(w));
-
-			static bool IsSingleton(Type type)
-			{
-				for (var t = type; t != null; t = t.BaseType)
-					if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(MonoSingleton<>)) return true;
-				return type.GetField("Instance", BindingFlags.Static | BindingFlags.Public) != null;
-			}
-
-			public void Start()
-			{
-				Root.SetActive(true);
-			}
-		}
 
 		/// <summary>A hero prefab as the characters list holds it: its weapons (none, a sword and a lance), flash, particles and trail.</summary>
 		static CharacterController HeroPrefab(Scene scene, string id)
@@ -226,25 +119,25 @@ namespace Tests
 
 			public MainScene(string heroId = "knight_armor")
 			{
-				Game = Scene.Add<GameController>();
+				Game = Scene.Add<GameController>("GameController");
 				UI = Scene.Add<UIController>("UI", typeof(AudioSource));
-				Level = Scene.Add<LevelController>();
+				Level = Scene.Add<LevelController>("LevelController");
 				Camera = Scene.Add<CameraScript>("Camera", typeof(Camera), typeof(CameraShake));
-				Tower = Scene.Add<HeroTower>();
+				Tower = Scene.Add<HeroTower>("HeroTower");
 				Tower.transform.SetParent(Scene.Add<DayNightSpritesController>("TowerHolder").transform, false);
-				Scene.Add<ItemsManager>();
-				Scene.Add<InputManager>();
-				Scene.Add<CoroutinesHolder>();
-				Scene.Add<SpeechControllerScript>();
+				Scene.Add<ItemsManager>("ItemsManager");
+				Scene.Add<InputManager>("InputManager");
+				Scene.Add<CoroutinesHolder>("CoroutinesHolder");
+				Scene.Add<SpeechControllerScript>("SpeechControllerScript");
 				Scene.Add<MusicScript>("Music", typeof(AudioSource));
 				Scene.Add<UiAudioManager>("UiAudio", typeof(AudioSource));
-				Scene.Add<CoinPullScript>();
-				Scene.Add<ParticlesManager>();
-				Scene.Add<WeaponPalette>();
-				Scene.Add<HeartsPanel>();
-				Scene.Add<RoundProgressView>();
-				Scene.Add<TeleportActivationBar>();
-				Scene.Add<Assets.Scripts.Player.Followers.FollowersManager>().PrincessStealTimeout = 3600f;
+				Scene.Add<CoinPullScript>("CoinPullScript");
+				Scene.Add<ParticlesManager>("ParticlesManager");
+				Scene.Add<WeaponPalette>("WeaponPalette");
+				Scene.Add<HeartsPanel>("HeartsPanel");
+				Scene.Add<RoundProgressView>("RoundProgressView");
+				Scene.Add<TeleportActivationBar>("TeleportActivationBar");
+				Scene.Add<Assets.Scripts.Player.Followers.FollowersManager>("FollowersManager").PrincessStealTimeout = 3600f;
 				var combo = Scene.Add<Combo>("Combo", typeof(TextLocalizator), typeof(TMPro.TextMeshProUGUI), typeof(Animator));
 				SetField(combo, "_displayTime", 1f);
 
@@ -308,7 +201,7 @@ namespace Tests
 
 			public void Start()
 			{
-				Scene.Start();
+				Scene.Root.SetActive(true);
 				FarCheckPoint();
 				Frames(2);
 			}
@@ -408,7 +301,7 @@ namespace Tests
 			GameData.Resources.Energy.Value = 1;
 			GameData.Resources.NextEnergyRestoreTime = DateTime.Now.AddSeconds(-GameSettings.EnergyRestorePeriod - 5);
 			var main = _main = new MainScene(GameSettings.CharactersList[2].Id);
-			main.Scene.Add<WillHero.VersionHandler>();
+			main.Scene.Add<WillHero.VersionHandler>("VersionHandler");
 
 			main.Start();
 

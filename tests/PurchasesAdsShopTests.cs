@@ -20,13 +20,13 @@ namespace Tests
 	/// <summary>Jobs 13, 18, 19, 20 and the revive of 11: helmets, store purchases, rewarded ads, crowns sinks.</summary>
 	public class PurchasesAdsShopTests : GameTest
 	{
-		readonly ShopScene _scene;
+		readonly Scene _scene;
 
 		public PurchasesAdsShopTests()
 		{
 			ForgetListeners();
 			LocalStore.Reset();
-			_scene = new ShopScene();
+			_scene = new Scene();
 		}
 
 		public override void Dispose()
@@ -234,9 +234,9 @@ namespace Tests
 			GameController.Points = 50;
 			game.CharacterFitting(GameData.Characters.SelectedCharacterId);
 			GameController.PlayerCharacter.gameObject.AddComponent<Rigidbody2D>(); // the hero prefab's body and parts
-			_scene.Complete(GameController.PlayerCharacter);
+			_scene.Fill(GameController.PlayerCharacter);
 			Frames(1);
-			foreach (var weapon in UnityEngine.Object.FindObjectsOfType<Assets.Scripts.Player.Weapons.Weapon>()) _scene.Complete(weapon);
+			foreach (var weapon in UnityEngine.Object.FindObjectsOfType<Assets.Scripts.Player.Weapons.Weapon>()) _scene.Fill(weapon);
 			LevelController.Instance.CurrentBlock = _scene.Add<LevelBlock>();
 			LevelController.Instance.CurrentBlock.RevivePoint = null;
 			var yes = Field<Button>(offer, "_yesButton");

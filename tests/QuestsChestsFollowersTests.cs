@@ -30,12 +30,12 @@ namespace Tests
 	/// <summary>Jobs 12 and 14 to 17: tutorial, followers bought with stars, daily quests, locked chests, the king's chest.</summary>
 	public class QuestsChestsFollowersTests : GameTest
 	{
-		readonly ShopScene _scene;
+		readonly Scene _scene;
 
 		public QuestsChestsFollowersTests()
 		{
 			ForgetStatics();
-			_scene = new ShopScene(); // after the engine's reset
+			_scene = new Scene(); // after the engine's reset
 			_scene.Get<UiAudioManager>();
 		}
 
