@@ -63,7 +63,6 @@ namespace UnityEngine
                 tr.sizeDelta = sr.sizeDelta;
                 tr.anchorMin = sr.anchorMin;
                 tr.anchorMax = sr.anchorMax;
-                tr.pivot = sr.pivot;
                 tr.offsetMin = sr.offsetMin;
                 tr.offsetMax = sr.offsetMax;
             }

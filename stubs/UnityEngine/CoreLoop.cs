@@ -13,9 +13,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float unscaledTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static float realtimeSinceStartup { get; internal set; }
-        public static float timeSinceLevelLoad { get; internal set; }
-        public static float fixedTime { get; internal set; }
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; internal set; }
@@ -101,8 +98,8 @@ namespace UnityEngine
         {
             get
             {
-                if (_until < 0f) _until = Time.realtimeSinceStartup + waitTime;
-                if (Time.realtimeSinceStartup < _until) return true;
+                if (_until < 0f) _until = Time.unscaledTime + waitTime;
+                if (Time.unscaledTime < _until) return true;
                 _until = -1f;
                 return false;
             }
@@ -127,9 +124,6 @@ namespace UnityEngine
     {
         public bool isDone { get; internal set; } = true;
         public float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed;
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -151,7 +145,7 @@ namespace UnityEngine
     {
         static readonly List<GameObject> Objects = new List<GameObject>();
         static readonly List<Coroutine> Coroutines = new List<Coroutine>();
-        static readonly List<(MonoBehaviour owner, string method, float time, float rate)> Invokes = new List<(MonoBehaviour, string, float, float)>();
+        static readonly List<(MonoBehaviour owner, string method, float time)> Invokes = new List<(MonoBehaviour, string, float)>();
         static readonly List<(Object obj, float time)> Destroys = new List<(Object, float)>();
         static float _fixedAccumulator;
 
@@ -179,12 +173,10 @@ namespace UnityEngine
         public static void Step(float deltaTime = 1f / 60f)
         {
             Time.frameCount++;
-            Time.unscaledDeltaTime = deltaTime;
             Time.unscaledTime += deltaTime;
-            Time.realtimeSinceStartup += deltaTime;
+            Time.unscaledDeltaTime = deltaTime;
             Time.deltaTime = deltaTime * Time.timeScale;
             Time.time += Time.deltaTime;
-            Time.timeSinceLevelLoad += Time.deltaTime;
 
             foreach (var b in LiveBehaviours())
                 if (!b.Started && !b.IsDestroyed && b.isActiveAndEnabled)
@@ -198,7 +190,6 @@ namespace UnityEngine
             for (int i = 0; i < 5 && Time.fixedDeltaTime > 0f && _fixedAccumulator >= Time.fixedDeltaTime; i++)
             {
                 _fixedAccumulator -= Time.fixedDeltaTime;
-                Time.fixedTime += Time.fixedDeltaTime;
                 Time.deltaTime = Time.fixedDeltaTime;
                 Each("FixedUpdate");
                 Resume(c => c.Waiting is WaitForFixedUpdate);
@@ -231,7 +222,7 @@ namespace UnityEngine
             Invokes.Clear();
             Destroys.Clear();
             _fixedAccumulator = 0f;
-            Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = Time.timeSinceLevelLoad = Time.fixedTime = 0f;
+            Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = 0f;
             Time.timeScale = 1f;
             Time.fixedDeltaTime = 0.02f;
             Time.frameCount = 0;
@@ -326,7 +317,7 @@ namespace UnityEngine
                 }
                 if (b.Awoken) Messages.Call(b, "OnDestroy");
                 StopCoroutines(b);
-                CancelInvoke(b, null);
+                CancelInvokes(b);
             }
             c.IsDestroyed = true;
         }
@@ -420,14 +411,9 @@ namespace UnityEngine
 
         // ----- Invoke -----
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate) =>
-            Invokes.Add((owner, method, Time.time + time, rate));
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time) => Invokes.Add((owner, method, Time.time + time));
 
-        internal static void CancelInvoke(MonoBehaviour owner, string method) =>
-            Invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method) =>
-            Invokes.Any(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
+        static void CancelInvokes(MonoBehaviour owner) => Invokes.RemoveAll(i => ReferenceEquals(i.owner, owner));
 
         static void RunInvokes()
         {
@@ -436,7 +422,6 @@ namespace UnityEngine
                 if (inv.time > Time.time || !Invokes.Contains(inv)) continue;
                 Invokes.Remove(inv);
                 if (inv.owner == null) continue;
-                if (inv.rate >= 0f) Invokes.Add((inv.owner, inv.method, inv.time + Math.Max(inv.rate, 0.0001f), inv.rate));
                 if (inv.owner.gameObject.activeInHierarchy) Messages.Call(inv.owner, inv.method);
             }
         }

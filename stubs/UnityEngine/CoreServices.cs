@@ -89,15 +89,6 @@ namespace UnityEngine
             ObjectCreationHandling = ObjectCreationHandling.Replace,
         });
 
-        public static string ToJson(object obj) => ToJson(obj, false);
-        public static string ToJson(object obj, bool prettyPrint)
-        {
-            (obj as ISerializationCallbackReceiver)?.OnBeforeSerialize();
-            var w = new StringWriter();
-            Serializer.Serialize(new JsonTextWriter(w) { Formatting = prettyPrint ? Formatting.Indented : Formatting.None }, obj);
-            return w.ToString();
-        }
-
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
         public static object FromJson(string json, Type type)
         {
@@ -191,8 +182,9 @@ namespace UnityEngine
                 }
             }
 
-            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) =>
-                writer.WriteValue(((Object)value)?.name);
+            public override bool CanWrite => false;
+
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) => throw new NotSupportedException();
         }
     }
 
@@ -201,57 +193,27 @@ namespace UnityEngine
     /// <summary>The engine log, printed on the console.</summary>
     public static class Debug
     {
-        public static bool isDebugBuild => true;
-
         static void Write(LogType type, object message) => Console.WriteLine(type == LogType.Log ? $"{message}" : $"{type}: {message}");
 
         public static void Log(object message) => Write(LogType.Log, message);
-        public static void Log(object message, Object context) => Write(LogType.Log, message);
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
         public static void LogWarning(object message) => Write(LogType.Warning, message);
-        public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
-        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
         public static void LogError(object message) => Write(LogType.Error, message);
-        public static void LogError(object message, Object context) => Write(LogType.Error, message);
         public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
         public static void LogException(Exception exception) => Write(LogType.Exception, exception);
-        public static void LogException(Exception exception, Object context) => Write(LogType.Exception, exception);
     }
-
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
-        /// <summary>The stand-in plays the Android build of the game.</summary>
-        public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => true;
-        public static bool isPlaying => true;
         public static string version => "1.3.1"; // the newest version that the save migrations name
-        public static string identifier => "com.willhero.game";
-        public static string productName => "Will Hero";
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         public static SystemLanguage systemLanguage => SystemLanguage.English;
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         public static string persistentDataPath => Path.Combine(AppContext.BaseDirectory, "PersistentData");
-        public static string dataPath => AppContext.BaseDirectory;
-        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 
-        /// <summary>URLs the game asked the device to open, newest last.</summary>
-        public static readonly List<string> OpenedUrls = new List<string>();
-        public static void OpenURL(string url)
-        {
-            OpenedUrls.Add(url);
-            Debug.Log("OpenURL " + url);
-        }
+        public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
 
-        public static bool IsQuitRequested { get; private set; }
         public static void Quit()
         {
             PlayerPrefs.Save();
-            IsQuitRequested = true;
             Debug.Log("Application.Quit");
         }
     }
@@ -260,29 +222,23 @@ namespace UnityEngine
     {
         public static int width { get; internal set; } = 1080;
         public static int height { get; internal set; } = 1920;
-        public static float dpi => 420f;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
         public static bool autorotateToPortrait { get; set; } = true;
         public static bool autorotateToPortraitUpsideDown { get; set; } = true;
         public static bool autorotateToLandscapeLeft { get; set; } = true;
         public static bool autorotateToLandscapeRight { get; set; } = true;
-        public static int sleepTimeout { get; set; }
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
         public float pressure { get; set; }
-        public float maximumPossiblePressure { get; set; }
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32 }
+    public enum KeyCode { None = 0, Escape = 27 }
 
     /// <summary>Input as the device reports it; the host (a test) feeds touches and keys for the next frame.</summary>
     public static class Input
@@ -291,15 +247,10 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>();
 
         public static int touchCount => Touches.Count;
-        public static Touch[] touches => Touches.ToArray();
         public static Touch GetTouch(int index) => Touches[index];
         public static bool touchPressureSupported => false;
-        public static bool multiTouchEnabled { get; set; } = true;
         public static Vector3 mousePosition => Touches.Count > 0 ? (Vector3)Touches[0].position : Vector3.zero;
         public static bool GetKeyDown(KeyCode key) => KeysDown.Contains(key);
-        public static bool GetMouseButtonDown(int button) => button == 0 && Touches.Any(t => t.phase == TouchPhase.Began);
-        public static bool GetMouseButton(int button) => button == 0 && Touches.Count > 0;
-        public static bool GetMouseButtonUp(int button) => button == 0 && Touches.Any(t => t.phase == TouchPhase.Ended);
 
         /// <summary>Host side: a touch seen by the next frame.</summary>
         public static void SimulateTouch(Touch touch) => Touches.Add(touch);
@@ -322,22 +273,13 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
-        public bool isLoaded => name != null;
-        public bool IsValid() => name != null;
     }
 
     public static class SceneManager
     {
-        static Scene _active = new Scene { name = "launcher", buildIndex = 0 };
+        static Scene _active = new Scene { name = "launcher" };
 
         public static Scene GetActiveScene() => _active;
-
-        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadSceneAsync(sceneName, mode);
-        public static void LoadScene(int sceneBuildIndex) => LoadSceneAsync("scene" + sceneBuildIndex, LoadSceneMode.Single);
-
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
 
         /// <summary>Records the scene as the active one; Unity scenes are engine data, so nothing of it is built.
         /// A single load destroys the objects that were not kept with DontDestroyOnLoad.</summary>
@@ -347,11 +289,10 @@ namespace UnityEngine.SceneManagement
             if (mode == LoadSceneMode.Single)
                 foreach (var go in UnityEngine.EngineLoop.AllGameObjects())
                     if (go.transform.parent == null && !go.DontDestroy && !go.InAsset) Object.Destroy(go);
-            _active = new Scene { name = sceneName, buildIndex = _active.buildIndex + 1 };
-            Time.timeSinceLevelLoad = 0f;
+            _active = new Scene { name = sceneName };
             return new AsyncOperation();
         }
 
-        internal static void ResetScenes() => _active = new Scene { name = "launcher", buildIndex = 0 };
+        internal static void ResetScenes() => _active = new Scene { name = "launcher" };
     }
 }
