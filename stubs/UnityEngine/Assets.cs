@@ -17,7 +17,6 @@ namespace UnityEngine
 		private readonly Dictionary<string, Color> _colors = new Dictionary<string, Color>();
 		public Vector2 mainTextureOffset { get; set; }
 		public void SetColor(string name, Color value) => _colors[name] = value;
-		public Color GetColor(string name) => _colors.TryGetValue(name, out var c) ? c : Color.white;
 	}
 
 	public class Texture : Object

@@ -22,8 +22,6 @@ namespace UnityEngine
 	{
 		public Type m_Type0, m_Type1, m_Type2;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
@@ -31,14 +29,12 @@ namespace UnityEngine
 	{
 		public string componentMenu;
 		public int componentOrder;
-		public AddComponentMenu(string menuName) { componentMenu = menuName; }
 		public AddComponentMenu(string menuName, int order) { componentMenu = menuName; componentOrder = order; }
 	}
 
 	/// <summary>Callbacks around (de)serialization; JsonUtility calls them.</summary>
 	public interface ISerializationCallbackReceiver
 	{
-		void OnBeforeSerialize();
 		void OnAfterDeserialize();
 	}
 }
@@ -46,16 +42,10 @@ namespace UnityEngine
 // Namespaces that game files import (a namespace exists only with a type in it).
 namespace UnityEngine.Assertions
 {
-	public static class Assert
-	{
-		public static void IsTrue(bool condition, string message = null)
-		{
-			if (!condition) throw new System.Exception("Assertion failed. " + message);
-		}
-	}
+	public static class Assert { }
 }
 
 namespace UnityEngine.Rendering
 {
-	public enum ShadowCastingMode { Off = 0, On = 1, TwoSided = 2, ShadowsOnly = 3 }
+	public enum ShadowCastingMode { }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
 	/// <summary>Keeps its parameters and the state last played; no clips are run.</summary>
 	public class Animator : Behaviour
 	{
-		private readonly Dictionary<int, float> _floats = new Dictionary<int, float>();
 		private readonly Dictionary<int, int> _ints = new Dictionary<int, int>();
 		private readonly Dictionary<int, bool> _bools = new Dictionary<int, bool>();
 		private readonly Dictionary<int, bool> _triggers = new Dictionary<int, bool>();
@@ -33,10 +32,7 @@ namespace UnityEngine
 		}
 
 		public void Play(string stateName) => Play(stateName, -1, 0f);
-		public void Play(string stateName, int layer) => Play(stateName, layer, 0f);
 		public void Play(string stateName, int layer, float normalizedTime) => Play(StringToHash(stateName), layer, normalizedTime);
-		public void Play(int stateNameHash) => Play(stateNameHash, -1, 0f);
-		public void Play(int stateNameHash, int layer) => Play(stateNameHash, layer, 0f);
 		public void Play(int stateNameHash, int layer, float normalizedTime)
 		{
 			_stateHash = stateNameHash;
@@ -45,21 +41,8 @@ namespace UnityEngine
 		}
 
 		public void SetBool(string name, bool value) => _bools[StringToHash(name)] = value;
-		public void SetBool(int id, bool value) => _bools[id] = value;
-		public bool GetBool(string name) => GetBool(StringToHash(name));
-		public bool GetBool(int id) => _bools.TryGetValue(id, out var v) && v;
-		public void SetFloat(string name, float value) => _floats[StringToHash(name)] = value;
-		public void SetFloat(int id, float value) => _floats[id] = value;
-		public float GetFloat(string name) => GetFloat(StringToHash(name));
-		public float GetFloat(int id) => _floats.TryGetValue(id, out var v) ? v : 0f;
 		public void SetInteger(string name, int value) => _ints[StringToHash(name)] = value;
-		public void SetInteger(int id, int value) => _ints[id] = value;
-		public int GetInteger(string name) => GetInteger(StringToHash(name));
-		public int GetInteger(int id) => _ints.TryGetValue(id, out var v) ? v : 0;
 		public void SetTrigger(string name) => _triggers[StringToHash(name)] = true;
-		public void SetTrigger(int id) => _triggers[id] = true;
-		public void ResetTrigger(string name) => _triggers.Remove(StringToHash(name));
-		public void ResetTrigger(int id) => _triggers.Remove(id);
 
 		/// <summary>States have no clips here: each lasts one second, as an empty Unity state does.</summary>
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
@@ -76,9 +59,7 @@ namespace UnityEngine
 		private readonly float _normalizedTime, _length;
 		internal AnimatorStateInfo(int hash, float normalizedTime, float length) { _hash = hash; _normalizedTime = normalizedTime; _length = length; }
 		public int fullPathHash => _hash;
-		public float normalizedTime => _normalizedTime;
 		public float length => _length;
-		public bool IsName(string name) => Animator.StringToHash(name) == _hash;
 	}
 
 	// ---- Audio ----
@@ -94,7 +75,6 @@ namespace UnityEngine
 		public void Play() => isPlaying = clip != null;
 		public void Stop() => isPlaying = false;
 		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}
 
 	public class AudioListener : Behaviour
@@ -112,7 +92,6 @@ namespace UnityEngine
 		private readonly MainData _main = new MainData();
 		private readonly EmissionData _emission = new EmissionData();
 
-		public bool isPlaying => _playing;
 		public int particleCount { get; private set; }
 
 		public MainModule main => new MainModule(_main);
@@ -174,8 +153,8 @@ namespace UnityEngine
 
 	// ---- Physics 2D (no simulation) ----
 
-	public enum ForceMode2D { Force = 0, Impulse = 1 }
-	public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
+	public enum ForceMode2D { Force = 0 }
+	public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1 }
 
 	/// <summary>Keeps its values; forces change the velocity at once, nothing moves it.</summary>
 	public class Rigidbody2D : Component

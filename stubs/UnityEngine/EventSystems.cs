@@ -6,11 +6,6 @@ namespace UnityEngine.EventSystems
 	/// <summary>Base of the UI components.</summary>
 	public abstract class UIBehaviour : MonoBehaviour
 	{
-		protected virtual void Awake() { }
-		protected virtual void OnEnable() { }
-		protected virtual void Start() { }
-		protected virtual void OnDisable() { }
-		protected virtual void OnDestroy() { }
 		public virtual bool IsActive() => isActiveAndEnabled;
 	}
 
@@ -21,7 +16,7 @@ namespace UnityEngine.EventSystems
 
 	public class PointerEventData : BaseEventData
 	{
-		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+		public enum InputButton { Left = 0 }
 
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 		public Vector2 position { get; set; }

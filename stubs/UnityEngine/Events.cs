@@ -5,7 +5,6 @@ namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
-	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
 	/// <summary>Runtime listeners only (inspector-set ones are scene data); Invoke calls them in the order added.
 	/// They are kept in one delegate, so Instantiate's copy starts without them, as in Unity.</summary>
@@ -13,7 +12,6 @@ namespace UnityEngine.Events
 	public abstract class UnityEventBase
 	{
 		protected Delegate Calls;
-		public void RemoveAllListeners() => Calls = null;
 	}
 
 	[Serializable]
@@ -27,8 +25,6 @@ namespace UnityEngine.Events
 	[Serializable]
 	public class UnityEvent<T0> : UnityEventBase
 	{
-		public void AddListener(UnityAction<T0> call) => Calls = Delegate.Combine(Calls, call);
-		public void RemoveListener(UnityAction<T0> call) => Calls = Delegate.Remove(Calls, call);
 		public void Invoke(T0 arg0) => ((UnityAction<T0>)Calls)?.Invoke(arg0);
 	}
 }

@@ -5,23 +5,21 @@ using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
+    public enum ProductType { Consumable, NonConsumable }
 
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum PurchaseProcessingResult { Complete }
 
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum InitializationFailureReason { NoProductsAvailable = 1 }
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid,
-        UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown
+        PurchasingUnavailable, ProductUnavailable = 2, PaymentDeclined = 5
     }
 
     public class ProductDefinition
     {
         public ProductDefinition(string id, ProductType type) { this.id = id; this.type = type; }
         public string id { get; }
-        public string storeSpecificId => id;
         public ProductType type { get; }
     }
 
@@ -61,8 +59,6 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(Product product);
-        void InitiatePurchase(string productId);
-        void ConfirmPendingPurchase(Product product);
     }
 
     public interface IStoreExtension { }
@@ -103,7 +99,6 @@ namespace UnityEngine.Purchasing
     {
         private readonly List<ProductDefinition> _products = new List<ProductDefinition>();
         public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) => new ConfigurationBuilder();
-        public HashSet<ProductDefinition> products => new HashSet<ProductDefinition>(_products);
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
@@ -149,8 +144,6 @@ namespace UnityEngine.Purchasing
 
         public ProductCollection products { get; }
 
-        public void InitiatePurchase(string productId) => InitiatePurchase(products.WithID(productId));
-
         public void InitiatePurchase(Product product)
         {
             if (product == null || products.WithID(product.definition.id) != product)
@@ -170,8 +163,6 @@ namespace UnityEngine.Purchasing
             product.transactionID = Guid.NewGuid().ToString("N");
             _listener.ProcessPurchase(new PurchaseEventArgs(product));
         }
-
-        public void ConfirmPendingPurchase(Product product) { }
 
         public T GetExtension<T>() where T : IStoreExtension => this is T t ? t : default(T);
 

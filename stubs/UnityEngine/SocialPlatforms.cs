@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.Social / UnityEngine.SocialPlatforms: the local user signs in as named in Resources/LocalUserSettings.json; scores are kept in memory.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine
@@ -11,7 +10,6 @@ namespace UnityEngine
         public static ISocialPlatform Active { get; set; } = new Local();
         public static ILocalUser localUser => Active.localUser;
         public static void ReportScore(long score, string board, Action<bool> callback) => Active.ReportScore(score, board, callback);
-        public static void LoadScores(string leaderboardID, Action<IScore[]> callback) => Active.LoadScores(leaderboardID, callback);
         public static void ShowLeaderboardUI() => Active.ShowLeaderboardUI();
     }
 }
@@ -30,18 +28,10 @@ namespace UnityEngine.SocialPlatforms
         void Authenticate(Action<bool> callback);
     }
 
-    public interface IScore
-    {
-        string leaderboardID { get; }
-        long value { get; }
-        string userID { get; }
-    }
-
     public interface ISocialPlatform
     {
         ILocalUser localUser { get; }
         void ReportScore(long score, string board, Action<bool> callback);
-        void LoadScores(string leaderboardID, Action<IScore[]> callback);
         void ShowLeaderboardUI();
     }
 
@@ -69,7 +59,7 @@ namespace UnityEngine.SocialPlatforms
             }
         }
 
-        private sealed class Score : IScore
+        private sealed class Score
         {
             public string leaderboardID { get; set; }
             public long value { get; set; }
@@ -87,9 +77,6 @@ namespace UnityEngine.SocialPlatforms
                 _scores.Add(new Score { leaderboardID = board, value = score, userID = _localUser.id });
             callback?.Invoke(_localUser.authenticated && !string.IsNullOrEmpty(board));
         }
-
-        public void LoadScores(string leaderboardID, Action<IScore[]> callback) =>
-            callback?.Invoke(_scores.Where(s => s.leaderboardID == leaderboardID).OrderByDescending(s => s.value).ToArray<IScore>());
 
         public void ShowLeaderboardUI() => Debug.Log("Social: leaderboard UI shown for " + _localUser.userName);
     }

@@ -47,23 +47,14 @@ namespace UnityEngine.UI
 		[SerializeField] private bool m_Interactable = true;
 
 		public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-
-		public virtual bool IsInteractable() => m_Interactable;
 	}
 
-	/// <summary>A click reaches onClick through OnPointerClick while the button is active and interactable.</summary>
-	public class Button : Selectable, IPointerClickHandler
+	public class Button : Selectable
 	{
 		[Serializable] public class ButtonClickedEvent : UnityEvent { }
 
 		[SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 		public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
-
-		public virtual void OnPointerClick(PointerEventData eventData)
-		{
-			if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable()) return;
-			m_OnClick.Invoke();
-		}
 	}
 
 	/// <summary>Keeps its value within [minValue, maxValue]; a change raises onValueChanged.</summary>
@@ -76,7 +67,6 @@ namespace UnityEngine.UI
 		[SerializeField] private float m_Value;
 		[SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
-		public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 		public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value, true); } }
 		public virtual float value { get => m_Value; set => Set(value, true); }
 
