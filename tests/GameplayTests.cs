@@ -313,6 +313,27 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TheBackButtonOpensTheQuitDialogAndASecondPressClosesIt()
+		{
+			GameSettings.GameSessionsAmount = 1;
+			Assets.Scripts.Services.PlayerPrefs.SetString("NextIntroTime", DateTime.Now.AddDays(1).ToString());
+			var main = _main = new MainScene();
+			main.Start();
+			var quitDialog = main.UI.QuitDialog;
+			var gameHandler = Field<BackButtonHandler>(main.Game, "_backButtonHandler");
+			foreach (var handler in main.Scene.Root.GetComponentsInChildren<BackButtonHandler>())
+				handler.enabled = handler == gameHandler; // the other screens' handlers wait on hidden screens
+
+			Input.SimulateKeyDown(KeyCode.Escape);
+			Frames(1);
+			Assert.True(quitDialog.gameObject.activeSelf);
+
+			Input.SimulateKeyDown(KeyCode.Escape);
+			Frames(60);
+			Assert.False(quitDialog.gameObject.activeSelf);
+		}
+
+		[Fact]
 		public void ATapStartsTheRun()
 		{
 			var main = StartRun();

@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Analytics;
 using AndroidDevice;
-using Assets.Scripts;
 using Assets.Scripts.Extentions;
 using Assets.Scripts.Localization;
 using Assets.Scripts.Services;
@@ -19,7 +17,6 @@ using PartaGames.Android;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
 using WillHero.PushNotificationsSystem;
 using Xunit;
 
@@ -28,9 +25,13 @@ namespace Tests
 	/// <summary>Jobs 24 to 27 and 29: settings, texts in the chosen language, local notifications, analytics, last moments.</summary>
 	public class NotificationsLocalizationTests : GameTest
 	{
+		readonly Scene _scene;
+
 		public NotificationsLocalizationTests()
 		{
 			ResetState();
+			_scene = new Scene(); // after the engine's reset
+			_scene.Root.SetActive(true); // what a test adds wakes at once
 		}
 
 		public override void Dispose()
@@ -60,9 +61,9 @@ namespace Tests
 			label.gameObject.AddComponent<TextLocalizator>();
 			var unknown = new GameObject("unknown").AddComponent<TextMeshProUGUI>();
 			unknown.gameObject.AddComponent<TextLocalizator>().SetLocalizationKey("Nobody wrote this");
-			var russian = Build<ButtonComponent>();
+			var russian = _scene.Add<ButtonComponent>();
 			russian.gameObject.name = "Russian";
-			var window = Build<LanguageWindow>(active: false);
+			var window = _scene.Add<LanguageWindow>();
 			SetField(window, "_buttonComponents", new[] { russian });
 			window.gameObject.SetActive(true);
 
@@ -84,11 +85,11 @@ namespace Tests
 			Assert.Equal(GameData.LockedChests.GetUnlockDateTime(2), notification.FireDate);
 			Assert.Equal("Rare chest has been unlocked!", notification.Text);
 
-			Build<UiAudioManager>();
-			Build<ResourcesSpawner>();
-			Controller();
-			var window = Build<ChestWindow>(active: false);
-			SetField(window, "_starsRewardLabel", Build<TextResourceLabel>());
+			_scene.Get<UiAudioManager>();
+			_scene.Get<ResourcesSpawner>();
+			_scene.Get<GameController>();
+			var window = _scene.Add<ChestWindow>();
+			SetField(window, "_starsRewardLabel", _scene.Add<TextResourceLabel>());
 			window.gameObject.SetActive(true);
 			window.DisplayUnlockInProgressState(description, 2);
 			GameData.Resources.Crowns.Value = 1000;
@@ -100,10 +101,10 @@ namespace Tests
 		[Fact]
 		public void KingsRewardNotificationsFollowTheSpawnInterval()
 		{
-			var notifications = Build<PushNotifications>(active: false);
+			var notifications = _scene.Get<PushNotifications>();
 			SetField(notifications, "_kingsChestSpawnIntervals", new[] { 60, 300, 900, 1800, 3600, 7200 });
 			notifications.gameObject.SetActive(true);
-			var controller = Bare<GameController>();
+			var controller = _scene.Get<GameController>();
 
 			GameSettings.KingChestsAmount.Value = 1;
 			controller.ScheduleGift();
@@ -122,9 +123,9 @@ namespace Tests
 		[Fact]
 		public void AFinishedRoundSendsTheRoundEventsToAnalytics()
 		{
-			Build<MusicScript>();
+			_scene.Get<MusicScript>();
 			Frames(1);
-			var controller = Controller();
+			var controller = _scene.Get<GameController>();
 			GameSettings.GameSessionsAmount = 1;
 			GameController.Points = 42;
 			GameController.Coins = GameData.Resources.Coins;
@@ -140,11 +141,12 @@ namespace Tests
 		[Fact]
 		public void SettingsTogglesChangeTheGameSettings()
 		{
-			var audio = Build<UiAudioManager>();
+			var audio = _scene.Get<UiAudioManager>();
 			audio.GetComponent<AudioSource>().volume = 1;
-			var music = Build<MusicScript>();
+			var music = _scene.Get<MusicScript>();
 			Frames(1);
-			var settings = Build<SettingsWindow>();
+			var settings = _scene.Get<SettingsWindow>();
+			settings.gameObject.SetActive(true);
 
 			Tap(Field<ToggleComponent>(settings, "_soundToggle"));
 			Tap(Field<ToggleComponent>(settings, "_musicToggle"));
@@ -173,8 +175,8 @@ namespace Tests
 			GameController.isGameStarted = false;
 			Frames(10, recorder.FrameTime);
 
-			Controller();
-			var window = Build<ShareLastMomentsWindow>(active: false);
+			_scene.Get<GameController>();
+			var window = _scene.Add<ShareLastMomentsWindow>();
 			window.Show();
 
 			var shown = Field<System.Collections.Generic.List<RenderTexture>>(Field<LastMoments>(window, "_lastMoments"), "_frames");
@@ -182,37 +184,6 @@ namespace Tests
 			Assert.Same(recorder.LastFrame, shown.Last());
 			Click(Field<ButtonComponent>(window, "_shareButton"));
 			Assert.Same(recorder.LastFrame, ShareSheet.SharedImages.Single());
-		}
-
-		/// <summary>The scene's GameController, awake, its UI parts present but inactive (no frame is stepped after it: Start is not wanted).</summary>
-		static GameController Controller()
-		{
-			var controller = Bare<GameController>();
-			controller.UIController = Bare<UIController>(fill: true);
-			controller.CameraScript = Bare<CameraScript>();
-			controller.ItemsManager = Bare<ItemsManager>();
-			controller.ItemsManager.GameController = controller;
-			SetField(controller, "_backButtonHandler", Bare<BackButtonHandler>());
-			controller.gameObject.SetActive(true);
-			return controller;
-		}
-
-		/// <summary>A new inactive GameObject holding <typeparamref name="T"/>; with <paramref name="fill"/>, each serialized component or GameObject field gets a new inactive object.</summary>
-		static T Bare<T>(bool fill = false) where T : Component => (T)Bare(typeof(T), fill);
-
-		static Component Bare(Type type, bool fill)
-		{
-			var go = new GameObject(type.Name);
-			go.SetActive(false);
-			var component = go.AddComponent(type);
-			for (var t = type; fill && t != null && t.Assembly == typeof(GameController).Assembly; t = t.BaseType)
-			foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-			{
-				if (!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null || field.GetValue(component) != null) continue;
-				if (field.FieldType == typeof(GameObject)) { var child = new GameObject(field.Name); child.SetActive(false); field.SetValue(component, child); }
-				else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract && field.FieldType != typeof(Transform)) field.SetValue(component, Bare(field.FieldType, false));
-			}
-			return component;
 		}
 
 		static void Tap(ToggleComponent toggle) => ((IPointerClickHandler)toggle).OnPointerClick(null);

@@ -111,29 +111,6 @@ namespace Tests
 			return game;
 		}
 
-		/// <summary>A prefab the scene instantiates: an asset holding its parts as children, not a live object.</summary>
-		static void Prefab(object owner, string field)
-		{
-			var prefab = Field<Component>(owner, field);
-			var assets = new GameObject("assets");
-			assets.SetActive(false);
-			prefab.transform.SetParent(assets.transform, false);
-			Nest(prefab, prefab.transform, 0);
-		}
-
-		static void Nest(Component part, Transform prefab, int depth)
-		{
-			for (var t = part.GetType(); depth < 4 && t != typeof(MonoBehaviour) && t.Namespace?.StartsWith("UnityEngine") != true; t = t.BaseType)
-			foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
-			{
-				var value = f.GetValue(part);
-				var go = value is Component c ? c.gameObject : value as GameObject;
-				if (go == null || go.transform.parent == prefab || go.transform == prefab || f.FieldType.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy) != null) continue;
-				go.transform.SetParent(prefab, false);
-				if (value is Component inner) Nest(inner, prefab, depth + 1);
-			}
-		}
-
 		[Fact]
 		public void QuestCountsKillsInRoundsPaysItsRewardThenTheSlotWaitsUntilCrownsSkipTheWait()
 		{
@@ -145,7 +122,6 @@ namespace Tests
 			var window = _scene.Get<DailyQuestsWindow>();
 			var rewardWindow = Field<DailyQuestRewardWindow>(window, "_rewardWindow");
 			GiveRewards(rewardWindow, ResourceType.Crowns, 5);
-			Prefab(window, "_buttonPrefab");
 			_scene.Get<ResourcesSpawner>();
 			_scene.Get<DailyQuestsManager>();
 			_scene.Load();
@@ -193,7 +169,6 @@ namespace Tests
 			SetField(panel, "_slotsCount", 4);
 			var chestWindow = Field<ChestWindow>(panel, "_chestWindow");
 			var unlock = Field<ButtonComponent>(chestWindow, "_unlockButton");
-			Prefab(panel, "_slotPrefab");
 			SetField(chestWindow, "_starsRewardLabel", _scene.Add<TextResourceLabel>());
 			_scene.Get<ResourcesSpawner>();
 			GameData.Resources.Coins.Value = 1000;
@@ -285,7 +260,7 @@ namespace Tests
 			var notEnough = _scene.Get<NotEnoughCrownsScreen>();
 			SetField(ui, "_followersWindow", _scene.Add<FollowersWindow>());
 			SetField(ui, "_buyFollowerConfirmationDialog", _scene.Add<BuyFollowerConfirmationDialog>());
-			Prefab(ui.FollowersWindow, "_item");
+			_scene.Prefab(Field<Component>(ui.FollowersWindow, "_item"));
 			GameData.Resources.Stars.Value = 300;
 			_scene.Load();
 			Frames(2);

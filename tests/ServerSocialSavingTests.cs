@@ -24,9 +24,11 @@ namespace Tests
 	{
 		const string LocalUserId = "local-player"; // Resources/LocalUserSettings.json
 		readonly GameServer _server = new GameServer("2.0.0");
+		readonly Scene _scene;
 
 		public ServerSocialSavingTests()
 		{
+			_scene = new Scene(); // after the engine's reset
 			Social.Active = new UnityEngine.SocialPlatforms.Local();
 			_server.Start();
 			SetField(Client.Instance, "_serverUrl", _server.Url);
@@ -52,10 +54,11 @@ namespace Tests
 			GameData.SetWorldHighscore(WorldName.Volcano, 200);
 			GameSettings.Instance.IsConnectedToFacebook = true;
 
-			var leaderboard = Build<Leaderboard>(active: false, depth: 5);
+			var leaderboard = _scene.Add<Leaderboard>();
 			SetField(leaderboard, "_maxRecordsAmount", 5);
 			leaderboard.Initialize(); // GameOverScreen.Awake
 			leaderboard.Show(true); // GameOverScreen.OpenLeaderboardButtonOnClick
+			_scene.Root.SetActive(true);
 
 			var parent = Field<RectTransform>(leaderboard, "_recordsParent");
 			Until(() => parent.GetComponentsInChildren<LeaderboardRecord>().Length == 3 && GameData.GetWorldHighscore(WorldName.Summerland) == 250);
@@ -151,23 +154,16 @@ namespace Tests
 			Assert.False(GameData.ProgressSynchronization.GameProgressIsSyncActivated);
 		}
 
-		/// <summary>The Settings window and the progress-saving dialogs as the scene holds them: dialogs hidden.</summary>
-		static SettingsWindow BuildSettings()
+		/// <summary>The Settings window, shown, and the progress-saving dialogs as the scene holds them, hidden.</summary>
+		SettingsWindow BuildSettings()
 		{
-			var controller = Build<ProgressSavingSystemController>(depth: 5);
-			foreach (var name in new[] { "_accountsMismatchDialog", "_differenceDialog", "_waitingScreen", "_syncronizationFailedWindow" })
-			{
-				var part = Field<object>(controller, name);
-				(part as GameObject ?? ((Component)part).gameObject).SetActive(false);
-			}
-			var conflict = Field<DifferenceDialog>(controller, "_differenceDialog");
+			var conflict = Field<DifferenceDialog>(_scene.Get<ProgressSavingSystemController>(), "_differenceDialog");
 			foreach (var name in new[] { "_cloudConfirmationDialog", "_deviceConfirmationDialog" })
-			{
-				var confirmation = Field<ConfirmationDialog>(conflict, name).gameObject; // the conflict dialog's sibling
-				confirmation.transform.SetParent(null, false);
-				confirmation.SetActive(false);
-			}
-			return Build<SettingsWindow>(depth: 5);
+				Field<ConfirmationDialog>(conflict, name).transform.SetParent(_scene.Root.transform, false); // the conflict dialog's sibling
+			var settings = _scene.Get<SettingsWindow>();
+			settings.gameObject.SetActive(true);
+			_scene.Root.SetActive(true);
+			return settings;
 		}
 
 		/// <summary>Steps frames until the server's answer has come back on the main thread.</summary>

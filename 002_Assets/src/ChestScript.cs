@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Assets.Scripts;
 using Assets.Scripts.Extentions;
 using Assets.Scripts.Player.Weapons;
 using Assets.Scripts.Services;
@@ -23,7 +24,7 @@ public class ChestScript : MonoBehaviour
 
     private void OnCollisionEnter2D(Collision2D coll)
     {
-        if (_isOpen || coll.gameObject.layer != 16)
+        if (_isOpen || coll.gameObject.layer != (int)Layer.Player)
         {
             return;
         }

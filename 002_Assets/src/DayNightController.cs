@@ -9,10 +9,10 @@ public class DayNightController : MonoBehaviour
     [SerializeField] private DayData _dayData;
     [SerializeField] private float _startTime;
 
-    private static readonly List<SpriteRenderer> _spriteRenderers = new List<SpriteRenderer>();
-    private static readonly List<ParticleSystem> _particleSystems = new List<ParticleSystem>();
-    private static readonly List<TrailRenderer> _trailRenderers = new List<TrailRenderer>();
-    private static readonly List<SpriteRenderer> _nightBaloonsSpriteRenderers = new List<SpriteRenderer>();
+    private static readonly Tintables<SpriteRenderer> _spriteRenderers = new Tintables<SpriteRenderer>(TintSprite);
+    private static readonly Tintables<ParticleSystem> _particleSystems = new Tintables<ParticleSystem>(TintParticleSystem);
+    private static readonly Tintables<TrailRenderer> _trailRenderers = new Tintables<TrailRenderer>(TintTrail);
+    private static readonly Tintables<SpriteRenderer> _nightBaloonsSpriteRenderers = new Tintables<SpriteRenderer>(TintNightBaloon);
 
     private static Color _spritesColor = Color.white;
     private static Color _particlesColor = Color.white;
@@ -22,70 +22,42 @@ public class DayNightController : MonoBehaviour
 
     public static void AddTintableSpriteRenderers(SpriteRenderer[] spriteRenderers)
     {
-        _spriteRenderers.AddRange(spriteRenderers);
-        foreach (var spriteRenderer in spriteRenderers)
-        {
-            spriteRenderer.color = _spritesColor;
-        }
+        _spriteRenderers.Add(spriteRenderers);
     }
 
     public static void RemoveTintableSpriteRenderers(SpriteRenderer[] spriteRenderers)
     {
-        foreach (var spriteRenderer in spriteRenderers)
-        {
-            _spriteRenderers.Remove(spriteRenderer);
-        }
+        _spriteRenderers.Remove(spriteRenderers);
     }
 
     public static void AddTintableParticleSystems(ParticleSystem[] particleSystems)
     {
-        _particleSystems.AddRange(particleSystems);
-        foreach (var particleSystem in particleSystems)
-        {
-            TintParticleSystem(particleSystem);
-        }
+        _particleSystems.Add(particleSystems);
     }
 
     public static void RemoveTintableParticleSystems(ParticleSystem[] particleSystems)
     {
-        foreach (var particleSystem in particleSystems)
-        {
-            _particleSystems.Remove(particleSystem);
-        }
+        _particleSystems.Remove(particleSystems);
     }
 
     public static void AddTrailRenderers(TrailRenderer[] trailRenderers)
     {
-        _trailRenderers.AddRange(trailRenderers);
-        foreach (var trailRenderer in trailRenderers)
-        {
-            TintTrail(trailRenderer);
-        }
+        _trailRenderers.Add(trailRenderers);
     }
 
     public static void RemoveTrailRenderers(TrailRenderer[] trailRenderers)
     {
-        foreach (var trailRenderer in trailRenderers)
-        {
-            _trailRenderers.Remove(trailRenderer);
-        }
+        _trailRenderers.Remove(trailRenderers);
     }
 
     public static void AddNightBaloonsSpriteRenderers(SpriteRenderer[] spriteRenderers)
     {
-        _nightBaloonsSpriteRenderers.AddRange(spriteRenderers);
-        foreach (var spriteRenderer in spriteRenderers)
-        {
-            TintNightBaloon(spriteRenderer);
-        }
+        _nightBaloonsSpriteRenderers.Add(spriteRenderers);
     }
 
     public static void RemoveNightBaloonsSpriteRenderers(SpriteRenderer[] spriteRenderers)
     {
-        foreach (var spriteRenderer in spriteRenderers)
-        {
-            _nightBaloonsSpriteRenderers.Remove(spriteRenderer);
-        }
+        _nightBaloonsSpriteRenderers.Remove(spriteRenderers);
     }
 
     private void Awake()
@@ -130,37 +102,15 @@ public class DayNightController : MonoBehaviour
         _particlesColor = Color.Lerp(current.SpritesColor, next.SpritesColor, current.ParticlesEffectCurve.Evaluate(progress));
         _trailsColor = Color.Lerp(current.SpritesColor, next.SpritesColor, current.TrailEffectCurve.Evaluate(progress));
 
-        foreach (var spriteRenderer in _spriteRenderers)
-        {
-            if (spriteRenderer != null)
-            {
-                spriteRenderer.color = _spritesColor;
-            }
-        }
+        _spriteRenderers.TintAll();
+        _particleSystems.TintAll();
+        _trailRenderers.TintAll();
+        _nightBaloonsSpriteRenderers.TintAll();
+    }
 
-        foreach (var particleSystem in _particleSystems)
-        {
-            if (particleSystem != null)
-            {
-                TintParticleSystem(particleSystem);
-            }
-        }
-
-        foreach (var trailRenderer in _trailRenderers)
-        {
-            if (trailRenderer != null)
-            {
-                TintTrail(trailRenderer);
-            }
-        }
-
-        foreach (var spriteRenderer in _nightBaloonsSpriteRenderers)
-        {
-            if (spriteRenderer != null)
-            {
-                TintNightBaloon(spriteRenderer);
-            }
-        }
+    private static void TintSprite(SpriteRenderer spriteRenderer)
+    {
+        spriteRenderer.color = _spritesColor;
     }
 
     private static void TintParticleSystem(ParticleSystem particleSystem)
@@ -180,5 +130,45 @@ public class DayNightController : MonoBehaviour
         var color = spriteRenderer.color;
         color.a = 1f - (_spritesColor.r + _spritesColor.g + _spritesColor.b) / 3f;
         spriteRenderer.color = color;
+    }
+
+    // The registered objects of one kind and how to tint one of them.
+    private class Tintables<T> where T : Object
+    {
+        private readonly List<T> _items = new List<T>();
+        private readonly System.Action<T> _tint;
+
+        public Tintables(System.Action<T> tint)
+        {
+            _tint = tint;
+        }
+
+        public void Add(T[] items)
+        {
+            _items.AddRange(items);
+            foreach (var item in items)
+            {
+                _tint(item);
+            }
+        }
+
+        public void Remove(T[] items)
+        {
+            foreach (var item in items)
+            {
+                _items.Remove(item);
+            }
+        }
+
+        public void TintAll()
+        {
+            foreach (var item in _items)
+            {
+                if (item != null)
+                {
+                    _tint(item);
+                }
+            }
+        }
     }
 }

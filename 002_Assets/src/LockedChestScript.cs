@@ -1,3 +1,4 @@
+using Assets.Scripts;
 using Assets.Scripts.Services;
 using Assets.Scripts.UI.LockedChests;
 using UnityEngine;
@@ -14,7 +15,7 @@ public class LockedChestScript : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D coll)
     {
-        if (_isPickedUp || coll.gameObject.layer != 16)
+        if (_isPickedUp || coll.gameObject.layer != (int)Layer.Player)
         {
             return;
         }

@@ -70,10 +70,9 @@ namespace UnityEngine
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
 		public bool mute { get; set; }
-		public bool isPlaying { get; private set; }
 
-		public void Play() => isPlaying = clip != null;
-		public void Stop() => isPlaying = false;
+		public void Play() { }
+		public void Stop() { }
 		public void PlayOneShot(AudioClip clip) { }
 	}
 
@@ -85,14 +84,12 @@ namespace UnityEngine
 
 	// ---- Particles ----
 
-	/// <summary>Keeps its settings and whether it plays; Emit counts particles, nothing is simulated.</summary>
+	/// <summary>Keeps its settings and whether it plays; nothing is simulated or emitted.</summary>
 	public class ParticleSystem : Component
 	{
 		private bool _playing;
 		private readonly MainData _main = new MainData();
 		private readonly EmissionData _emission = new EmissionData();
-
-		public int particleCount { get; private set; }
 
 		public MainModule main => new MainModule(_main);
 		public EmissionModule emission => new EmissionModule(_emission);
@@ -104,7 +101,7 @@ namespace UnityEngine
 		public void Play(bool withChildren) { foreach (var p in Systems(withChildren)) p._playing = true; }
 		public void Stop() => Stop(true);
 		public void Stop(bool withChildren) { foreach (var p in Systems(withChildren)) p._playing = false; }
-		public void Emit(int count) => particleCount += count;
+		public void Emit(int count) { }
 
 		private IEnumerable<ParticleSystem> Systems(bool withChildren) =>
 			withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
@@ -154,17 +151,14 @@ namespace UnityEngine
 	// ---- Physics 2D (no simulation) ----
 
 	public enum ForceMode2D { Force = 0 }
-	public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1 }
 
 	/// <summary>Keeps its values; forces change the velocity at once, nothing moves it.</summary>
 	public class Rigidbody2D : Component
 	{
 		public Vector2 velocity { get; set; }
 		public float angularVelocity { get; set; }
-		public float mass { get; set; } = 1f;
 		public float gravityScale { get; set; } = 1f;
-		public RigidbodyType2D bodyType { get; set; } = RigidbodyType2D.Dynamic;
-		public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
+		public bool isKinematic { get; set; }
 		public bool simulated { get; set; } = true;
 		public bool freezeRotation { get; set; }
 		public bool fixedAngle { get => freezeRotation; set => freezeRotation = value; }
@@ -173,14 +167,14 @@ namespace UnityEngine
 		public void AddForce(Vector2 force) => AddForce(force, ForceMode2D.Force);
 		public void AddForce(Vector2 force, ForceMode2D mode)
 		{
-			if (bodyType != RigidbodyType2D.Dynamic) return;
-			velocity += force / mass * (mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1f);
+			if (isKinematic) return;
+			velocity += force * (mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1f);
 		}
 		public void AddTorque(float torque) => AddTorque(torque, ForceMode2D.Force);
 		public void AddTorque(float torque, ForceMode2D mode)
 		{
-			if (bodyType != RigidbodyType2D.Dynamic || freezeRotation) return;
-			angularVelocity += torque / mass * Mathf.Rad2Deg * (mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1f);
+			if (isKinematic || freezeRotation) return;
+			angularVelocity += torque * Mathf.Rad2Deg * (mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1f);
 		}
 	}
 

@@ -144,8 +144,6 @@ namespace UnityEngine
 		public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
 		public static float Clamp01(float value) => value < 0f ? 0f : value > 1f ? 1f : value;
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-		public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
-		public static float PingPong(float t, float length) { t = Repeat(t, length * 2f); return length - Math.Abs(t - length); }
 	}
 
 	[Serializable]
@@ -206,8 +204,6 @@ namespace UnityEngine
 		public static Vector3 insideUnitSphere => onUnitSphere * (float)Math.Pow(_rng.NextDouble(), 1.0 / 3.0);
 	}
 
-	public enum WrapMode { Loop = 2, PingPong = 4, ClampForever = 8 }
-
 	[Serializable]
 	public struct Keyframe
 	{
@@ -222,8 +218,6 @@ namespace UnityEngine
 	public class AnimationCurve
 	{
 		[SerializeField] private List<Keyframe> m_Curve = new List<Keyframe>();
-		public WrapMode preWrapMode = WrapMode.ClampForever;
-		public WrapMode postWrapMode = WrapMode.ClampForever;
 
 		public AnimationCurve() { }
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
@@ -238,9 +232,7 @@ namespace UnityEngine
 			int n = m_Curve.Count;
 			if (n == 0) return 0f;
 			if (n == 1) return m_Curve[0].value;
-			float start = m_Curve[0].time, end = m_Curve[n - 1].time, len = end - start;
-			if (time < start) time = WrapTime(time, start, len, preWrapMode);
-			else if (time > end) time = WrapTime(time, start, len, postWrapMode);
+			float start = m_Curve[0].time, end = m_Curve[n - 1].time;
 			if (time <= start) return m_Curve[0].value;
 			if (time >= end) return m_Curve[n - 1].value;
 			int i = 0;
@@ -252,14 +244,6 @@ namespace UnityEngine
 			float t = (time - k0.time) / dt, t2 = t * t, t3 = t2 * t;
 			float h00 = 2 * t3 - 3 * t2 + 1, h10 = t3 - 2 * t2 + t, h01 = -2 * t3 + 3 * t2, h11 = t3 - t2;
 			return h00 * k0.value + h10 * dt * k0.outTangent + h01 * k1.value + h11 * dt * k1.inTangent;
-		}
-
-		private static float WrapTime(float time, float start, float len, WrapMode mode)
-		{
-			if (len <= 0f) return start;
-			if (mode == WrapMode.Loop) return start + Mathf.Repeat(time - start, len);
-			if (mode == WrapMode.PingPong) return start + Mathf.PingPong(time - start, len);
-			return time;
 		}
 	}
 }

@@ -25,14 +25,11 @@ namespace UnityEngine.Purchasing
 
     public class ProductMetadata
     {
-        public ProductMetadata(string priceString, string title, string description, string currencyCode, decimal localizedPrice)
+        public ProductMetadata(string priceString, string currencyCode, decimal localizedPrice)
         {
-            localizedPriceString = priceString; localizedTitle = title; localizedDescription = description;
-            isoCurrencyCode = currencyCode; this.localizedPrice = localizedPrice;
+            localizedPriceString = priceString; isoCurrencyCode = currencyCode; this.localizedPrice = localizedPrice;
         }
         public string localizedPriceString { get; }
-        public string localizedTitle { get; }
-        public string localizedDescription { get; }
         public string isoCurrencyCode { get; }
         public decimal localizedPrice { get; }
     }
@@ -43,8 +40,6 @@ namespace UnityEngine.Purchasing
         public ProductDefinition definition { get; }
         public ProductMetadata metadata { get; }
         public bool availableToPurchase => true;
-        public bool hasReceipt { get; internal set; }
-        public string transactionID { get; internal set; }
     }
 
     public class ProductCollection
@@ -139,7 +134,7 @@ namespace UnityEngine.Purchasing
         internal LocalStore(IStoreListener listener, IEnumerable<ProductDefinition> definitions)
         {
             _listener = listener;
-            products = new ProductCollection(definitions.Select(d => new Product(d, new ProductMetadata("", "", "", "", 0m))));
+            products = new ProductCollection(definitions.Select(d => new Product(d, new ProductMetadata("", "", 0m))));
         }
 
         public ProductCollection products { get; }
@@ -159,8 +154,6 @@ namespace UnityEngine.Purchasing
             }
             _nextPurchasePaid = false;
             if (product.definition.type != ProductType.Consumable) _owned.Add(product.definition.id);
-            product.hasReceipt = true;
-            product.transactionID = Guid.NewGuid().ToString("N");
             _listener.ProcessPurchase(new PurchaseEventArgs(product));
         }
 

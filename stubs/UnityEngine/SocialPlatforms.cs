@@ -1,6 +1,5 @@
-// Stand-in for UnityEngine.Social / UnityEngine.SocialPlatforms: the local user signs in as named in Resources/LocalUserSettings.json; scores are kept in memory.
+// Stand-in for UnityEngine.Social / UnityEngine.SocialPlatforms: the local user signs in as named in Resources/LocalUserSettings.json; scores reported are accepted for the signed-in user and not kept.
 using System;
-using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine
@@ -59,22 +58,12 @@ namespace UnityEngine.SocialPlatforms
             }
         }
 
-        private sealed class Score
-        {
-            public string leaderboardID { get; set; }
-            public long value { get; set; }
-            public string userID { get; set; }
-        }
-
         private readonly LocalUser _localUser = new LocalUser();
-        private readonly List<Score> _scores = new List<Score>();
 
         public ILocalUser localUser => _localUser;
 
         public void ReportScore(long score, string board, Action<bool> callback)
         {
-            if (_localUser.authenticated && !string.IsNullOrEmpty(board))
-                _scores.Add(new Score { leaderboardID = board, value = score, userID = _localUser.id });
             callback?.Invoke(_localUser.authenticated && !string.IsNullOrEmpty(board));
         }
 

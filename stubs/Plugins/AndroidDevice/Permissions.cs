@@ -44,15 +44,5 @@ namespace AndroidDevice
 		{
 			AppSettingsOpened++;
 		}
-
-		/// <summary>Host side: a fresh device (tests).</summary>
-		public static void Reset()
-		{
-			UserGrants = true;
-			Granted.Clear();
-			Denied.Clear();
-			Requested.Clear();
-			AppSettingsOpened = 0;
-		}
 	}
 }

@@ -28,13 +28,5 @@ namespace AndroidDevice
 			IsRecording = false;
 			Log.Add("stop");
 		}
-
-		/// <summary>Host side: a fresh device (tests).</summary>
-		public static void Reset()
-		{
-			UserConsents = true;
-			IsRecording = false;
-			Log.Clear();
-		}
 	}
 }

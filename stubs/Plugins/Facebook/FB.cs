@@ -10,7 +10,6 @@ namespace Facebook.Unity
     {
         string Error { get; }
         bool Cancelled { get; }
-        AccessToken AccessToken { get; }
     }
 
     public interface IGraphResult
@@ -20,14 +19,7 @@ namespace Facebook.Unity
         Texture2D Texture { get; }
     }
 
-    public class AccessToken
-    {
-        public static AccessToken CurrentAccessToken { get; internal set; }
-        public string UserId { get; internal set; }
-        public IEnumerable<string> Permissions { get; internal set; }
-    }
-
-    public enum HttpMethod { GET, POST, DELETE }
+    public enum HttpMethod { GET }
 
     public static class FB
     {
@@ -35,7 +27,6 @@ namespace Facebook.Unity
         {
             public string Error { get; set; }
             public bool Cancelled { get; set; }
-            public AccessToken AccessToken { get; set; }
             public IDictionary<string, object> ResultDictionary { get; set; }
             public Texture2D Texture { get; set; }
         }
@@ -44,10 +35,7 @@ namespace Facebook.Unity
         private static readonly List<string> _loggedAppEvents = new List<string>();
 
         public static bool IsInitialized { get; private set; }
-        public static bool IsLoggedIn => AccessToken.CurrentAccessToken != null;
-
-        /// <summary>App events logged so far (what the SDK would send).</summary>
-        public static IReadOnlyList<string> LoggedAppEvents => _loggedAppEvents;
+        public static bool IsLoggedIn { get; private set; }
 
         public static void Init(Action onInitComplete = null)
         {
@@ -63,11 +51,9 @@ namespace Facebook.Unity
             var result = new Result();
             if (!IsInitialized) result.Error = "FB.Init() has not been called";
             else if (_settings == null || string.IsNullOrEmpty(_settings.userId)) result.Error = "No Facebook user";
-            else result.AccessToken = AccessToken.CurrentAccessToken = new AccessToken { UserId = _settings.userId, Permissions = permissions?.ToList() };
+            else IsLoggedIn = true;
             callback?.Invoke(result);
         }
-
-        public static void LogOut() => AccessToken.CurrentAccessToken = null;
 
         /// <summary>Graph API: "me", "me/friends" and "{id}/picture".</summary>
         public static void API(string query, HttpMethod method, Action<IGraphResult> callback)

@@ -1,4 +1,4 @@
-// Stand-in for the OneSignal Unity SDK (remote push): keeps the app id and settings it is started with; no push server is reached.
+// Stand-in for the OneSignal Unity SDK (remote push): takes the calls the game makes; no push server is reached.
 using System.Collections.Generic;
 
 public class OneSignal
@@ -10,30 +10,20 @@ public class OneSignal
 
 	public sealed class Builder
 	{
-		internal string AppId;
-		internal Dictionary<string, bool> SettingsValues = new Dictionary<string, bool>();
-
 		public Builder Settings(Dictionary<string, bool> settings)
 		{
-			SettingsValues = settings;
 			return this;
 		}
 
 		public void EndInit()
 		{
-			StartedAppId = AppId;
-			StartedSettings = SettingsValues;
 		}
 	}
 
 	public static OSInFocusDisplayOption inFocusDisplayType;
 
-	/// <summary>The app id and settings of the last EndInit (device side, read by tests).</summary>
-	public static string StartedAppId;
-	public static Dictionary<string, bool> StartedSettings;
-
 	public static Builder StartInit(string appId)
 	{
-		return new Builder { AppId = appId };
+		return new Builder();
 	}
 }

@@ -20,7 +20,7 @@ namespace PartaGames.Android
 			public DateTime FireDate;
 		}
 
-		/// <summary>Channels created, by id (device side, read by tests).</summary>
+		/// <summary>Channels created, by id (device side, kept for tests to read).</summary>
 		public static readonly Dictionary<string, NotificationImportance> Channels = new Dictionary<string, NotificationImportance>();
 		/// <summary>Notifications waiting to fire, by notification id.</summary>
 		public static readonly Dictionary<int, Notification> Scheduled = new Dictionary<int, Notification>();

@@ -14,7 +14,7 @@ public class iOSHapticFeedback : MonoBehaviour
 		Failure
 	}
 
-	/// <summary>Every feedback triggered (read by tests).</summary>
+	/// <summary>Every feedback triggered, in order (kept for tests to read).</summary>
 	public static readonly List<iOSFeedbackType> Triggered = new List<iOSFeedbackType>();
 
 	private static iOSHapticFeedback _instance;

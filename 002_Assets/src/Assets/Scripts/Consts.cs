@@ -1,15 +1,15 @@
 namespace Assets.Scripts
 {
-	public static class Consts
-	{
-		/// <summary>
-		/// Layers that projectiles test: monster triggers and colliders, and trigger interactions (ice, TNT).
-		/// </summary>
-		public enum Layers
-		{
-			ProjectileLayerIndex = 9,
-			TriggerLayerIndex = 21,
-			TriggerInteraction = 29,
-		}
-	}
+    public static class Consts
+    {
+        /// <summary>
+        /// Layers that projectiles test: monster triggers and colliders, and trigger interactions (ice, TNT).
+        /// </summary>
+        public enum Layers
+        {
+            ProjectileLayerIndex = (int)Layer.Units,
+            TriggerLayerIndex = (int)Layer.Boss,
+            TriggerInteraction = 29,
+        }
+    }
 }

@@ -1,9 +1,9 @@
 namespace Assets.Scripts
 {
-	public enum ResourceType
-	{
-		Coins = 0,
-		Crowns = 1,
-		Stars = 2,
-	}
+    public enum ResourceType
+    {
+        Coins = 0,
+        Crowns = 1,
+        Stars = 2,
+    }
 }

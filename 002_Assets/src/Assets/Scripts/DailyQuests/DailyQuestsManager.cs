@@ -22,8 +22,6 @@ namespace Assets.Scripts.DailyQuests
         private static readonly DailyQuestModel[] _models = new DailyQuestModel[MaxDailyQuestsCount];
         private static readonly Observable<bool> _isInitialized = new Observable<bool>(false);
 
-        private bool _holdsModels;
-
         public static Observable<bool> IsInitialized
         {
             get { return _isInitialized; }
@@ -80,7 +78,7 @@ namespace Assets.Scripts.DailyQuests
         {
             base.OnDestroy();
 
-            if (!_holdsModels)
+            if (Instance != this)
             {
                 return;
             }
@@ -118,23 +116,24 @@ namespace Assets.Scripts.DailyQuests
                 }
             }
 
-            _holdsModels = true;
             IsInitialized.Value = true;
         }
 
         public static void Discard(int index)
         {
-            if (_models[index] != null)
-            {
-                _models[index].Clear();
-                _models[index] = null;
-                GameData.DailyQuests.SetQuestId(index, -1);
-            }
-
+            ClearSlot(index);
             Instance.AssignQuest(index);
         }
 
         public static void FinilizeQuest(int index)
+        {
+            ClearSlot(index);
+            GameData.DailyQuests.SetNextDailyQuestDateTime(index,
+                UnbiasedTime.Instance.Now().AddSeconds(SecondsBetweenQuests));
+            MonoSingleton<PushNotifications>.Instance.ScheduleQuestNotification(index);
+        }
+
+        private static void ClearSlot(int index)
         {
             if (_models[index] != null)
             {
@@ -143,9 +142,6 @@ namespace Assets.Scripts.DailyQuests
             }
 
             GameData.DailyQuests.SetQuestId(index, -1);
-            GameData.DailyQuests.SetNextDailyQuestDateTime(index,
-                UnbiasedTime.Instance.Now().AddSeconds(SecondsBetweenQuests));
-            MonoSingleton<PushNotifications>.Instance.ScheduleQuestNotification(index);
         }
 
         private void TryToAssignQuest(int index)

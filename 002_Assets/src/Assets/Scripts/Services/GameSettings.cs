@@ -5,232 +5,212 @@ using UnityEngine;
 
 namespace Assets.Scripts.Services
 {
-	/// <summary>
-	/// Designer settings of the game (asset Resources/GameSettings) and the player's saved counters.
-	/// </summary>
-	public class GameSettings : SingletonResourcesAsset<GameSettings>
-	{
-		#region Inspector-assigned fields
+    /// <summary>
+    /// Designer settings of the game (asset Resources/GameSettings) and the player's saved counters.
+    /// </summary>
+    public class GameSettings : SingletonResourcesAsset<GameSettings>
+    {
+        #region Inspector-assigned fields
 
-		[SerializeField] private List<CharacterController> _charactersList;
-		[SerializeField] private List<CharacterController> _testDriveHelmets;
+        [SerializeField] private List<CharacterController> _charactersList;
+        [SerializeField] private List<CharacterController> _testDriveHelmets;
 
-		[SerializeField] private int _maxEnergyCount;
-		[SerializeField] private float _energyRestorePeriod;
+        [SerializeField] private int _maxEnergyCount;
+        [SerializeField] private float _energyRestorePeriod;
 
-		[SerializeField] private int _adventuresPortalRoundAvailability;
-		[SerializeField] private float _adventuresPortalInitialDelay;
-		[SerializeField] private int _reviveUnlockRound;
-		[SerializeField] private int _towerUnlockRound;
-		[SerializeField] private int _recordButtonUnlockRound;
+        [SerializeField] private int _adventuresPortalRoundAvailability;
+        [SerializeField] private float _adventuresPortalInitialDelay;
+        [SerializeField] private int _reviveUnlockRound;
+        [SerializeField] private int _towerUnlockRound;
+        [SerializeField] private int _recordButtonUnlockRound;
 
-		[SerializeField] private int _interstitialsStartRound;
-		[SerializeField] private int _interstitialsRoundsInterval;
-		[SerializeField] private float _interstitialsTimeInterval;
-		[SerializeField] private float _interstitialsRewardedAdTimeOffset;
-		[SerializeField] private float _goldAdsPeriod;
-		[SerializeField] private float _restoreEnergyAdPeriod;
+        [SerializeField] private int _interstitialsStartRound;
+        [SerializeField] private int _interstitialsRoundsInterval;
+        [SerializeField] private float _interstitialsTimeInterval;
+        [SerializeField] private float _interstitialsRewardedAdTimeOffset;
+        [SerializeField] private float _goldAdsPeriod;
+        [SerializeField] private float _restoreEnergyAdPeriod;
 
-		[SerializeField] private float _dailyCrownsOfferInitialOffset;
-		[SerializeField] private float _dailyCrownsOfferPeriod;
-		[SerializeField] private int _normalTestDriveCount;
-		[SerializeField] private float _normalTestDriveTimeOffset;
-		[SerializeField] private int _followersTestDriveCount;
-		[SerializeField] private float _followersTestDriveTimeOffset;
-		[SerializeField] private float _tempOfferTestDriveTimeOffset;
-		[SerializeField] private float _tempOfferWindowDisplayTimeOffset;
-		[SerializeField] private float _summerPackWindowDisplayTimeOffset;
+        [SerializeField] private float _dailyCrownsOfferInitialOffset;
+        [SerializeField] private float _dailyCrownsOfferPeriod;
+        [SerializeField] private int _normalTestDriveCount;
+        [SerializeField] private float _normalTestDriveTimeOffset;
+        [SerializeField] private int _followersTestDriveCount;
+        [SerializeField] private float _followersTestDriveTimeOffset;
+        [SerializeField] private float _tempOfferTestDriveTimeOffset;
+        [SerializeField] private float _tempOfferWindowDisplayTimeOffset;
+        [SerializeField] private float _summerPackWindowDisplayTimeOffset;
 
-		[SerializeField] private int _parallelChestUnlockPrice;
-		[SerializeField] private int _kingsChestStartCoinsReward;
+        [SerializeField] private int _parallelChestUnlockPrice;
+        [SerializeField] private int _kingsChestStartCoinsReward;
 
-		[SerializeField] private int[] _towerLevelUpgradePrices;
-		[SerializeField] private int _towerPowerUpgradePriceIncrement;
-		[SerializeField] private float _powerSpellDamageMultiplier;
-		[SerializeField] private Color _activeSpellBackgroundColor;
-		[SerializeField] private Color _passiveSpellBackgroundColor;
+        [SerializeField] private int[] _towerLevelUpgradePrices;
+        [SerializeField] private int _towerPowerUpgradePriceIncrement;
+        [SerializeField] private float _powerSpellDamageMultiplier;
+        [SerializeField] private Color _activeSpellBackgroundColor;
+        [SerializeField] private Color _passiveSpellBackgroundColor;
 
-		[SerializeField] private Material _uiDefaultMaterial;
-		[SerializeField] private Material _uiGrayscaleMaterial;
+        [SerializeField] private Material _uiDefaultMaterial;
+        [SerializeField] private Material _uiGrayscaleMaterial;
 
-		[SerializeField] private string _androidAppLink;
+        [SerializeField] private string _androidAppLink;
 
-		#endregion
+        #endregion
 
-		#region Settings
+        #region Settings
 
-		/// <summary>
-		/// All helmets in the armor window's order: [0] is the starting helmet, [1] the piggy-bank one.
-		/// </summary>
-		public static List<CharacterController> CharactersList => Instance._charactersList;
-		public static IEnumerable<CharacterController> TestDriveHelmets => Instance._testDriveHelmets;
+        /// <summary>
+        /// All helmets in the armor window's order: [0] is the starting helmet, [1] the piggy-bank one.
+        /// </summary>
+        public static List<CharacterController> CharactersList => Instance._charactersList;
+        public static IEnumerable<CharacterController> TestDriveHelmets => Instance._testDriveHelmets;
 
-		public static int MaxEnergyCount => Instance._maxEnergyCount;
-		public static float EnergyRestorePeriod => Instance._energyRestorePeriod;
+        public static int MaxEnergyCount => Instance._maxEnergyCount;
+        public static float EnergyRestorePeriod => Instance._energyRestorePeriod;
 
-		public static int AdventuresPortalRoundAvailability => Instance._adventuresPortalRoundAvailability;
-		public static float AdventuresPortalInitialDelay => Instance._adventuresPortalInitialDelay;
-		public static int ReviveUnlockRound => Instance._reviveUnlockRound;
-		public static int TowerUnlockRound => Instance._towerUnlockRound;
-		public static int RecordButtonUnlockRound => Instance._recordButtonUnlockRound;
+        public static int AdventuresPortalRoundAvailability => Instance._adventuresPortalRoundAvailability;
+        public static float AdventuresPortalInitialDelay => Instance._adventuresPortalInitialDelay;
+        public static int ReviveUnlockRound => Instance._reviveUnlockRound;
+        public static int TowerUnlockRound => Instance._towerUnlockRound;
+        public static int RecordButtonUnlockRound => Instance._recordButtonUnlockRound;
 
-		public static int InterstitialsStartRound => Instance._interstitialsStartRound;
-		public static int InterstitialsRoundsInterval => Instance._interstitialsRoundsInterval;
-		public static float InterstitialsTimeInterval => Instance._interstitialsTimeInterval;
-		public static float InterstitialsRewardedAdTimeOffset => Instance._interstitialsRewardedAdTimeOffset;
-		public static float GoldAdsPeriod => Instance._goldAdsPeriod;
-		public static float RestoreEnergyAdPeriod => Instance._restoreEnergyAdPeriod;
+        public static int InterstitialsStartRound => Instance._interstitialsStartRound;
+        public static int InterstitialsRoundsInterval => Instance._interstitialsRoundsInterval;
+        public static float InterstitialsTimeInterval => Instance._interstitialsTimeInterval;
+        public static float InterstitialsRewardedAdTimeOffset => Instance._interstitialsRewardedAdTimeOffset;
+        public static float GoldAdsPeriod => Instance._goldAdsPeriod;
+        public static float RestoreEnergyAdPeriod => Instance._restoreEnergyAdPeriod;
 
-		public static float DailyCrownsOfferInitialOffset => Instance._dailyCrownsOfferInitialOffset;
-		public static float DailyCrownsOfferPeriod => Instance._dailyCrownsOfferPeriod;
-		public static int NormalTestDriveCount => Instance._normalTestDriveCount;
-		public static float NormalTestDriveTimeOffset => Instance._normalTestDriveTimeOffset;
-		public static int FollowersTestDriveCount => Instance._followersTestDriveCount;
-		public static float FollowersTestDriveTimeOffset => Instance._followersTestDriveTimeOffset;
-		public static float TempOfferTestDriveTimeOffset => Instance._tempOfferTestDriveTimeOffset;
-		public static float TempOfferWindowDisplayTimeOffset => Instance._tempOfferWindowDisplayTimeOffset;
-		public static float SummerPackWindowDisplayTimeOffset => Instance._summerPackWindowDisplayTimeOffset;
+        public static float DailyCrownsOfferInitialOffset => Instance._dailyCrownsOfferInitialOffset;
+        public static float DailyCrownsOfferPeriod => Instance._dailyCrownsOfferPeriod;
+        public static int NormalTestDriveCount => Instance._normalTestDriveCount;
+        public static float NormalTestDriveTimeOffset => Instance._normalTestDriveTimeOffset;
+        public static int FollowersTestDriveCount => Instance._followersTestDriveCount;
+        public static float FollowersTestDriveTimeOffset => Instance._followersTestDriveTimeOffset;
+        public static float TempOfferTestDriveTimeOffset => Instance._tempOfferTestDriveTimeOffset;
+        public static float TempOfferWindowDisplayTimeOffset => Instance._tempOfferWindowDisplayTimeOffset;
+        public static float SummerPackWindowDisplayTimeOffset => Instance._summerPackWindowDisplayTimeOffset;
 
-		public static int ParallelChestUnlockPrice => Instance._parallelChestUnlockPrice;
-		public static int KingsChestStartCoinsReward => Instance._kingsChestStartCoinsReward;
+        public static int ParallelChestUnlockPrice => Instance._parallelChestUnlockPrice;
+        public static int KingsChestStartCoinsReward => Instance._kingsChestStartCoinsReward;
 
-		public static int[] TowerLevelUpgradePrices => Instance._towerLevelUpgradePrices;
-		public static int TowerPowerUpgradePriceIncrement => Instance._towerPowerUpgradePriceIncrement;
-		public static float PowerSpellDamageMultiplier => Instance._powerSpellDamageMultiplier;
-		public static Color ActiveSpellBackgroundColor => Instance._activeSpellBackgroundColor;
-		public static Color PassiveSpellBackgroundColor => Instance._passiveSpellBackgroundColor;
+        public static int[] TowerLevelUpgradePrices => Instance._towerLevelUpgradePrices;
+        public static int TowerPowerUpgradePriceIncrement => Instance._towerPowerUpgradePriceIncrement;
+        public static float PowerSpellDamageMultiplier => Instance._powerSpellDamageMultiplier;
+        public static Color ActiveSpellBackgroundColor => Instance._activeSpellBackgroundColor;
+        public static Color PassiveSpellBackgroundColor => Instance._passiveSpellBackgroundColor;
 
-		public static Material UIDefaultMaterial => Instance._uiDefaultMaterial;
-		public static Material UIGrayscaleMaterial => Instance._uiGrayscaleMaterial;
+        public static Material UIDefaultMaterial => Instance._uiDefaultMaterial;
+        public static Material UIGrayscaleMaterial => Instance._uiGrayscaleMaterial;
 
-		public static string AndroidAppLink => Instance._androidAppLink;
+        public static string AndroidAppLink => Instance._androidAppLink;
 
-		#endregion
+        #endregion
 
-		#region Player's counters
+        #region Player's counters
 
-		private static Observable<int> _kingChestsAmount;
-		private static Observable<int> _adsCompleted;
-		private static Observable<DateTime> _nextAdTime;
+        private static Observable<int> _kingChestsAmount;
+        private static Observable<int> _adsCompleted;
+        private static Observable<DateTime> _nextAdTime;
 
-		public static int GameSessionsAmount
-		{
-			get { return PlayerPrefs.GetInt("GameSessionsAmount", 0); }
-			set
-			{
-				PlayerPrefs.SetInt("GameSessionsAmount", value);
-				ProgressSavingSystem.GameProgress.IsGameProgressUpdated = true;
-			}
-		}
+        public static int GameSessionsAmount
+        {
+            get { return PlayerPrefs.GetInt("GameSessionsAmount", 0); }
+            set
+            {
+                PlayerPrefs.SetInt("GameSessionsAmount", value);
+                ProgressSavingSystem.GameProgress.IsGameProgressUpdated = true;
+            }
+        }
 
-		/// <summary>
-		/// King's chests collected.
-		/// </summary>
-		public static Observable<int> KingChestsAmount
-		{
-			get
-			{
-				if (_kingChestsAmount == null)
-				{
-					_kingChestsAmount = new Observable<int>(PlayerPrefs.GetInt("KingChestsAmount", 0));
-					_kingChestsAmount.Changed += value =>
-					{
-						PlayerPrefs.SetInt("KingChestsAmount", value);
-						ProgressSavingSystem.GameProgress.IsGameProgressUpdated = true;
-					};
-				}
+        /// <summary>
+        /// King's chests collected.
+        /// </summary>
+        public static Observable<int> KingChestsAmount => Saved(ref _kingChestsAmount, () => PlayerPrefs.GetInt("KingChestsAmount", 0), value =>
+        {
+            PlayerPrefs.SetInt("KingChestsAmount", value);
+            ProgressSavingSystem.GameProgress.IsGameProgressUpdated = true;
+        });
 
-				return _kingChestsAmount;
-			}
-		}
+        /// <summary>
+        /// Rewarded ads watched to the end.
+        /// </summary>
+        public static Observable<int> AdsCompleted =>
+            Saved(ref _adsCompleted, () => PlayerPrefs.GetInt("AdsCompleted", 0), value => PlayerPrefs.SetInt("AdsCompleted", value));
 
-		/// <summary>
-		/// Rewarded ads watched to the end.
-		/// </summary>
-		public static Observable<int> AdsCompleted
-		{
-			get
-			{
-				if (_adsCompleted == null)
-				{
-					_adsCompleted = new Observable<int>(PlayerPrefs.GetInt("AdsCompleted", 0));
-					_adsCompleted.Changed += value => PlayerPrefs.SetInt("AdsCompleted", value);
-				}
+        /// <summary>
+        /// When the "coins for an ad" button is available again.
+        /// </summary>
+        public static Observable<DateTime> NextAdTime =>
+            Saved(ref _nextAdTime, () => PlayerPrefs.GetDateTime("NextAdTime", DateTime.MinValue), value => PlayerPrefs.SetDateTime("NextAdTime", value));
 
-				return _adsCompleted;
-			}
-		}
+        public static DateTime NextTestDriveTime
+        {
+            get { return PlayerPrefs.GetDateTime("NextTestDriveTime", DateTime.MinValue); }
+            set { PlayerPrefs.SetDateTime("NextTestDriveTime", value); }
+        }
 
-		/// <summary>
-		/// When the "coins for an ad" button is available again.
-		/// </summary>
-		public static Observable<DateTime> NextAdTime
-		{
-			get
-			{
-				if (_nextAdTime == null)
-				{
-					_nextAdTime = new Observable<DateTime>(PlayerPrefs.GetDateTime("NextAdTime", DateTime.MinValue));
-					_nextAdTime.Changed += value => PlayerPrefs.SetDateTime("NextAdTime", value);
-				}
+        public static bool IsRateButtonPressed
+        {
+            get { return PlayerPrefs.GetBoolean("IsRateButtonPressed"); }
+            set { PlayerPrefs.SetBoolean("IsRateButtonPressed", value); }
+        }
 
-				return _nextAdTime;
-			}
-		}
+        public static bool IsFollowUsPressed
+        {
+            get { return PlayerPrefs.GetBoolean("IsFollowUsPressed"); }
+            set { PlayerPrefs.SetBoolean("IsFollowUsPressed", value); }
+        }
 
-		public static DateTime NextTestDriveTime
-		{
-			get { return PlayerPrefs.GetDateTime("NextTestDriveTime", DateTime.MinValue); }
-			set { PlayerPrefs.SetDateTime("NextTestDriveTime", value); }
-		}
+        public static bool DontAskForNotification
+        {
+            get { return PlayerPrefs.GetBoolean("DontAskForNotification"); }
+            set { PlayerPrefs.SetBoolean("DontAskForNotification", value); }
+        }
 
-		public static bool IsRateButtonPressed
-		{
-			get { return PlayerPrefs.GetBoolean("IsRateButtonPressed"); }
-			set { PlayerPrefs.SetBoolean("IsRateButtonPressed", value); }
-		}
+        /// <summary>
+        /// The player signed in to the platform's game service, so sign-in is repeated on start.
+        /// </summary>
+        public static bool IsLocalSocialAutoAuthenticationRequired
+        {
+            get { return PlayerPrefs.GetBoolean("IsLocalSocialAutoAuthenticationRequired"); }
+            set { PlayerPrefs.SetBoolean("IsLocalSocialAutoAuthenticationRequired", value); }
+        }
 
-		public static bool IsFollowUsPressed
-		{
-			get { return PlayerPrefs.GetBoolean("IsFollowUsPressed"); }
-			set { PlayerPrefs.SetBoolean("IsFollowUsPressed", value); }
-		}
+        /// <summary>
+        /// The player linked Facebook, so the leaderboards sign in to it.
+        /// </summary>
+        public bool IsConnectedToFacebook
+        {
+            get { return PlayerPrefs.GetBoolean("IsConnectedToFacebook"); }
+            set { PlayerPrefs.SetBoolean("IsConnectedToFacebook", value); }
+        }
 
-		public static bool DontAskForNotification
-		{
-			get { return PlayerPrefs.GetBoolean("DontAskForNotification"); }
-			set { PlayerPrefs.SetBoolean("DontAskForNotification", value); }
-		}
+        /// <summary>
+        /// The linked Facebook player as the leaderboards show it; null until it is known.
+        /// </summary>
+        public FacebookPlayer FacebookPlayerData { get; set; }
 
-		/// <summary>
-		/// The player signed in to the platform's game service, so sign-in is repeated on start.
-		/// </summary>
-		public static bool IsLocalSocialAutoAuthenticationRequired
-		{
-			get { return PlayerPrefs.GetBoolean("IsLocalSocialAutoAuthenticationRequired"); }
-			set { PlayerPrefs.SetBoolean("IsLocalSocialAutoAuthenticationRequired", value); }
-		}
+        /// <summary>
+        /// The counter kept in <paramref name="field"/>: loaded on first use, then saved on each change.
+        /// </summary>
+        private static Observable<T> Saved<T>(ref Observable<T> field, Func<T> load, Action<T> save)
+        {
+            if (field == null)
+            {
+                field = new Observable<T>(load());
+                field.Changed += save;
+            }
 
-		/// <summary>
-		/// The player linked Facebook, so the leaderboards sign in to it.
-		/// </summary>
-		public bool IsConnectedToFacebook
-		{
-			get { return PlayerPrefs.GetBoolean("IsConnectedToFacebook"); }
-			set { PlayerPrefs.SetBoolean("IsConnectedToFacebook", value); }
-		}
+            return field;
+        }
 
-		/// <summary>
-		/// The linked Facebook player as the leaderboards show it; null until it is known.
-		/// </summary>
-		public FacebookPlayer FacebookPlayerData { get; set; }
+        #endregion
 
-		#endregion
-
-		public class FacebookPlayer
-		{
-			public string Nickname { get; set; }
-			public Sprite Avatar { get; set; }
-		}
-	}
+        public class FacebookPlayer
+        {
+            public string Nickname { get; set; }
+            public Sprite Avatar { get; set; }
+        }
+    }
 }

@@ -4,63 +4,56 @@ using UnityEngine;
 
 namespace Assets.Scripts.Services
 {
-	/// <summary>
-	/// The platform's leaderboards (UnityEngine.Social): one leaderboard per world, Volcano sharing Summerland's.
-	/// </summary>
-	public class NativeLeaderboards : MonoBehaviour
-	{
-		[SerializeField]
-		private string _summerlandLeaderboardId;
-		[SerializeField]
-		private string _tropicsLeaderboardId;
-		[SerializeField]
-		private string _ghostlandLeaderboardId;
+    /// <summary>
+    /// The platform's leaderboards (UnityEngine.Social): one leaderboard per world, Volcano sharing Summerland's.
+    /// </summary>
+    public class NativeLeaderboards : MonoBehaviour
+    {
+        [SerializeField]
+        private string _summerlandLeaderboardId;
+        [SerializeField]
+        private string _tropicsLeaderboardId;
+        [SerializeField]
+        private string _ghostlandLeaderboardId;
 
-		public void Show()
-		{
-			Authenticate(Social.ShowLeaderboardUI);
-		}
+        public void Show()
+        {
+            Authenticate(Social.ShowLeaderboardUI);
+        }
 
-		public void ReportScore(int score, WorldName world)
-		{
-			Authenticate(() => Social.ReportScore(score, GetLeaderboardId(world), result =>
-			{
-				if (!result)
-				{
-					Debug.LogWarning("Score " + score + " is not reported to the " + world + " leaderboard");
-				}
-			}));
-		}
+        public void ReportScore(int score, WorldName world)
+        {
+            Authenticate(() => Social.ReportScore(score, GetLeaderboardId(world), result =>
+            {
+                if (!result)
+                {
+                    Debug.LogWarning("Score " + score + " is not reported to the " + world + " leaderboard");
+                }
+            }));
+        }
 
-		private static void Authenticate(Action onAuthenticated)
-		{
-			if (Social.localUser.authenticated)
-			{
-				onAuthenticated();
-				return;
-			}
+        private static void Authenticate(Action onAuthenticated)
+        {
+            ProgressSavingSystem.SocialProgressSavingSystem.Authenticate(result =>
+            {
+                if (result)
+                {
+                    onAuthenticated();
+                }
+            }, result => GameSettings.IsLocalSocialAutoAuthenticationRequired = result);
+        }
 
-			Social.localUser.Authenticate(result =>
-			{
-				GameSettings.IsLocalSocialAutoAuthenticationRequired = result;
-				if (result)
-				{
-					onAuthenticated();
-				}
-			});
-		}
-
-		private string GetLeaderboardId(WorldName world)
-		{
-			switch (world)
-			{
-				case WorldName.Tropics:
-					return _tropicsLeaderboardId;
-				case WorldName.Ghostland:
-					return _ghostlandLeaderboardId;
-				default:
-					return _summerlandLeaderboardId;
-			}
-		}
-	}
+        private string GetLeaderboardId(WorldName world)
+        {
+            switch (world)
+            {
+                case WorldName.Tropics:
+                    return _tropicsLeaderboardId;
+                case WorldName.Ghostland:
+                    return _ghostlandLeaderboardId;
+                default:
+                    return _summerlandLeaderboardId;
+            }
+        }
+    }
 }

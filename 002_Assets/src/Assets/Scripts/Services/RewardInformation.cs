@@ -4,38 +4,38 @@ using Random = UnityEngine.Random;
 
 namespace Assets.Scripts.Services
 {
-	/// <summary>
-	/// A resource reward of a window or pack: its amount is drawn between the min and max on each RecalculateResourceAmount.
-	/// </summary>
-	[Serializable]
-	public class RewardInformation
-	{
-		[SerializeField] private ResourceType _resourceType;
-		[SerializeField] private int _minResourceAmount;
-		[SerializeField] private int _maxResourceAmount;
-		[SerializeField] private int _elementCapacity = 1;
+    /// <summary>
+    /// A resource reward of a window or pack: its amount is drawn between the min and max on each RecalculateResourceAmount.
+    /// </summary>
+    [Serializable]
+    public class RewardInformation
+    {
+        [SerializeField] private ResourceType _resourceType;
+        [SerializeField] private int _minResourceAmount;
+        [SerializeField] private int _maxResourceAmount;
+        [SerializeField] private int _elementCapacity = 1;
 
-		private int _resourceAmount;
+        private int _resourceAmount;
 
-		public ResourceType ResourceType
-		{
-			get { return _resourceType; }
-		}
+        public ResourceType ResourceType
+        {
+            get { return _resourceType; }
+        }
 
-		public int ResourceAmount
-		{
-			get { return _resourceAmount; }
-			set { _resourceAmount = value; }
-		}
+        public int ResourceAmount
+        {
+            get { return _resourceAmount; }
+            set { _resourceAmount = value; }
+        }
 
-		public int ElementCapacity
-		{
-			get { return _elementCapacity; }
-		}
+        public int ElementCapacity
+        {
+            get { return _elementCapacity; }
+        }
 
-		public void RecalculateResourceAmount()
-		{
-			_resourceAmount = Random.Range(_minResourceAmount, _maxResourceAmount + 1);
-		}
-	}
+        public void RecalculateResourceAmount()
+        {
+            _resourceAmount = Random.Range(_minResourceAmount, _maxResourceAmount + 1);
+        }
+    }
 }

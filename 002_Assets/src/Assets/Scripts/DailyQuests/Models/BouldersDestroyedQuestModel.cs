@@ -3,26 +3,11 @@ namespace Assets.Scripts.DailyQuests.Models
     /// <summary>
     /// Counts the boulders destroyed in rounds.
     /// </summary>
-    public sealed class BouldersDestroyedQuestModel : DailyQuestModel
+    public sealed class BouldersDestroyedQuestModel : EventCounterQuestModel<BoulderScript>
     {
-        public BouldersDestroyedQuestModel(int questId) : base(questId)
+        public BouldersDestroyedQuestModel(int questId)
+            : base(questId, count => BoulderScript.Destroyed += count, count => BoulderScript.Destroyed -= count)
         {
-        }
-
-        protected override void OnRoundStarted()
-        {
-            BoulderScript.Destroyed += BoulderOnDestroyed;
-        }
-
-        protected override void OnRoundFinished()
-        {
-            BoulderScript.Destroyed -= BoulderOnDestroyed;
-            ApplyProgress();
-        }
-
-        private void BoulderOnDestroyed(BoulderScript boulder)
-        {
-            TryToIncreaseCounter();
         }
     }
 }

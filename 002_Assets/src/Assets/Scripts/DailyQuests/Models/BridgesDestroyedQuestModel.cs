@@ -3,26 +3,11 @@ namespace Assets.Scripts.DailyQuests.Models
     /// <summary>
     /// Counts the bridges destroyed in rounds.
     /// </summary>
-    public sealed class BridgesDestroyedQuestModel : DailyQuestModel
+    public sealed class BridgesDestroyedQuestModel : EventCounterQuestModel<BridgeScript>
     {
-        public BridgesDestroyedQuestModel(int questId) : base(questId)
+        public BridgesDestroyedQuestModel(int questId)
+            : base(questId, count => BridgeScript.Destroyed += count, count => BridgeScript.Destroyed -= count)
         {
-        }
-
-        protected override void OnRoundStarted()
-        {
-            BridgeScript.Destroyed += BridgeOnDestroyed;
-        }
-
-        protected override void OnRoundFinished()
-        {
-            BridgeScript.Destroyed -= BridgeOnDestroyed;
-            ApplyProgress();
-        }
-
-        private void BridgeOnDestroyed(BridgeScript bridge)
-        {
-            TryToIncreaseCounter();
         }
     }
 }

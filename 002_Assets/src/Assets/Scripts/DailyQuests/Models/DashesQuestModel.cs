@@ -3,26 +3,11 @@ namespace Assets.Scripts.DailyQuests.Models
     /// <summary>
     /// Counts the hero's dashes in rounds.
     /// </summary>
-    public sealed class DashesQuestModel : DailyQuestModel
+    public sealed class DashesQuestModel : EventCounterQuestModel<CharacterController>
     {
-        public DashesQuestModel(int questId) : base(questId)
+        public DashesQuestModel(int questId)
+            : base(questId, count => GameController.PlayerDashed += count, count => GameController.PlayerDashed -= count)
         {
-        }
-
-        protected override void OnRoundStarted()
-        {
-            GameController.PlayerDashed += PlayerOnDashed;
-        }
-
-        protected override void OnRoundFinished()
-        {
-            GameController.PlayerDashed -= PlayerOnDashed;
-            ApplyProgress();
-        }
-
-        private void PlayerOnDashed(CharacterController character)
-        {
-            TryToIncreaseCounter();
         }
     }
 }

@@ -3,26 +3,11 @@ namespace Assets.Scripts.DailyQuests.Models
     /// <summary>
     /// Counts the TNT barrels destroyed in rounds.
     /// </summary>
-    public sealed class TntDestroyedQuestModel : DailyQuestModel
+    public sealed class TntDestroyedQuestModel : EventCounterQuestModel<TntScript>
     {
-        public TntDestroyedQuestModel(int questId) : base(questId)
+        public TntDestroyedQuestModel(int questId)
+            : base(questId, count => TntScript.Destroyed += count, count => TntScript.Destroyed -= count)
         {
-        }
-
-        protected override void OnRoundStarted()
-        {
-            TntScript.Destroyed += TntOnDestroyed;
-        }
-
-        protected override void OnRoundFinished()
-        {
-            TntScript.Destroyed -= TntOnDestroyed;
-            ApplyProgress();
-        }
-
-        private void TntOnDestroyed(TntScript tnt)
-        {
-            TryToIncreaseCounter();
         }
     }
 }

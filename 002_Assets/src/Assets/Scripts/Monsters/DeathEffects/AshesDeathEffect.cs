@@ -5,14 +5,13 @@ namespace Assets.Scripts.Monsters.DeathEffects
 	/// <summary>
 	/// The monster is burnt to ashes.
 	/// </summary>
-	public class AshesDeathEffect : DeathEffect
+	public class AshesDeathEffect : PoolDeathEffect
 	{
 		[SerializeField] private int _count = 10;
 
-		public override void Apply(GameObject source, DeathType deathType)
+		protected override void Spawn(Vector3 position)
 		{
-			AshesPull.Spawn(_count, transform.position);
-			Disappear();
+			AshesPull.Spawn(_count, position);
 		}
 	}
 }

@@ -5,14 +5,13 @@ namespace Assets.Scripts.Monsters.DeathEffects
 	/// <summary>
 	/// The monster bursts into bubbles.
 	/// </summary>
-	public class BubbleDeathEffect : DeathEffect
+	public class BubbleDeathEffect : PoolDeathEffect
 	{
 		[SerializeField] private int _count = 8;
 
-		public override void Apply(GameObject source, DeathType deathType)
+		protected override void Spawn(Vector3 position)
 		{
-			BubblesPull.Spawn(_count, transform.position);
-			Disappear();
+			BubblesPull.Spawn(_count, position);
 		}
 	}
 }

@@ -5,14 +5,13 @@ namespace Assets.Scripts.Monsters.DeathEffects
 	/// <summary>
 	/// The monster falls apart into yellow pixels.
 	/// </summary>
-	public class PixelDeathEffect : DeathEffect
+	public class PixelDeathEffect : PoolDeathEffect
 	{
 		[SerializeField] private int _count = 10;
 
-		public override void Apply(GameObject source, DeathType deathType)
+		protected override void Spawn(Vector3 position)
 		{
-			YellowCubePull.Spawn(_count, transform.position);
-			Disappear();
+			YellowCubePull.Spawn(_count, position);
 		}
 	}
 }

@@ -5,14 +5,13 @@ namespace Assets.Scripts.Monsters.DeathEffects
 	/// <summary>
 	/// The monster bursts into rabbits.
 	/// </summary>
-	public class RabbitsDeathEffect : DeathEffect
+	public class RabbitsDeathEffect : PoolDeathEffect
 	{
 		[SerializeField] private int _count = 3;
 
-		public override void Apply(GameObject source, DeathType deathType)
+		protected override void Spawn(Vector3 position)
 		{
-			RabbitPullScript.Spawn(_count, transform.position);
-			Disappear();
+			RabbitPullScript.Spawn(_count, position);
 		}
 	}
 }

@@ -1,7 +1,7 @@
 namespace Assets.Scripts.Services.SocialNetworking
 {
-	public enum SocialNetworkType
-	{
-		Facebook
-	}
+    public enum SocialNetworkType
+    {
+        Facebook
+    }
 }

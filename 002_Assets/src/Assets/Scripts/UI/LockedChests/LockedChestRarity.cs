@@ -1,10 +1,10 @@
 namespace Assets.Scripts.UI.LockedChests
 {
-	public enum LockedChestRarity
-	{
-		Tutorial = 0,
-		Common = 1,
-		Rare = 2,
-		Epic = 3,
-	}
+    public enum LockedChestRarity
+    {
+        Tutorial = 0,
+        Common = 1,
+        Rare = 2,
+        Epic = 3,
+    }
 }

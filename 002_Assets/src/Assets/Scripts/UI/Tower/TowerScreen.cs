@@ -31,6 +31,11 @@ namespace Assets.Scripts.UI.Tower
 
         private TowerLevelBlock[] _levelBlocks;
 
+        private static bool CanUpgradePower
+        {
+            get { return GameData.Tower.CurrentLevel > 0 && GameData.Resources.Stars >= GameData.Tower.PowerUpgradePrice; }
+        }
+
         protected override void Awake()
         {
             base.Awake();
@@ -66,44 +71,31 @@ namespace Assets.Scripts.UI.Tower
             }
         }
 
-        public bool BuildLevel(int level)
+        public void BuildLevel(int level)
         {
             var price = GameData.Tower.GetLevelUpgradePrice(level);
-            if (level != GameData.Tower.CurrentLevel || GameData.Resources.Stars < price)
+            if (level == GameData.Tower.CurrentLevel && TrySpendStars(price))
             {
-                return false;
+                GameData.Tower.CurrentLevel.Value += 1;
+                MonoSingleton<GameController>.Instance.HeroTower.UpgradeTower();
+                Refresh();
             }
-
-            GameData.Resources.Stars.Value -= price;
-            GameData.Tower.CurrentLevel.Value += 1;
-            MonoSingleton<GameController>.Instance.HeroTower.UpgradeTower();
-            Refresh();
-            return true;
         }
 
-        public bool SelectSpell(SpellsData.DictionaryElement spell)
+        public void SelectSpell(SpellsData.DictionaryElement spell)
         {
-            if (GameData.Tower.CurrentLevel <= spell.Value.LevelAvailability)
+            var isAcquired = GameData.Tower.GetSpellAcquisitionState(spell.Key);
+            if (GameData.Tower.CurrentLevel > spell.Value.LevelAvailability && (isAcquired || TrySpendStars(spell.Value.Price)))
             {
-                Refresh();
-                return false;
-            }
-
-            if (!GameData.Tower.GetSpellAcquisitionState(spell.Key))
-            {
-                if (GameData.Resources.Stars < spell.Value.Price)
+                if (!isAcquired)
                 {
-                    Refresh();
-                    return false;
+                    GameData.Tower.SetSpellAcquisitionState(spell.Key, true);
                 }
 
-                GameData.Resources.Stars.Value -= spell.Value.Price;
-                GameData.Tower.SetSpellAcquisitionState(spell.Key, true);
+                GameData.Tower.SelectedSpellType.Value = spell.Key;
             }
 
-            GameData.Tower.SelectedSpellType.Value = spell.Key;
             Refresh();
-            return true;
         }
 
         public void DeselectSpell(SpellsData.DictionaryElement spell)
@@ -123,16 +115,24 @@ namespace Assets.Scripts.UI.Tower
 
         private void UpgradePowerButtonOnClick(ButtonComponent buttonComponent)
         {
-            var price = GameData.Tower.PowerUpgradePrice;
-            if (GameData.Tower.CurrentLevel == 0 || GameData.Resources.Stars < price)
+            if (CanUpgradePower)
             {
-                return;
+                GameData.Resources.Stars.Value -= GameData.Tower.PowerUpgradePrice;
+                GameData.Tower.Power = GameData.Tower.Power + 1;
+                Refresh();
+                MonoSingleton<GameController>.Instance.UIController.TowerPowerUpgradeNotification.Show(GameData.Tower.Power);
+            }
+        }
+
+        private static bool TrySpendStars(int price)
+        {
+            if (GameData.Resources.Stars < price)
+            {
+                return false;
             }
 
             GameData.Resources.Stars.Value -= price;
-            GameData.Tower.Power = GameData.Tower.Power + 1;
-            Refresh();
-            MonoSingleton<GameController>.Instance.UIController.TowerPowerUpgradeNotification.Show(GameData.Tower.Power);
+            return true;
         }
 
         private void StarsOnChanged(Extentions.SecureTypes.SecureInt32 stars)
@@ -152,7 +152,7 @@ namespace Assets.Scripts.UI.Tower
 
             _powerLabel.text = ((int) GameData.Tower.Power).ToString();
             _powerPriceLabel.text = GameData.Tower.PowerUpgradePrice.ToString();
-            _upgradePowerButton.IsInteractable = GameData.Tower.CurrentLevel > 0 && GameData.Resources.Stars >= GameData.Tower.PowerUpgradePrice;
+            _upgradePowerButton.IsInteractable = CanUpgradePower;
         }
     }
 }
