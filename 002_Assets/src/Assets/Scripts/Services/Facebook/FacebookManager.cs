@@ -72,12 +72,13 @@ namespace Assets.Scripts.Services.Facebook
                 if (!string.IsNullOrEmpty(friendsResult.Error))
                 {
                     Debug.LogWarning("Facebook friends are not loaded: " + friendsResult.Error);
-                    return;
                 }
 
-                Friends = ((IEnumerable<object>) friendsResult.ResultDictionary["data"])
-                    .Select(friend => (IUserProfile) new FacebookUserProfile((IDictionary<string, object>) friend))
-                    .ToList();
+                Friends = string.IsNullOrEmpty(friendsResult.Error)
+                    ? ((IEnumerable<object>) friendsResult.ResultDictionary["data"])
+                        .Select(friend => (IUserProfile) new FacebookUserProfile((IDictionary<string, object>) friend))
+                        .ToList()
+                    : new List<IUserProfile>();
                 FriendsLoaded.SafeInvoke();
             });
         }
