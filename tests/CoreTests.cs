@@ -59,6 +59,7 @@ namespace Tests
 			GameData.Tower.SetSpellAcquisitionState(SpellType.Mjolnir, true);
 			GameData.Followers.SetWasFollowerSaved(FollowerType.Fay, true);
 			GameSettings.KingChestsAmount.Value = 2;
+			GameData.IsFollowersTutorialComplete = true; // and the chests tutorial not
 
 			var local = GameProgress.Local;
 			var restored = GameProgress.FromByteArray(local.ToByteArray());
@@ -72,6 +73,8 @@ namespace Tests
 			Assert.Equal(new[] { SpellType.Mjolnir }, restored.AvailableSpells);
 			Assert.Equal(new[] { FollowerType.Fay }, restored.SavedFollowers);
 			Assert.Equal(2, restored.KingChestsAmount);
+			Assert.True(restored.IsFollowersTutorialComplete);
+			Assert.False(restored.IsChestsTutorialComplete);
 		}
 
 		[Fact]

@@ -250,8 +250,9 @@ namespace Tests
 			monster.Helm = new GameObject("Helm", typeof(Rigidbody2D)).AddComponent<HelmScript>();
 			monster.Helm.transform.SetParent(go.transform, false);
 			SetField(monster, "_spriteRenderer", go.GetComponent<SpriteRenderer>());
-			go.SetActive(true);
-			return monster;
+			var spawned = UnityEngine.Object.Instantiate(monster); // as the spawner makes them
+			spawned.gameObject.SetActive(true);
+			return spawned;
 		}
 
 		/// <summary>What the physics engine tells both bodies when the hero runs into <paramref name="other"/> from the left.</summary>
@@ -299,7 +300,7 @@ namespace Tests
 			GameData.GameVersion = "1.2.0"; // saved by a version before the highscore check
 			GameData.SetWorldHighscore(WorldName.Summerland, 9999);
 			GameData.Resources.Energy.Value = 1;
-			GameData.Resources.NextEnergyRestoreTime = DateTime.Now.AddSeconds(-GameSettings.EnergyRestorePeriod - 5);
+			GameData.Resources.NextEnergyRestoreTime = DateTime.Now.AddSeconds(-GameSettings.EnergyRestorePeriod - 200);
 			var main = _main = new MainScene(GameSettings.CharactersList[2].Id);
 			main.Scene.Add<WillHero.VersionHandler>("VersionHandler");
 
@@ -309,6 +310,9 @@ namespace Tests
 			Assert.Equal(0, GameData.GetWorldHighscore(WorldName.Summerland));
 			Assert.Equal(Application.version, GameData.GameVersion);
 			Assert.Equal(3, (int)GameData.Resources.Energy);
+			GameController.UpdateEnergy(); // the time away is counted once: the next point comes in what is left of a period
+			Assert.Equal(3, (int)GameData.Resources.Energy);
+			Assert.InRange((GameData.Resources.NextEnergyRestoreTime.Value - DateTime.Now).TotalSeconds, GameSettings.EnergyRestorePeriod - 205, GameSettings.EnergyRestorePeriod - 195);
 			Assert.True(main.UI.TapText.gameObject.activeSelf);
 		}
 

@@ -167,10 +167,10 @@ public class GameController : Assets.Scripts.Extentions.MonoSingleton<GameContro
 
         _backButtonHandler.CloseMethod = UIController.QuitDialog.Show;
 
+        GameData.Resources.Energy.Changed += EnergyOnChanged;
+
         RoundFinished += UpdateEnergy;
         UpdateEnergy();
-
-        GameData.Resources.Energy.Changed += EnergyOnChanged;
 
         StatisticsTracker.Initialize();
     }
@@ -431,7 +431,7 @@ public class GameController : Assets.Scripts.Extentions.MonoSingleton<GameContro
                     //Energy restore time was tampered, waiting until it reaches values that are reasonable for user
                     return;
                 }
-                energyCompleteRestoreTime -= (float)elapsedSeconds;
+                energyCompleteRestoreTime -= (float)elapsedSeconds % GameSettings.EnergyRestorePeriod;
             }
 
             GameData.Resources.NextEnergyRestoreTime = UnbiasedTime.Instance.Now().AddSeconds(energyCompleteRestoreTime);

@@ -91,9 +91,10 @@ namespace UnityEngine
             var fresh = Activator.CreateInstance(type, true);
             for (var t = type; t != typeof(MonoBehaviour) && t.Assembly != typeof(MonoBehaviour).Assembly; t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (f.IsNotSerialized || !f.IsPublic && !f.IsDefined(typeof(SerializeField), true))
-                        f.SetValue(copy, f.GetValue(fresh));
+                    if (Unserialized(f)) f.SetValue(copy, f.GetValue(fresh));
         }
+
+        static bool Unserialized(FieldInfo f) => f.IsNotSerialized || !f.IsPublic && !f.IsDefined(typeof(SerializeField), true);
 
         /// <summary>Points the copied fields at the copies: objects inside the hierarchy, serializable classes and collections.</summary>
         static void FixFields(object target, Type type, Dictionary<object, object> map)
@@ -101,7 +102,7 @@ namespace UnityEngine
             for (var t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.FieldType.IsValueType || f.FieldType == typeof(string)) continue;
+                    if (f.FieldType.IsValueType || f.FieldType == typeof(string) || target is MonoBehaviour && Unserialized(f)) continue;
                     f.SetValue(target, Copy(f.GetValue(target), map));
                 }
         }

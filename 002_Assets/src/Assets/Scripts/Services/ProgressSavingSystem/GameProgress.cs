@@ -236,8 +236,8 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
             CopyData(bytes, 41, BitConverter.GetBytes(CommonChestsCount));
             CopyData(bytes, 45, BitConverter.GetBytes(RareChestsCount));
             CopyData(bytes, 49, BitConverter.GetBytes(EpicChestsCount));
-            CopyData(bytes, 53, BitConverter.GetBytes(IsChestsTutorialComplete));
-            CopyData(bytes, 54, BitConverter.GetBytes(IsFollowersTutorialComplete));
+            CopyData(bytes, 53, BitConverter.GetBytes(IsFollowersTutorialComplete));
+            CopyData(bytes, 54, BitConverter.GetBytes(IsChestsTutorialComplete));
             CopyData(bytes, 55, BitConverter.GetBytes(IsQuestsTutorialComplete));
             CopyData(bytes, 56, BitConverter.GetBytes(IsReviveUsed));
             CopyData(bytes, 57, BitConverter.GetBytes(HasSomethingPurchased));
