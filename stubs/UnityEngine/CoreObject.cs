@@ -99,11 +99,13 @@ namespace UnityEngine
         public bool CompareTag(string t) => tag == t;
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-        public Component AddComponent(Type type)
+        public Component AddComponent(Type type) => AddComponent(type, true);
+
+        /// <summary>A prefab read from an asset is loaded as it was saved: no RequireComponent additions.</summary>
+        internal Component AddComponent(Type type, bool addRequired)
         {
-            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var required in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (required != null && !typeof(Transform).IsAssignableFrom(required) && GetComponent(required) == null) AddComponent(required);
+            foreach (RequireComponent r in addRequired ? type.GetCustomAttributes(typeof(RequireComponent), true) : new object[0])
+                if (!typeof(Transform).IsAssignableFrom(r.m_Type0) && GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             c.Attach(this);
             Components.Add(c);

@@ -77,7 +77,8 @@ namespace UnityEngine
     /// <summary>
     /// Unity's serialization rules over Json.NET: public fields and [SerializeField] private ones, no properties.
     /// A field that holds a Component gets a prefab stand-in: a new GameObject (an asset, no lifecycle) with that
-    /// component filled from the nested object; a GameObject field gets such an object; Sprites, clips, materials and
+    /// component filled from the nested object, with the components and children the object lists; a GameObject field
+    /// gets such an object; { "ref": path } points at a part of the prefab being read. Sprites, clips, materials and
     /// textures are blank placeholders named by the string the asset gives.
     /// </summary>
     public static class JsonUtility
@@ -119,19 +120,44 @@ namespace UnityEngine
             }
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
-                var go = new GameObject(json.Value<string>("name") ?? name) { IsAsset = true };
-                // a prefab's own scripts, by class name: { "components": { "LockedChestScript": { ...fields } } }
-                foreach (var p in (json["components"] as JObject)?.Properties() ?? Enumerable.Empty<JProperty>())
-                    Populate((JObject)p.Value, go.AddComponent(ComponentType(p.Name)));
-                if (type == typeof(GameObject)) return go;
-                var c = type == typeof(Transform) ? go.transform : go.GetComponent(type) ?? go.AddComponent(type);
-                Populate(json, c);
-                return c;
+                var parts = new List<KeyValuePair<JObject, Component>>();
+                var go = Build(json, name, null, parts);
+                var c = type == typeof(GameObject) ? null : type == typeof(Transform) ? go.transform : go.GetComponent(type) ?? go.AddComponent(type, false);
+                if (c != null) parts.Add(new KeyValuePair<JObject, Component>(json, c));
+                var outer = _prefabRoot;
+                _prefabRoot = go;
+                try { foreach (var part in parts) Populate(part.Key, part.Value); }
+                finally { _prefabRoot = outer; }
+                return (Object)c ?? go;
             }
             var placeholder = (Object)Activator.CreateInstance(type, true);
             placeholder.name = json.Value<string>("name") ?? name;
             Populate(json, placeholder);
             return placeholder;
+        }
+
+        /// <summary>The prefab whose fields are being read: { "ref": "Child/Grandchild" } points at a part of it ("" is its root).</summary>
+        static GameObject _prefabRoot;
+
+        /// <summary>A prefab's objects, as saved: { "name", "layer", "active", "components": { "LockedChestScript": { ...fields } }, "children": [ ... ] }.</summary>
+        static GameObject Build(JObject json, string name, Transform parent, List<KeyValuePair<JObject, Component>> parts)
+        {
+            var go = new GameObject(json.Value<string>("name") ?? name) { IsAsset = parent == null, layer = json.Value<int?>("layer") ?? 0 };
+            go.transform.SetParent(parent, false);
+            go.ActiveSelfFlag = json.Value<bool?>("active") ?? true;
+            foreach (var p in (json["components"] as JObject)?.Properties() ?? Enumerable.Empty<JProperty>())
+                parts.Add(new KeyValuePair<JObject, Component>((JObject)p.Value, p.Name == "Transform" ? go.transform : go.AddComponent(ComponentType(p.Name), false)));
+            foreach (JObject child in json["children"] ?? new JArray())
+                Build(child, "GameObject", go.transform, parts);
+            return go;
+        }
+
+        static Object Part(Type type, string path)
+        {
+            var t = _prefabRoot.transform;
+            foreach (var step in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+                t = t.Children.First(child => child.name == step);
+            return type == typeof(GameObject) ? t.gameObject : (Object)t.GetComponent(type);
         }
 
         static Type ComponentType(string name) => AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)
@@ -177,6 +203,7 @@ namespace UnityEngine
                 {
                     case JTokenType.Null: return null;
                     case JTokenType.String: return CreateAsset(objectType, new JObject { ["name"] = token.Value<string>() }, token.Value<string>());
+                    case JTokenType.Object when token["ref"] != null: return Part(objectType, token.Value<string>("ref"));
                     case JTokenType.Object: return CreateAsset(objectType, (JObject)token, objectType.Name);
                     default: throw new JsonSerializationException("Cannot read " + objectType.Name + " from " + token.Type);
                 }
