@@ -29,7 +29,6 @@ namespace Tests
 
 		public override void Dispose()
 		{
-			if (_main != null) _main.Restore();
 			base.Dispose();
 			ForgetStatics();
 		}
@@ -50,60 +49,6 @@ namespace Tests
 
 		static AnimationCurve Linear() => new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
 
-		/// <summary>A hero prefab as the characters list holds it: its weapons (none, a sword and a lance), flash, particles and trail.</summary>
-		static CharacterController HeroPrefab(Scene scene, string id)
-		{
-			var hero = scene.Prefab<CharacterController>(id, typeof(Rigidbody2D), typeof(Animator), typeof(AudioSource), typeof(SpriteRenderer), typeof(BoxCollider2D));
-			hero.gameObject.layer = 16;
-			hero.Id = id;
-			hero.VertForce = 600;
-			hero.PushTime = 0.1f;
-			hero.BumpTime = 0.1f;
-			hero.FlyingFollowers = new List<FlyingFollower>();
-			SetField(hero, "_passiveSpells", new List<Scroll>());
-			var flash = scene.Prefab("Flash");
-			flash.AddComponent<Animator>();
-			SetField(hero, "_flashPrefab", flash);
-			SetField(hero, "_reviveLight", scene.Prefab("ReviveLight"));
-			hero.WhiteParticles = new GameObject("WhiteParticles").AddComponent<ParticleSystem>();
-			hero.WhiteParticles.transform.SetParent(hero.transform, false);
-			var trail = new GameObject("Trail").AddComponent<TrailRenderer>();
-			trail.transform.SetParent(hero.transform, false);
-			SetField(hero, "_shortTrail", trail);
-
-			var weapons = scene.Prefab<WeaponsController>("Weapons");
-			UnityEngine.Object.DestroyImmediate(weapons.GetComponent<CharacterController>()); // added for its RequireComponent; the hero holds the weapons
-			var noWeapon = scene.Prefab<NoWeapon>("NoWeapon");
-			var sword = scene.Prefab<Sword>("Sword", typeof(Animator), typeof(AudioSource), typeof(CircleCollider2D));
-			foreach (Weapon weapon in new Weapon[] { noWeapon, sword })
-			{
-				foreach (var part in new[] { "_active", "_backpacked" })
-				{
-					var go = new GameObject(part);
-					go.transform.SetParent(weapon.transform, false);
-					SetField(weapon, part, go);
-				}
-				SetField(weapon, "_localizationKey", weapon.GetType().Name);
-			}
-			SetField(sword, "_animator", sword.GetComponent<Animator>());
-			SetField(sword, "_collider", sword.GetComponent<CircleCollider2D>());
-			SetField(sword, "_sword", Field<GameObject>(sword, "_active"));
-			JsonUtility.FromJsonOverwrite("{\"_levelParameters\":[{\"_damage\":1,\"_animationName\":\"Hit1\",\"_swipeDuration\":0.1},{\"_damage\":2,\"_animationName\":\"Hit2\",\"_swipeDuration\":0.1}]}", sword);
-			var lance = scene.Prefab<Lance>("Lance", typeof(Animator), typeof(AudioSource));
-			foreach (var part in new[] { "_active", "_backpacked", "_lanceHead" })
-			{
-				var go = new GameObject(part);
-				go.transform.SetParent(lance.transform, false);
-				SetField(lance, part, go);
-			}
-			SetField(lance, "_animator", lance.GetComponent<Animator>());
-			SetField(lance, "_localizationKey", "Lance");
-			JsonUtility.FromJsonOverwrite("{\"_levelParameters\":[{},{}]}", lance);
-			SetField(weapons, "_availableWeapons", new List<Weapon> { noWeapon, sword, lance });
-			SetField(hero, "_weaponsPrefab", weapons);
-			return hero;
-		}
-
 		/// <summary>The main scene's run objects: game, UI and level controllers, camera, tower, pools and managers.</summary>
 		sealed class MainScene
 		{
@@ -113,9 +58,7 @@ namespace Tests
 			public LevelController Level;
 			public CameraScript Camera;
 			public HeroTower Tower;
-			public CharacterController HeroPrefab;
 			public ChestScript ChestPrefab;
-			readonly List<CharacterController> _savedCharacters;
 
 			public MainScene(string heroId = "knight_armor")
 			{
@@ -141,10 +84,6 @@ namespace Tests
 				var combo = Scene.Add<Combo>("Combo", typeof(TextLocalizator), typeof(TMPro.TextMeshProUGUI), typeof(Animator));
 				SetField(combo, "_displayTime", 1f);
 
-				HeroPrefab = HeroPrefab(Scene, heroId);
-				_savedCharacters = GameSettings.CharactersList.ToList();
-				var index = GameSettings.CharactersList.FindIndex(c => c.Id == heroId);
-				GameSettings.CharactersList[index] = HeroPrefab;
 				GameData.Characters.Unlock(heroId);
 				GameData.Characters.SelectedCharacterId = heroId;
 				GameData.Characters.Use(heroId);
@@ -207,11 +146,6 @@ namespace Tests
 			}
 
 			T FindShared<T>() where T : Component => Scene.Root.GetComponentsInChildren<T>(true).Single();
-
-			public void Restore()
-			{
-				for (int i = 0; i < _savedCharacters.Count; i++) GameSettings.CharactersList[i] = _savedCharacters[i];
-			}
 		}
 
 		/// <summary>Runs the main scene's start and a first tap that starts the run.</summary>
@@ -220,7 +154,6 @@ namespace Tests
 			if (GameSettings.GameSessionsAmount == 0) GameSettings.GameSessionsAmount = 1; // not the first start: no intro tutorial
 			Assets.Scripts.Services.PlayerPrefs.SetString("NextIntroTime", DateTime.Now.AddDays(1).ToString());
 			var main = new MainScene(heroId);
-			_main = main;
 			main.Start();
 			main.Game.IsIntroPlayed = true;
 			main.UI.IsUiActive = true;
@@ -230,8 +163,6 @@ namespace Tests
 			Input.ClearTouches();
 			return main;
 		}
-
-		MainScene _main;
 
 		/// <summary>A monster standing in the run, as the spawner leaves it: body, flash, blood particles and a helmet.</summary>
 		static Monster MakeMonster(float hitPoints, Vector3 position)
@@ -301,7 +232,7 @@ namespace Tests
 			GameData.SetWorldHighscore(WorldName.Summerland, 9999);
 			GameData.Resources.Energy.Value = 1;
 			GameData.Resources.NextEnergyRestoreTime = DateTime.Now.AddSeconds(-GameSettings.EnergyRestorePeriod - 200);
-			var main = _main = new MainScene(GameSettings.CharactersList[2].Id);
+			var main = new MainScene(GameSettings.CharactersList[2].Id);
 			main.Scene.Add<WillHero.VersionHandler>("VersionHandler");
 
 			main.Start();
@@ -321,7 +252,7 @@ namespace Tests
 		{
 			GameSettings.GameSessionsAmount = 1;
 			Assets.Scripts.Services.PlayerPrefs.SetString("NextIntroTime", DateTime.Now.AddDays(1).ToString());
-			var main = _main = new MainScene();
+			var main = new MainScene();
 			main.Start();
 			var quitDialog = main.UI.QuitDialog;
 			var gameHandler = Field<BackButtonHandler>(main.Game, "_backButtonHandler");
@@ -633,7 +564,6 @@ namespace Tests
 		public void BuildingATowerLevelTakesItsStarPriceAndRaisesTheLevelThenASpellIsChosenAndItsPowerUpgraded()
 		{
 			var main = new MainScene();
-			_main = main;
 			main.Start();
 			var screen = MakeTowerScreen(main);
 			GameData.Resources.Stars.Value = 25;

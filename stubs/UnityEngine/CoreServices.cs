@@ -78,7 +78,7 @@ namespace UnityEngine
     /// Unity's serialization rules over Json.NET: public fields and [SerializeField] private ones, no properties.
     /// A field that holds a Component gets a prefab stand-in: a new GameObject (an asset, no lifecycle) with that
     /// component filled from the nested object, with the components and children the object lists; a GameObject field
-    /// gets such an object; { "ref": path } points at a part of the prefab being read. Sprites, clips, materials and
+    /// gets such an object, or the prefab of that name in Resources; { "ref": path } points at a part of the prefab being read. Sprites, clips, materials and
     /// textures are blank placeholders named by the string the asset gives.
     /// </summary>
     public static class JsonUtility
@@ -202,6 +202,8 @@ namespace UnityEngine
                 switch (token.Type)
                 {
                     case JTokenType.Null: return null;
+                    case JTokenType.String when objectType == typeof(GameObject) || typeof(Component).IsAssignableFrom(objectType):
+                        return Resources.Load(token.Value<string>(), objectType) ?? CreateAsset(objectType, new JObject { ["name"] = token.Value<string>() }, token.Value<string>());
                     case JTokenType.String: return CreateAsset(objectType, new JObject { ["name"] = token.Value<string>() }, token.Value<string>());
                     case JTokenType.Object when token["ref"] != null: return Part(objectType, token.Value<string>("ref"));
                     case JTokenType.Object: return CreateAsset(objectType, (JObject)token, objectType.Name);
