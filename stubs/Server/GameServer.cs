@@ -1,4 +1,4 @@
-// Stand-in of the game's server: one route per ServerSharedCode request model, state kept in memory.
+// Stand-in of the game's server: one route per ServerSharedCode request model that the game posts, state kept in memory.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,7 +22,6 @@ namespace Server
         private readonly string _imageUrl;
         private readonly Dictionary<(string Id, string World), int> _highscores = new();
         private readonly Dictionary<string, byte[]> _progress = new();
-        private readonly Dictionary<string, string> _usernames = new();
 
         public GameServer(string latestVersion, string imageUrl = "")
         {
@@ -84,7 +83,6 @@ namespace Server
                         case "ProgressSaving/SetGameProgress": response = SetGameProgress(Read<SetGameProgressRequestModel>(body)); break;
                         case "ProgressSaving/GetGameProgress": response = GetGameProgress(Read<GetGameProgressRequestModel>(body)); break;
                         case "Tracking/CheckVersion": response = CheckVersion(Read<CheckVersionRequestModel>(body)); break;
-                        case "Tracking/SetUsername": response = SetUsername(Read<SetUsernameRequestModel>(body)); break;
                         default: response = null; known = false; break;
                     }
                 }
@@ -153,12 +151,6 @@ namespace Server
         {
             if (Version.TryParse(version, out var a) && Version.TryParse(latest, out var b)) return a < b;
             return string.CompareOrdinal(version, latest) < 0;
-        }
-
-        private object SetUsername(SetUsernameRequestModel request)
-        {
-            _usernames[request.Id] = request.Username;
-            return null;
         }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in of the Unity engine API: assets (blank placeholders that carry a name, and the few values the game reads).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -14,9 +13,8 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		private readonly Dictionary<string, Color> _colors = new Dictionary<string, Color>();
 		public Vector2 mainTextureOffset { get; set; }
-		public void SetColor(string name, Color value) => _colors[name] = value;
+		public void SetColor(string name, Color value) { }
 	}
 
 	public class Texture : Object
@@ -72,9 +70,8 @@ namespace UnityEngine
 	{
 		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-			new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), name = texture?.name };
+			new Sprite { texture = texture, rect = rect, name = texture?.name };
 	}
 }

@@ -40,11 +40,6 @@ namespace UnityEngine
 }
 
 // Namespaces that game files import (a namespace exists only with a type in it).
-namespace UnityEngine.Assertions
-{
-	public static class Assert { }
-}
-
 namespace UnityEngine.Rendering
 {
 	public enum ShadowCastingMode { }

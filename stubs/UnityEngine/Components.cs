@@ -1,20 +1,15 @@
 // Stand-in of the Unity engine API: engine components (Animator, audio, particles, physics 2D, renderers, camera, canvas group).
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
 	// ---- Animation ----
 
-	/// <summary>Keeps its parameters and the state last played; no clips are run.</summary>
+	/// <summary>Keeps the state last played; no clips are run.</summary>
 	public class Animator : Behaviour
 	{
-		private readonly Dictionary<int, int> _ints = new Dictionary<int, int>();
-		private readonly Dictionary<int, bool> _bools = new Dictionary<int, bool>();
-		private readonly Dictionary<int, bool> _triggers = new Dictionary<int, bool>();
 		private int _stateHash;
-		private float _stateStartTime, _stateStartNormalized;
 
 		public float speed { get; set; } = 1f;
 
@@ -33,31 +28,21 @@ namespace UnityEngine
 
 		public void Play(string stateName) => Play(stateName, -1, 0f);
 		public void Play(string stateName, int layer, float normalizedTime) => Play(StringToHash(stateName), layer, normalizedTime);
-		public void Play(int stateNameHash, int layer, float normalizedTime)
-		{
-			_stateHash = stateNameHash;
-			_stateStartTime = Time.time;
-			_stateStartNormalized = float.IsInfinity(normalizedTime) ? 0f : normalizedTime;
-		}
+		public void Play(int stateNameHash, int layer, float normalizedTime) => _stateHash = stateNameHash;
 
-		public void SetBool(string name, bool value) => _bools[StringToHash(name)] = value;
-		public void SetInteger(string name, int value) => _ints[StringToHash(name)] = value;
-		public void SetTrigger(string name) => _triggers[StringToHash(name)] = true;
+		public void SetBool(string name, bool value) { }
+		public void SetInteger(string name, int value) { }
+		public void SetTrigger(string name) { }
 
 		/// <summary>States have no clips here: each lasts one second, as an empty Unity state does.</summary>
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-		{
-			const float length = 1f;
-			float t = _stateStartNormalized + (Time.time - _stateStartTime) * speed / length;
-			return new AnimatorStateInfo(_stateHash, t, length);
-		}
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(_stateHash, 1f);
 	}
 
 	public struct AnimatorStateInfo
 	{
 		private readonly int _hash;
-		private readonly float _normalizedTime, _length;
-		internal AnimatorStateInfo(int hash, float normalizedTime, float length) { _hash = hash; _normalizedTime = normalizedTime; _length = length; }
+		private readonly float _length;
+		internal AnimatorStateInfo(int hash, float length) { _hash = hash; _length = length; }
 		public int fullPathHash => _hash;
 		public float length => _length;
 	}
@@ -84,10 +69,9 @@ namespace UnityEngine
 
 	// ---- Particles ----
 
-	/// <summary>Keeps its settings and whether it plays; nothing is simulated or emitted.</summary>
+	/// <summary>Keeps its settings; nothing is simulated or emitted.</summary>
 	public class ParticleSystem : Component
 	{
-		private bool _playing;
 		private readonly MainData _main = new MainData();
 		private readonly EmissionData _emission = new EmissionData();
 
@@ -97,14 +81,9 @@ namespace UnityEngine
 		public float emissionRate { get => _emission.rateOverTime.constant; set => _emission.rateOverTime = value; }
 		public float startLifetime { get => _main.startLifetime.constant; set => _main.startLifetime = value; }
 
-		public void Play() => Play(true);
-		public void Play(bool withChildren) { foreach (var p in Systems(withChildren)) p._playing = true; }
-		public void Stop() => Stop(true);
-		public void Stop(bool withChildren) { foreach (var p in Systems(withChildren)) p._playing = false; }
+		public void Play() { }
+		public void Stop() { }
 		public void Emit(int count) { }
-
-		private IEnumerable<ParticleSystem> Systems(bool withChildren) =>
-			withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
 
 		[Serializable]
 		internal class MainData

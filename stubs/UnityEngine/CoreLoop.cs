@@ -79,7 +79,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -192,14 +191,13 @@ namespace UnityEngine
                 _fixedAccumulator -= Time.fixedDeltaTime;
                 Time.deltaTime = Time.fixedDeltaTime;
                 Each("FixedUpdate");
-                Resume(c => c.Waiting is WaitForFixedUpdate);
             }
             if (_fixedAccumulator > Time.fixedDeltaTime) _fixedAccumulator = 0f;
             Time.deltaTime = frameDelta;
 
             Each("Update");
             RunInvokes();
-            Resume(c => !(c.Waiting is WaitForEndOfFrame) && !(c.Waiting is WaitForFixedUpdate));
+            Resume(c => !(c.Waiting is WaitForEndOfFrame));
             Each("LateUpdate");
             Resume(c => c.Waiting is WaitForEndOfFrame);
             Input.EndFrame();

@@ -38,6 +38,5 @@ namespace UnityEngine.EventSystems
 		public GameObject gameObject { get; set; }
 		public int depth;
 		public int index;
-		public Vector2 screenPosition;
 	}
 }

@@ -140,7 +140,7 @@ namespace UnityEngine.UI
 				float xMin = corners.Min(c => c.x), xMax = corners.Max(c => c.x), yMin = corners.Min(c => c.y), yMax = corners.Max(c => c.y);
 				var p = eventData.position;
 				if (p.x < xMin || p.x > xMax || p.y < yMin || p.y > yMax) continue;
-				resultAppendList.Add(new RaycastResult { gameObject = g.gameObject, depth = i, index = resultAppendList.Count, screenPosition = p });
+				resultAppendList.Add(new RaycastResult { gameObject = g.gameObject, depth = i, index = resultAppendList.Count });
 			}
 		}
 	}

@@ -32,7 +32,6 @@ namespace Facebook.Unity
         }
 
         private static Settings.FacebookSettings _settings;
-        private static readonly List<string> _loggedAppEvents = new List<string>();
 
         public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn { get; private set; }
@@ -72,8 +71,7 @@ namespace Facebook.Unity
             callback?.Invoke(result);
         }
 
-        public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null) =>
-            _loggedAppEvents.Add(logEvent);
+        public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null) { }
 
         private static Dictionary<string, object> Profile(string id, string name) =>
             new Dictionary<string, object> { { "id", id }, { "name", name } };
