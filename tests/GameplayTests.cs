@@ -247,7 +247,7 @@ namespace Tests
 			monster.Flash.transform.SetParent(go.transform, false);
 			monster.WhiteBloodParticles = new GameObject("WhiteBlood").AddComponent<ParticleSystem>();
 			monster.WhiteBloodParticles.transform.SetParent(go.transform, false);
-			monster.Helm = new GameObject("Helm", typeof(Rigidbody2D)).AddComponent<HelmScript>();
+			monster.Helm = new GameObject("Helm", typeof(Rigidbody2D), typeof(BoxCollider2D)).AddComponent<HelmScript>();
 			monster.Helm.transform.SetParent(go.transform, false);
 			SetField(monster, "_spriteRenderer", go.GetComponent<SpriteRenderer>());
 			go.SetActive(true);
@@ -609,6 +609,7 @@ namespace Tests
 			SetField(screen, "_upgradePowerButton", ButtonPart(screen, "UpgradePower"));
 			SetField(screen, "_powerLabel", Part<TMPro.TextMeshProUGUI>(screen, "Power"));
 			SetField(screen, "_powerPriceLabel", Part<TMPro.TextMeshProUGUI>(screen, "PowerPrice"));
+			SetField(screen, "_scrollRect", Part<UnityEngine.UI.ScrollRect>(screen, "Scroll"));
 			var container = new GameObject("Levels");
 			container.transform.SetParent(go.transform, false);
 			SetField(screen, "_levelBlocksContainer", container.transform);
@@ -619,8 +620,8 @@ namespace Tests
 				SetField(block, "_buildButton", ButtonPart(block, "Build"));
 				SetField(block, "_priceLabel", Part<TMPro.TextMeshProUGUI>(block, "Price"));
 				SetField(block, "_spellToggles", Enumerable.Range(0, 4).Select(i => Part<ToggleComponent>(block, "Spell" + i, typeof(Animator))).ToArray());
-				SetField(block, "_spellIcons", new UnityEngine.UI.Image[0]);
-				SetField(block, "_spellInfoButtons", new ButtonComponent[0]);
+				SetField(block, "_spellIcons", Enumerable.Range(0, 4).Select(i => Part<UnityEngine.UI.Image>(block, "Icon" + i)).ToArray());
+				SetField(block, "_spellInfoButtons", Enumerable.Range(0, 4).Select(i => ButtonPart(block, "Info" + i)).ToArray());
 			}
 			return screen;
 		}

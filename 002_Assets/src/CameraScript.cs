@@ -50,12 +50,7 @@ public class CameraScript : MonoBehaviour
 
     public static void Shake()
     {
-        if (CameraShake._instance == null)
-        {
-            return;
-        }
-
-        CameraShake.Shake(_instance != null ? _instance._shakeDuration : 0.1f, _instance != null ? _instance._shakeAmount : 0.1f);
+        CameraShake.Shake(_instance._shakeDuration, _instance._shakeAmount);
     }
 
     public void ResetCam()

@@ -44,16 +44,11 @@ public class ChestScript : MonoBehaviour
         }
 
         _isOpen = true;
-        var animator = GetComponent<Animator>();
-        if (animator != null)
-        {
-            animator.Play("Open");
-        }
+        GetComponent<Animator>().Play("Open");
 
-        var audioSource = GetComponent<AudioSource>();
-        if (audioSource != null && _openSound != null && !GameData.Settings.IsSoundsTurnedOff)
+        if (_openSound != null && !GameData.Settings.IsSoundsTurnedOff)
         {
-            audioSource.PlayOneShot(_openSound);
+            GetComponent<AudioSource>().PlayOneShot(_openSound);
         }
 
         if (_coinsNum > 0)

@@ -68,20 +68,10 @@ public class DayNightController : MonoBehaviour
     private void Update()
     {
         var dayParts = _dayData.DayPartDescriptions;
-        if (dayParts == null || dayParts.Length == 0)
-        {
-            return;
-        }
-
         var dayLength = 0f;
         foreach (var dayPart in dayParts)
         {
             dayLength += dayPart.Length;
-        }
-
-        if (dayLength <= 0f)
-        {
-            return;
         }
 
         _time = (_time + Time.deltaTime) % dayLength;

@@ -20,21 +20,12 @@ public class HelmScript : MonoBehaviour
         transform.SetParent(null, true);
 
         var rigidbody = GetComponent<Rigidbody2D>();
-        if (rigidbody == null)
-        {
-            rigidbody = gameObject.AddComponent<Rigidbody2D>();
-        }
-
         rigidbody.isKinematic = false;
         rigidbody.gravityScale = 3f;
         rigidbody.AddForce(_knockOffForce);
         rigidbody.AddTorque(Random.Range(-_knockOffTorque, _knockOffTorque));
 
-        var collider = GetComponent<Collider2D>();
-        if (collider != null)
-        {
-            collider.isTrigger = true;
-        }
+        GetComponent<Collider2D>().isTrigger = true;
 
         Destroy(gameObject, _lifeTime);
     }

@@ -62,15 +62,8 @@ namespace Assets.Scripts.UI.Tower
 
                 var spell = _spells[i];
                 _spellToggles[i].State.Changed += flag => SpellToggleOnChanged(spell, flag);
-                if (i < _spellIcons.Length)
-                {
-                    _spellIcons[i].sprite = spell.Value.Icon;
-                }
-
-                if (i < _spellInfoButtons.Length)
-                {
-                    _spellInfoButtons[i].Click += button => _towerScreen.ShowSpellInformation(spell);
-                }
+                _spellIcons[i].sprite = spell.Value.Icon;
+                _spellInfoButtons[i].Click += button => _towerScreen.ShowSpellInformation(spell);
             }
         }
 

@@ -65,10 +65,7 @@ namespace Assets.Scripts.UI.Tower
 
         public void CenterOnLevel(int level)
         {
-            if (_scrollRect != null && GameData.Tower.MaxLevel > 1)
-            {
-                _scrollRect.verticalNormalizedPosition = Mathf.Clamp01(level / (float) (GameData.Tower.MaxLevel - 1));
-            }
+            _scrollRect.verticalNormalizedPosition = Mathf.Clamp01(level / (float) (GameData.Tower.MaxLevel - 1));
         }
 
         public void BuildLevel(int level)
