@@ -40,17 +40,17 @@ public class ChampionsCartScript : MonoBehaviour
         _curPos = _transform.position;
 
 
-        if (Player != null && Player.CharacterControllerTransform != null)
+        if (Player != null && Player.CachedTransform != null)
         {
-            if (Player.CharacterControllerTransform.position.x - _transform.position.x > DistDelta)
+            if (Player.CachedTransform.position.x - _transform.position.x > DistDelta)
             {
-                CurSpeed = FollowSpeed * (Player.CharacterControllerTransform.position.x - _transform.position.x + DistDelta);
+                CurSpeed = FollowSpeed * (Player.CachedTransform.position.x - _transform.position.x + DistDelta);
             }
             else
             {
-                if (_transform.position.x - Player.CharacterControllerTransform.position.x > DistDelta)
+                if (_transform.position.x - Player.CachedTransform.position.x > DistDelta)
                 {
-                    CurSpeed = -FollowSpeed * (_transform.position.x - Player.CharacterControllerTransform.position.x - DistDelta);
+                    CurSpeed = -FollowSpeed * (_transform.position.x - Player.CachedTransform.position.x - DistDelta);
                 }
                 else
                 {
@@ -59,13 +59,13 @@ public class ChampionsCartScript : MonoBehaviour
                 }
             }
 
-            if (gameObject.transform.position.y - Player.CharacterControllerTransform.position.y + 1.4f > HightDelta)
+            if (gameObject.transform.position.y - Player.CachedTransform.position.y + 1.4f > HightDelta)
             {
-                CurVertSpeed = -VertSpeed * (_transform.position.y - Player.CharacterControllerTransform.position.y + 1.4f);
+                CurVertSpeed = -VertSpeed * (_transform.position.y - Player.CachedTransform.position.y + 1.4f);
             }
-            else if (Player.CharacterControllerTransform.position.y + 1.4f - gameObject.transform.position.y > HightDelta)
+            else if (Player.CachedTransform.position.y + 1.4f - gameObject.transform.position.y > HightDelta)
             {
-                CurVertSpeed = VertSpeed * (Player.CharacterControllerTransform.position.y + 1.4f - _transform.position.y);
+                CurVertSpeed = VertSpeed * (Player.CachedTransform.position.y + 1.4f - _transform.position.y);
             }
             else
             {

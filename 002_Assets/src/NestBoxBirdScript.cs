@@ -48,17 +48,17 @@ public class NestboxBirdScript : MonoBehaviour
         if (Player == null)
             Destroy(gameObject);
 
-        if (_isReturnTime && Player != null && Player.CharacterControllerTransform != null)
+        if (_isReturnTime && Player != null && Player.CachedTransform != null)
         {
             _curPos = _transform.position;
             //FlyMoving-------------------------------
-            if (Player.CharacterControllerTransform.position.x - _transform.position.x > DistDelta)
+            if (Player.CachedTransform.position.x - _transform.position.x > DistDelta)
             {
                 CurSpeed = FollowSpeed;
             }
             else
             {
-                if (_transform.position.x - Player.CharacterControllerTransform.position.x > DistDelta)
+                if (_transform.position.x - Player.CachedTransform.position.x > DistDelta)
                 {
                     CurSpeed = -FollowSpeed;
                 }
@@ -69,13 +69,13 @@ public class NestboxBirdScript : MonoBehaviour
                 }
             }
 
-            if (gameObject.transform.position.y - Player.CharacterControllerTransform.position.y + 1.4f > HightDelta)
+            if (gameObject.transform.position.y - Player.CachedTransform.position.y + 1.4f > HightDelta)
             {
-                CurVertSpeed = -VertSpeed * (_transform.position.y - Player.CharacterControllerTransform.position.y + 1.4f);
+                CurVertSpeed = -VertSpeed * (_transform.position.y - Player.CachedTransform.position.y + 1.4f);
             }
-            else if (Player.CharacterControllerTransform.position.y + 1.4f - gameObject.transform.position.y > HightDelta)
+            else if (Player.CachedTransform.position.y + 1.4f - gameObject.transform.position.y > HightDelta)
             {
-                CurVertSpeed = VertSpeed * (Player.CharacterControllerTransform.position.y + 1.4f - _transform.position.y);
+                CurVertSpeed = VertSpeed * (Player.CachedTransform.position.y + 1.4f - _transform.position.y);
             }
             else
             {
