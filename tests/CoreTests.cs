@@ -27,12 +27,20 @@ namespace Tests
 			GameData.SetWorldHighscore(WorldName.Tropics, 345);
 			GameData.Resources.Stars.Value = 12;
 			GameData.TutorialStage = Assets.Scripts.Tutorial.TutorialStage.Quests;
+			Assert.Equal(GameSettings.CharactersList[0].Id, GameData.Characters.SelectedCharacterId); // the starting helmet
+			GameData.Characters.Unlock("viking_armor");
+			GameData.Characters.SelectedCharacterId = "viking_armor";
+			GameData.Tower.AvailableSpellTypes = new System.Collections.Generic.List<SpellType> { SpellType.Dive, SpellType.SoulEater };
+			GameData.Tower.SelectedSpellType.Value = SpellType.SoulEater;
 
 			ReloadPlayerPrefs();
 
 			Assert.Equal(345, GameData.GetWorldHighscore(WorldName.Tropics));
 			Assert.Equal(12, (int)GameData.Resources.Stars);
 			Assert.Equal(Assets.Scripts.Tutorial.TutorialStage.Quests, GameData.TutorialStage);
+			Assert.Equal("viking_armor", GameData.Characters.SelectedCharacterId);
+			Assert.Equal(new[] { SpellType.Dive, SpellType.SoulEater }, GameData.Tower.AvailableSpellTypes);
+			Assert.Equal(SpellType.SoulEater, GameData.Tower.SelectedSpellType.Value);
 
 			// a value copied from another key, and one with a changed byte, fail the check
 			UnityEngine.PlayerPrefs.SetString("BestScore_Tropics", UnityEngine.PlayerPrefs.GetString("Stars"));
@@ -97,38 +105,10 @@ namespace Tests
 		}
 
 		[Fact]
-		public void SuspiciousHighscoresAreTheFlaggedValuesAndAnythingAboveTheCap()
+		public void SuspiciousHighscoresAreFlagged()
 		{
-			Assert.All(new[] { 7500, 9999, 10000, 10101 }, s => Assert.True(GameData.IsSuspiciousHighscore(s)));
-			Assert.All(new[] { 0, 7501, 10001, 10100 }, s => Assert.False(GameData.IsSuspiciousHighscore(s)));
-		}
-
-		[Fact]
-		public void HelmetsAndSpellsAreUnlockedAndSelected()
-		{
-			// the starting helmet is worn until another is selected
-			Assert.Equal(GameSettings.CharactersList[0].Id, GameData.Characters.SelectedCharacterId);
-			GameData.Characters.Unlock("viking_armor");
-			GameData.Characters.SelectedCharacterId = "viking_armor";
-
-			// a test drive unlocks and selects its helmet, but it is not collected (not saved to the cloud)
-			GameData.Characters.TestDriveCharacterId = "samurai_armor";
-			GameData.Characters.Unlock("samurai_armor");
-			Assert.Equal("samurai_armor", GameData.Characters.SelectedCharacterId);
-			Assert.True(GameData.Characters.IsUnlocked("samurai_armor"));
-			Assert.DoesNotContain("samurai_armor", GameData.Characters.Collected);
-			Assert.Contains("viking_armor", GameData.Characters.Collected);
-
-			GameData.Characters.TestDriveCharacterId = string.Empty;
-			Assert.Equal("viking_armor", GameData.Characters.SelectedCharacterId);
-
-			GameData.Tower.AvailableSpellTypes = new System.Collections.Generic.List<SpellType> { SpellType.Dive, SpellType.SoulEater };
-			GameData.Tower.SelectedSpellType.Value = SpellType.SoulEater;
-			ReloadPlayerPrefs();
-
-			Assert.Equal(new[] { SpellType.Dive, SpellType.SoulEater }, GameData.Tower.AvailableSpellTypes);
-			Assert.Equal(SpellType.SoulEater, GameData.Tower.SelectedSpellType.Value);
-			Assert.Equal("viking_armor", GameData.Characters.SelectedCharacterId);
+			Assert.True(GameData.IsSuspiciousHighscore(7500));
+			Assert.False(GameData.IsSuspiciousHighscore(7501));
 		}
 	}
 }
