@@ -29,11 +29,34 @@ namespace Assets.Scripts.DailyQuests
         [SerializeField] private AcquirableObjectType _acquirableObjectType;
         [SerializeField] private WorldName _worldName;
 
-        public int Id => _id;
-        public DailyQuestType Type => _type;
-        public string Title => _title;
-        public int RequiredCounterValue => _requiredCounterValue;
-        public AcquirableObjectType AcquirableObjectType => _acquirableObjectType;
-        public WorldName WorldName => _worldName;
+        public int Id
+        {
+            get { return _id; }
+        }
+
+        public DailyQuestType Type
+        {
+            get { return _type; }
+        }
+
+        public string Title
+        {
+            get { return _title; }
+        }
+
+        public int RequiredCounterValue
+        {
+            get { return _requiredCounterValue; }
+        }
+
+        public AcquirableObjectType AcquirableObjectType
+        {
+            get { return _acquirableObjectType; }
+        }
+
+        public WorldName WorldName
+        {
+            get { return _worldName; }
+        }
     }
 }

@@ -8,7 +8,10 @@ namespace Assets.Scripts.DailyQuests
     {
         [SerializeField] private List<DailyQuestDescription> _descriptions;
 
-        public IEnumerable<DailyQuestDescription> Descriptions => _descriptions;
+        public IEnumerable<DailyQuestDescription> Descriptions
+        {
+            get { return _descriptions; }
+        }
 
         public DailyQuestDescription this[int questId]
         {

@@ -62,48 +62,175 @@ namespace Assets.Scripts.Services
         /// <summary>
         /// All helmets in the armor window's order: [0] is the starting helmet, [1] the piggy-bank one.
         /// </summary>
-        public static List<CharacterController> CharactersList => Instance._charactersList;
-        public static IEnumerable<CharacterController> TestDriveHelmets => Instance._testDriveHelmets;
+        public static List<CharacterController> CharactersList
+        {
+            get { return Instance._charactersList; }
+        }
 
-        public static int MaxEnergyCount => Instance._maxEnergyCount;
-        public static float EnergyRestorePeriod => Instance._energyRestorePeriod;
+        public static IEnumerable<CharacterController> TestDriveHelmets
+        {
+            get { return Instance._testDriveHelmets; }
+        }
 
-        public static int AdventuresPortalRoundAvailability => Instance._adventuresPortalRoundAvailability;
-        public static float AdventuresPortalInitialDelay => Instance._adventuresPortalInitialDelay;
-        public static int ReviveUnlockRound => Instance._reviveUnlockRound;
-        public static int TowerUnlockRound => Instance._towerUnlockRound;
-        public static int RecordButtonUnlockRound => Instance._recordButtonUnlockRound;
+        public static int MaxEnergyCount
+        {
+            get { return Instance._maxEnergyCount; }
+        }
 
-        public static int InterstitialsStartRound => Instance._interstitialsStartRound;
-        public static int InterstitialsRoundsInterval => Instance._interstitialsRoundsInterval;
-        public static float InterstitialsTimeInterval => Instance._interstitialsTimeInterval;
-        public static float InterstitialsRewardedAdTimeOffset => Instance._interstitialsRewardedAdTimeOffset;
-        public static float GoldAdsPeriod => Instance._goldAdsPeriod;
-        public static float RestoreEnergyAdPeriod => Instance._restoreEnergyAdPeriod;
+        public static float EnergyRestorePeriod
+        {
+            get { return Instance._energyRestorePeriod; }
+        }
 
-        public static float DailyCrownsOfferInitialOffset => Instance._dailyCrownsOfferInitialOffset;
-        public static float DailyCrownsOfferPeriod => Instance._dailyCrownsOfferPeriod;
-        public static int NormalTestDriveCount => Instance._normalTestDriveCount;
-        public static float NormalTestDriveTimeOffset => Instance._normalTestDriveTimeOffset;
-        public static int FollowersTestDriveCount => Instance._followersTestDriveCount;
-        public static float FollowersTestDriveTimeOffset => Instance._followersTestDriveTimeOffset;
-        public static float TempOfferTestDriveTimeOffset => Instance._tempOfferTestDriveTimeOffset;
-        public static float TempOfferWindowDisplayTimeOffset => Instance._tempOfferWindowDisplayTimeOffset;
-        public static float SummerPackWindowDisplayTimeOffset => Instance._summerPackWindowDisplayTimeOffset;
+        public static int AdventuresPortalRoundAvailability
+        {
+            get { return Instance._adventuresPortalRoundAvailability; }
+        }
 
-        public static int ParallelChestUnlockPrice => Instance._parallelChestUnlockPrice;
-        public static int KingsChestStartCoinsReward => Instance._kingsChestStartCoinsReward;
+        public static float AdventuresPortalInitialDelay
+        {
+            get { return Instance._adventuresPortalInitialDelay; }
+        }
 
-        public static int[] TowerLevelUpgradePrices => Instance._towerLevelUpgradePrices;
-        public static int TowerPowerUpgradePriceIncrement => Instance._towerPowerUpgradePriceIncrement;
-        public static float PowerSpellDamageMultiplier => Instance._powerSpellDamageMultiplier;
-        public static Color ActiveSpellBackgroundColor => Instance._activeSpellBackgroundColor;
-        public static Color PassiveSpellBackgroundColor => Instance._passiveSpellBackgroundColor;
+        public static int ReviveUnlockRound
+        {
+            get { return Instance._reviveUnlockRound; }
+        }
 
-        public static Material UIDefaultMaterial => Instance._uiDefaultMaterial;
-        public static Material UIGrayscaleMaterial => Instance._uiGrayscaleMaterial;
+        public static int TowerUnlockRound
+        {
+            get { return Instance._towerUnlockRound; }
+        }
 
-        public static string AndroidAppLink => Instance._androidAppLink;
+        public static int RecordButtonUnlockRound
+        {
+            get { return Instance._recordButtonUnlockRound; }
+        }
+
+        public static int InterstitialsStartRound
+        {
+            get { return Instance._interstitialsStartRound; }
+        }
+
+        public static int InterstitialsRoundsInterval
+        {
+            get { return Instance._interstitialsRoundsInterval; }
+        }
+
+        public static float InterstitialsTimeInterval
+        {
+            get { return Instance._interstitialsTimeInterval; }
+        }
+
+        public static float InterstitialsRewardedAdTimeOffset
+        {
+            get { return Instance._interstitialsRewardedAdTimeOffset; }
+        }
+
+        public static float GoldAdsPeriod
+        {
+            get { return Instance._goldAdsPeriod; }
+        }
+
+        public static float RestoreEnergyAdPeriod
+        {
+            get { return Instance._restoreEnergyAdPeriod; }
+        }
+
+        public static float DailyCrownsOfferInitialOffset
+        {
+            get { return Instance._dailyCrownsOfferInitialOffset; }
+        }
+
+        public static float DailyCrownsOfferPeriod
+        {
+            get { return Instance._dailyCrownsOfferPeriod; }
+        }
+
+        public static int NormalTestDriveCount
+        {
+            get { return Instance._normalTestDriveCount; }
+        }
+
+        public static float NormalTestDriveTimeOffset
+        {
+            get { return Instance._normalTestDriveTimeOffset; }
+        }
+
+        public static int FollowersTestDriveCount
+        {
+            get { return Instance._followersTestDriveCount; }
+        }
+
+        public static float FollowersTestDriveTimeOffset
+        {
+            get { return Instance._followersTestDriveTimeOffset; }
+        }
+
+        public static float TempOfferTestDriveTimeOffset
+        {
+            get { return Instance._tempOfferTestDriveTimeOffset; }
+        }
+
+        public static float TempOfferWindowDisplayTimeOffset
+        {
+            get { return Instance._tempOfferWindowDisplayTimeOffset; }
+        }
+
+        public static float SummerPackWindowDisplayTimeOffset
+        {
+            get { return Instance._summerPackWindowDisplayTimeOffset; }
+        }
+
+        public static int ParallelChestUnlockPrice
+        {
+            get { return Instance._parallelChestUnlockPrice; }
+        }
+
+        public static int KingsChestStartCoinsReward
+        {
+            get { return Instance._kingsChestStartCoinsReward; }
+        }
+
+        public static int[] TowerLevelUpgradePrices
+        {
+            get { return Instance._towerLevelUpgradePrices; }
+        }
+
+        public static int TowerPowerUpgradePriceIncrement
+        {
+            get { return Instance._towerPowerUpgradePriceIncrement; }
+        }
+
+        public static float PowerSpellDamageMultiplier
+        {
+            get { return Instance._powerSpellDamageMultiplier; }
+        }
+
+        public static Color ActiveSpellBackgroundColor
+        {
+            get { return Instance._activeSpellBackgroundColor; }
+        }
+
+        public static Color PassiveSpellBackgroundColor
+        {
+            get { return Instance._passiveSpellBackgroundColor; }
+        }
+
+        public static Material UIDefaultMaterial
+        {
+            get { return Instance._uiDefaultMaterial; }
+        }
+
+        public static Material UIGrayscaleMaterial
+        {
+            get { return Instance._uiGrayscaleMaterial; }
+        }
+
+        public static string AndroidAppLink
+        {
+            get { return Instance._androidAppLink; }
+        }
 
         #endregion
 
@@ -126,23 +253,33 @@ namespace Assets.Scripts.Services
         /// <summary>
         /// King's chests collected.
         /// </summary>
-        public static Observable<int> KingChestsAmount => Saved(ref _kingChestsAmount, () => PlayerPrefs.GetInt("KingChestsAmount", 0), value =>
+        public static Observable<int> KingChestsAmount
         {
-            PlayerPrefs.SetInt("KingChestsAmount", value);
-            ProgressSavingSystem.GameProgress.IsGameProgressUpdated = true;
-        });
+            get
+            {
+                return Saved(ref _kingChestsAmount, () => PlayerPrefs.GetInt("KingChestsAmount", 0), value =>
+                {
+                    PlayerPrefs.SetInt("KingChestsAmount", value);
+                    ProgressSavingSystem.GameProgress.IsGameProgressUpdated = true;
+                });
+            }
+        }
 
         /// <summary>
         /// Rewarded ads watched to the end.
         /// </summary>
-        public static Observable<int> AdsCompleted =>
-            Saved(ref _adsCompleted, () => PlayerPrefs.GetInt("AdsCompleted", 0), value => PlayerPrefs.SetInt("AdsCompleted", value));
+        public static Observable<int> AdsCompleted
+        {
+            get { return Saved(ref _adsCompleted, () => PlayerPrefs.GetInt("AdsCompleted", 0), value => PlayerPrefs.SetInt("AdsCompleted", value)); }
+        }
 
         /// <summary>
         /// When the "coins for an ad" button is available again.
         /// </summary>
-        public static Observable<DateTime> NextAdTime =>
-            Saved(ref _nextAdTime, () => PlayerPrefs.GetDateTime("NextAdTime", DateTime.MinValue), value => PlayerPrefs.SetDateTime("NextAdTime", value));
+        public static Observable<DateTime> NextAdTime
+        {
+            get { return Saved(ref _nextAdTime, () => PlayerPrefs.GetDateTime("NextAdTime", DateTime.MinValue), value => PlayerPrefs.SetDateTime("NextAdTime", value)); }
+        }
 
         public static DateTime NextTestDriveTime
         {

@@ -12,7 +12,14 @@ namespace Assets.Scripts.UI.Windows.RewardWindows
         [SerializeField] private string _helmetId;
         [SerializeField] private int _droprate;
 
-        public string HelmetId => _helmetId;
-        public int Droprate => _droprate;
+        public string HelmetId
+        {
+            get { return _helmetId; }
+        }
+
+        public int Droprate
+        {
+            get { return _droprate; }
+        }
     }
 }
