@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// The game camera: orthographic size by screen orientation, the zoom flag LevelController animates, and the screen shake.
 public class CameraScript : MonoBehaviour
 {
     [SerializeField] private float _portrSize = 10f;

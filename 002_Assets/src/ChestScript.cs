@@ -7,8 +7,6 @@ using Assets.Scripts.Services;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
-// The weapon chest: spawned in a run and standing at the hero's tower. The hero opens it by running into it and gets one of his weapons;
-// the gift tower chest also gives a helmet that is still locked.
 public class ChestScript : MonoBehaviour
 {
     public static event Action<ChestScript, CharacterController, WeaponType> Opened;

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using Assets.Scripts.Enviroment;
 using UnityEngine;
 
-// Day and night: goes round the day parts of DayData and tints every registered sprite, particle system and trail
-// with the colour of the time of day; the balloons' night sprites light up as it gets dark.
 public class DayNightController : MonoBehaviour
 {
     [SerializeField] private DayData _dayData;
@@ -122,7 +120,6 @@ public class DayNightController : MonoBehaviour
         spriteRenderer.color = color;
     }
 
-    // The registered objects of one kind and how to tint one of them.
     private class Tintables<T> where T : Object
     {
         private readonly List<T> _items = new List<T>();

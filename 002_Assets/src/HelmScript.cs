@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// A monster's helmet: knocked off when the monster is down to its last hit point or dies.
 public class HelmScript : MonoBehaviour
 {
     [SerializeField] private Vector2 _knockOffForce = new Vector2(150f, 400f);

@@ -3,9 +3,6 @@ using Assets.Scripts.Services;
 using Assets.Scripts.UI.LockedChests;
 using UnityEngine;
 
-/// <summary>
-/// A locked chest met in a run (LockedChestDescription.ChestPrefab): the hero picks it up into a free chest slot.
-/// </summary>
 public class LockedChestScript : MonoBehaviour
 {
     [SerializeField]

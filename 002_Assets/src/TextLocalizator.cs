@@ -2,10 +2,6 @@ using Assets.Scripts.Localization;
 using TMPro;
 using UnityEngine;
 
-/// <summary>
-/// Shows the text of its key in the chosen language on the label beside it, formatted with its parameters.
-/// With no key set, the label's own text is the key.
-/// </summary>
 public class TextLocalizator : MonoBehaviour
 {
     [SerializeField]

@@ -2,9 +2,7 @@ using Assets.Scripts.Player.Weapons;
 
 namespace Assets.Scripts
 {
-    /// <summary>
-    /// How a monster died. Weapon deaths share the numbers of WeaponType (see ExtentionMethods.ToDeathType).
-    /// </summary>
+    // Weapon deaths share the numbers of WeaponType (ExtentionMethods.ToDeathType).
     public enum DeathType
     {
         None = WeaponType.None,

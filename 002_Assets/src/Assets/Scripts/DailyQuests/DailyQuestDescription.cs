@@ -4,9 +4,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.DailyQuests
 {
-    /// <summary>
-    /// What a quest counts; the manager builds the model of this kind.
-    /// </summary>
     public enum DailyQuestType
     {
         MonstersKilled,

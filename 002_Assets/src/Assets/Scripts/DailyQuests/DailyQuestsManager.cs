@@ -8,10 +8,6 @@ using WillHero.PushNotificationsSystem;
 
 namespace Assets.Scripts.DailyQuests
 {
-    /// <summary>
-    /// Keeps the quest slots: a slot holds a quest until its reward is taken, then waits SecondsBetweenQuests
-    /// for a new one. Quests are drawn without repeats until every quest has been given.
-    /// </summary>
     public class DailyQuestsManager : MonoSingleton<DailyQuestsManager>
     {
         public const int MaxDailyQuestsCount = 3;
@@ -45,9 +41,6 @@ namespace Assets.Scripts.DailyQuests
             }
         }
 
-        /// <summary>
-        /// One model a slot; null while the slot waits for its next quest.
-        /// </summary>
         public static IEnumerable<DailyQuestModel> DailyQuestsModels
         {
             get

@@ -7,10 +7,6 @@ using PlayerPrefs = Assets.Scripts.Services.PlayerPrefs;
 
 namespace Assets.Scripts.Localization
 {
-    /// <summary>
-    /// Texts are looked up by their English source text. The table (Resources/Localization) holds a key column
-    /// and a column for each language, named as in SystemLanguage.
-    /// </summary>
     public static class LocalizationText
     {
         private const string TableName = "Localization";

@@ -7,10 +7,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.Services
 {
-    /// <summary>
-    /// Runs delayed actions for objects that may be disabled or destroyed meanwhile.
-    /// The static helpers keep the running coroutine in the caller's pointer, so that it can be stopped or replaced.
-    /// </summary>
     public class CoroutinesHolder : MonoSingleton<CoroutinesHolder>
     {
         #region Instance

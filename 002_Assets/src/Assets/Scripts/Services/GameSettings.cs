@@ -5,9 +5,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.Services
 {
-    /// <summary>
-    /// Designer settings of the game (asset Resources/GameSettings) and the player's saved counters.
-    /// </summary>
     public class GameSettings : SingletonResourcesAsset<GameSettings>
     {
         #region Inspector-assigned fields
@@ -59,9 +56,7 @@ namespace Assets.Scripts.Services
 
         #region Settings
 
-        /// <summary>
-        /// All helmets in the armor window's order: [0] is the starting helmet, [1] the piggy-bank one.
-        /// </summary>
+        // [0] is the starting helmet, [1] the piggy-bank one.
         public static List<CharacterController> CharactersList
         {
             get { return Instance._charactersList; }
@@ -250,9 +245,6 @@ namespace Assets.Scripts.Services
             }
         }
 
-        /// <summary>
-        /// King's chests collected.
-        /// </summary>
         public static Observable<int> KingChestsAmount
         {
             get
@@ -265,17 +257,11 @@ namespace Assets.Scripts.Services
             }
         }
 
-        /// <summary>
-        /// Rewarded ads watched to the end.
-        /// </summary>
         public static Observable<int> AdsCompleted
         {
             get { return Saved(ref _adsCompleted, () => PlayerPrefs.GetInt("AdsCompleted", 0), value => PlayerPrefs.SetInt("AdsCompleted", value)); }
         }
 
-        /// <summary>
-        /// When the "coins for an ad" button is available again.
-        /// </summary>
         public static Observable<DateTime> NextAdTime
         {
             get { return Saved(ref _nextAdTime, () => PlayerPrefs.GetDateTime("NextAdTime", DateTime.MinValue), value => PlayerPrefs.SetDateTime("NextAdTime", value)); }
@@ -305,32 +291,20 @@ namespace Assets.Scripts.Services
             set { PlayerPrefs.SetBoolean("DontAskForNotification", value); }
         }
 
-        /// <summary>
-        /// The player signed in to the platform's game service, so sign-in is repeated on start.
-        /// </summary>
         public static bool IsLocalSocialAutoAuthenticationRequired
         {
             get { return PlayerPrefs.GetBoolean("IsLocalSocialAutoAuthenticationRequired"); }
             set { PlayerPrefs.SetBoolean("IsLocalSocialAutoAuthenticationRequired", value); }
         }
 
-        /// <summary>
-        /// The player linked Facebook, so the leaderboards sign in to it.
-        /// </summary>
         public bool IsConnectedToFacebook
         {
             get { return PlayerPrefs.GetBoolean("IsConnectedToFacebook"); }
             set { PlayerPrefs.SetBoolean("IsConnectedToFacebook", value); }
         }
 
-        /// <summary>
-        /// The linked Facebook player as the leaderboards show it; null until it is known.
-        /// </summary>
         public FacebookPlayer FacebookPlayerData { get; set; }
 
-        /// <summary>
-        /// The counter kept in <paramref name="field"/>: loaded on first use, then saved on each change.
-        /// </summary>
         private static Observable<T> Saved<T>(ref Observable<T> field, Func<T> load, Action<T> save)
         {
             if (field == null)

@@ -4,9 +4,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.Services
 {
-    /// <summary>
-    /// The platform's leaderboards (UnityEngine.Social): one leaderboard per world, Volcano sharing Summerland's.
-    /// </summary>
     public class NativeLeaderboards : MonoBehaviour
     {
         [SerializeField]

@@ -3,9 +3,6 @@ using System.Globalization;
 
 namespace Assets.Scripts.Services
 {
-    /// <summary>
-    /// The game's access to UnityEngine.PlayerPrefs, with booleans and dates besides the engine's types.
-    /// </summary>
     public static class PlayerPrefs
     {
         public static bool HasKey(string key)

@@ -8,12 +8,7 @@ using UnityEngine.Purchasing;
 
 namespace Assets.Scripts.Services
 {
-    /// <summary>
-    /// The game's side of the in-app store: registers the products named in the game's data (helmets, crowns packs,
-    /// premium packs), starts purchases and reports the store's answer. Only a purchase the store reports as processed
-    /// grants anything: a helmet bought alone is unlocked here; crowns and pack contents are granted by the views
-    /// that listen to PurchaseSucceeded (ShopItem, PremiumPack).
-    /// </summary>
+    // Only a helmet bought alone is granted here; crowns and pack contents are granted by the views that listen to PurchaseSucceeded.
     public class Purchaser : MonoSingleton<Purchaser>, IStoreListener
     {
         public static event Action<bool> Initialized;

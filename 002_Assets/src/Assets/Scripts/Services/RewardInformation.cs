@@ -4,9 +4,6 @@ using Random = UnityEngine.Random;
 
 namespace Assets.Scripts.Services
 {
-    /// <summary>
-    /// A resource reward of a window or pack: its amount is drawn between the min and max on each RecalculateResourceAmount.
-    /// </summary>
     [Serializable]
     public class RewardInformation
     {

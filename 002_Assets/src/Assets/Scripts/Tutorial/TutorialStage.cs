@@ -1,8 +1,6 @@
 namespace Assets.Scripts.Tutorial
 {
-    /// <summary>
-    /// Tutorial stages in the order TutorialController passes them. Saved as an int: None must stay 0.
-    /// </summary>
+    // Saved as an int: None must stay 0.
     public enum TutorialStage
     {
         None = 0,

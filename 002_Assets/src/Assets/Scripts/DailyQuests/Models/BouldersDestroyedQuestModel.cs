@@ -1,8 +1,5 @@
 namespace Assets.Scripts.DailyQuests.Models
 {
-    /// <summary>
-    /// Counts the boulders destroyed in rounds.
-    /// </summary>
     public sealed class BouldersDestroyedQuestModel : EventCounterQuestModel<BoulderScript>
     {
         public BouldersDestroyedQuestModel(int questId)

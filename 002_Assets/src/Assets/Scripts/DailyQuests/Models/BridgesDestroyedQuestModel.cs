@@ -1,8 +1,5 @@
 namespace Assets.Scripts.DailyQuests.Models
 {
-    /// <summary>
-    /// Counts the bridges destroyed in rounds.
-    /// </summary>
     public sealed class BridgesDestroyedQuestModel : EventCounterQuestModel<BridgeScript>
     {
         public BridgesDestroyedQuestModel(int questId)

@@ -1,8 +1,5 @@
 namespace Assets.Scripts.DailyQuests.Models
 {
-    /// <summary>
-    /// Counts the hero's dashes in rounds.
-    /// </summary>
     public sealed class DashesQuestModel : EventCounterQuestModel<CharacterController>
     {
         public DashesQuestModel(int questId)

@@ -2,9 +2,6 @@ using System;
 
 namespace Assets.Scripts.DailyQuests.Models
 {
-    /// <summary>
-    /// Counts each raise of one event in rounds: listens to it from the start of a round to its end.
-    /// </summary>
     public abstract class EventCounterQuestModel<T> : DailyQuestModel
     {
         private readonly Action<Action<T>> _subscribe;

@@ -2,9 +2,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.DailyQuests.Models
 {
-    /// <summary>
-    /// Counts the monsters killed in rounds.
-    /// </summary>
     public sealed class MonstersKilledQuestModel : DailyQuestModel
     {
         public MonstersKilledQuestModel(int questId) : base(questId)

@@ -2,9 +2,6 @@ using Assets.Scripts.Player.Weapons;
 
 namespace Assets.Scripts.DailyQuests.Models
 {
-    /// <summary>
-    /// Counts the chests opened in rounds, or the weapons of the description's kinds taken from them.
-    /// </summary>
     public sealed class ObjectsAcquiredQuestModel : DailyQuestModel
     {
         public ObjectsAcquiredQuestModel(int questId) : base(questId)

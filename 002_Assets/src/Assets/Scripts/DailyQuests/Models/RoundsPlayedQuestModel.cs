@@ -1,8 +1,5 @@
 namespace Assets.Scripts.DailyQuests.Models
 {
-    /// <summary>
-    /// Counts the rounds played.
-    /// </summary>
     public sealed class RoundsPlayedQuestModel : DailyQuestModel
     {
         public RoundsPlayedQuestModel(int questId) : base(questId)

@@ -1,8 +1,5 @@
 namespace Assets.Scripts.DailyQuests.Models
 {
-    /// <summary>
-    /// Counts the TNT barrels destroyed in rounds.
-    /// </summary>
     public sealed class TntDestroyedQuestModel : EventCounterQuestModel<TntScript>
     {
         public TntDestroyedQuestModel(int questId)

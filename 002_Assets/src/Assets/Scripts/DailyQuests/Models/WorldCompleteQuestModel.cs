@@ -2,9 +2,6 @@ using Assets.Scripts.Game;
 
 namespace Assets.Scripts.DailyQuests.Models
 {
-    /// <summary>
-    /// Counts the times the world of the description is completed in rounds.
-    /// </summary>
     public sealed class WorldCompleteQuestModel : DailyQuestModel
     {
         public WorldCompleteQuestModel(int questId) : base(questId)

@@ -2,9 +2,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.Monsters.DeathEffects
 {
-	/// <summary>
-	/// The monster is burnt to ashes.
-	/// </summary>
 	public class AshesDeathEffect : PoolDeathEffect
 	{
 		[SerializeField] private int _count = 10;

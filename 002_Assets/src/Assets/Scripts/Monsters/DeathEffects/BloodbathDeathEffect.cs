@@ -2,9 +2,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.Monsters.DeathEffects
 {
-	/// <summary>
-	/// The monster bursts into blood cubes.
-	/// </summary>
 	public class BloodbathDeathEffect : DeathEffect
 	{
 		[SerializeField] private int _count = 12;

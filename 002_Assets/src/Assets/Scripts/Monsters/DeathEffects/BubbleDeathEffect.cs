@@ -2,9 +2,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.Monsters.DeathEffects
 {
-	/// <summary>
-	/// The monster bursts into bubbles.
-	/// </summary>
 	public class BubbleDeathEffect : PoolDeathEffect
 	{
 		[SerializeField] private int _count = 8;

@@ -2,9 +2,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.Monsters.DeathEffects
 {
-	/// <summary>
-	/// What becomes of a monster's body when it dies; Monster picks one by the hero's helmet.
-	/// </summary>
 	public abstract class DeathEffect : MonoBehaviour
 	{
 		public abstract void Apply(GameObject source, DeathType deathType);
@@ -14,9 +11,6 @@ namespace Assets.Scripts.Monsters.DeathEffects
 			get { return GetComponent<Monster>(); }
 		}
 
-		/// <summary>
-		/// The body vanishes (turned into something else): it is hidden, stops colliding and is destroyed a little later.
-		/// </summary>
 		protected void Disappear(float destroyDelay = 2f)
 		{
 			var monster = Monster;

@@ -2,9 +2,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.Monsters.DeathEffects
 {
-	/// <summary>
-	/// The body is knocked away from what killed it, spinning, and falls out of the level.
-	/// </summary>
 	public class DefaultDeathEffect : DeathEffect
 	{
 		[SerializeField] private Vector2 _knockForce = new Vector2(400f, 600f);

@@ -2,9 +2,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.Monsters.DeathEffects
 {
-	/// <summary>
-	/// The monster turns into a gift box (a big one for a big monster).
-	/// </summary>
 	public class GiftDeathEffect : DeathEffect
 	{
 		public override void Apply(GameObject source, DeathType deathType)

@@ -2,9 +2,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.Monsters.DeathEffects
 {
-	/// <summary>
-	/// The monster falls apart into yellow pixels.
-	/// </summary>
 	public class PixelDeathEffect : PoolDeathEffect
 	{
 		[SerializeField] private int _count = 10;

@@ -2,9 +2,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.Monsters.DeathEffects
 {
-	/// <summary>
-	/// The monster bursts into rabbits.
-	/// </summary>
 	public class RabbitsDeathEffect : PoolDeathEffect
 	{
 		[SerializeField] private int _count = 3;

@@ -1,8 +1,6 @@
 namespace Assets.Scripts.Player.Weapons
 {
-    /// <summary>
-    /// Weapon kinds. Sword..Cannon follow the bit order of DailyQuests.AcquirableObjectType (1 &lt;&lt; type).
-    /// </summary>
+    // Sword..Cannon follow the bit order of DailyQuests.AcquirableObjectType (1 << type).
     public enum WeaponType
     {
         None = 0,

@@ -6,9 +6,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.Services.ContentSharing
 {
-    /// <summary>
-    /// Keeps the last moments of a run: a frame of the main camera every FrameTime seconds, the newest _framesCount of them.
-    /// </summary>
     public class FramesRecorder : MonoSingleton<FramesRecorder>
     {
         [SerializeField]

@@ -7,9 +7,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.Services.Facebook
 {
-    /// <summary>
-    /// The game's access to the Facebook SDK: sign-in, the player's and friends' profiles, app events.
-    /// </summary>
     public class FacebookManager
     {
         private static readonly string[] ReadPermissions = { "public_profile", "user_friends" };

@@ -11,10 +11,6 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
             Authenticate(callback);
         }
 
-        /// <summary>
-        /// Answers true at once when the player is signed in to the platform, otherwise asks the platform to sign him in
-        /// and answers what it says (<paramref name="signInAnswered"/> hears it first).
-        /// </summary>
         public static void Authenticate(Action<bool> callback, Action<bool> signInAnswered = null)
         {
             if (Social.localUser.authenticated)

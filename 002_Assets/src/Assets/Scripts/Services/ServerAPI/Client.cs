@@ -13,10 +13,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.Services.ServerAPI
 {
-    /// <summary>
-    /// The game's server API: each request model is posted as JSON to the server, and the response model
-    /// (null on failure) is handed back on the main thread through the ThreadRouter.
-    /// </summary>
     public class Client : SingletonResourcesAsset<Client>
     {
         private const string StoreName = "GooglePlay";

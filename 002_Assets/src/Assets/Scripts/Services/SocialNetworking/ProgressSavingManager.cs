@@ -7,10 +7,6 @@ using Assets.Scripts.UI.ProgressSavingSystem;
 
 namespace Assets.Scripts.Services.SocialNetworking
 {
-    /// <summary>
-    /// Synchronizes the device progress with the cloud copy of the signed-in account: an empty cloud gets the device
-    /// progress, a different one is resolved by the player through the dialogs.
-    /// </summary>
     public class ProgressSavingManager
     {
         private readonly SocialProgressSavingSystem _savingSystem = new SocialProgressSavingSystem();
@@ -19,8 +15,6 @@ namespace Assets.Scripts.Services.SocialNetworking
 
         public bool IsSyncing { get; private set; }
 
-        /// <param name="isCloudProgressChecked">load the cloud copy and resolve a difference first; otherwise only upload the device progress of the linked account</param>
-        /// <param name="isInteractive">show the waiting screen, the dialogs and the failure window</param>
         public void TryToSyncProgress(bool isCloudProgressChecked, bool isInteractive, Action<bool> callback)
         {
             if (IsSyncing)

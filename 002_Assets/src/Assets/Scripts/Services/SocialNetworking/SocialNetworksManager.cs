@@ -6,9 +6,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.Services.SocialNetworking
 {
-    /// <summary>
-    /// Sign-in to the social networks, the progress saving in the cloud, rate and follow-us requests.
-    /// </summary>
     public class SocialNetworksManager : MonoSingleton<SocialNetworksManager>
     {
         [SerializeField]
@@ -27,7 +24,6 @@ namespace Assets.Scripts.Services.SocialNetworking
 
         private void Update()
         {
-            // Uploads the changed progress of the linked account in the background.
             if (GameProgress.IsGameProgressUpdated && GameData.ProgressSynchronization.GameProgressIsSyncActivated &&
                 !_progressSavingManager.IsSyncing)
             {

@@ -8,9 +8,6 @@ using UnityEngine.UI;
 
 namespace Assets.Scripts.UI.Tower
 {
-    /// <summary>
-    /// One level of the spell tower on the tower screen: its build button with the star price, and a toggle for each spell of the level.
-    /// </summary>
     public class TowerLevelBlock : MonoBehaviour
     {
         [SerializeField]

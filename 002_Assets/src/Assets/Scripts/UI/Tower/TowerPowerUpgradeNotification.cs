@@ -4,9 +4,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.UI.Tower
 {
-    /// <summary>
-    /// Tells that the tower's spell power has been upgraded, with the new power.
-    /// </summary>
     public class TowerPowerUpgradeNotification : Window
     {
         [SerializeField]

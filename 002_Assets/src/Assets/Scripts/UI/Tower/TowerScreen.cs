@@ -8,10 +8,6 @@ using UnityEngine.UI;
 
 namespace Assets.Scripts.UI.Tower
 {
-    /// <summary>
-    /// The spell tower screen: its level blocks (build a level with stars, choose a spell of a built level)
-    /// and the upgrade of the spells' power.
-    /// </summary>
     public class TowerScreen : Window
     {
         [SerializeField]

@@ -7,9 +7,6 @@ using UnityEngine.UI;
 
 namespace Assets.Scripts.UI.Tower
 {
-    /// <summary>
-    /// Pop-up with a tower spell's icon, name, damage at the tower's power, energy and cast time.
-    /// </summary>
     public class TowerSpellInformationWindow : Window
     {
         [SerializeField]

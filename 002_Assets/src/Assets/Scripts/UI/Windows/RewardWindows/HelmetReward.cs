@@ -3,9 +3,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.UI.Windows.RewardWindows
 {
-    /// <summary>
-    /// A helmet the ad reward may give, with its relative weight among the helmets not yet collected.
-    /// </summary>
     [Serializable]
     public class HelmetReward
     {
