@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// The game camera: orthographic size by screen orientation, the zoom flag LevelController animates, and the screen shake.
 public class CameraScript : MonoBehaviour
 {
     [SerializeField] private float _portrSize = 10f;
@@ -50,12 +49,7 @@ public class CameraScript : MonoBehaviour
 
     public static void Shake()
     {
-        if (CameraShake._instance == null)
-        {
-            return;
-        }
-
-        CameraShake.Shake(_instance != null ? _instance._shakeDuration : 0.1f, _instance != null ? _instance._shakeAmount : 0.1f);
+        CameraShake.Shake(_instance._shakeDuration, _instance._shakeAmount);
     }
 
     public void ResetCam()

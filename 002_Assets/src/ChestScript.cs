@@ -7,8 +7,6 @@ using Assets.Scripts.Services;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
-// The weapon chest: spawned in a run and standing at the hero's tower. The hero opens it by running into it and gets one of his weapons;
-// the gift tower chest also gives a helmet that is still locked.
 public class ChestScript : MonoBehaviour
 {
     public static event Action<ChestScript, CharacterController, WeaponType> Opened;
@@ -44,16 +42,11 @@ public class ChestScript : MonoBehaviour
         }
 
         _isOpen = true;
-        var animator = GetComponent<Animator>();
-        if (animator != null)
-        {
-            animator.Play("Open");
-        }
+        GetComponent<Animator>().Play("Open");
 
-        var audioSource = GetComponent<AudioSource>();
-        if (audioSource != null && _openSound != null && !GameData.Settings.IsSoundsTurnedOff)
+        if (_openSound != null && !GameData.Settings.IsSoundsTurnedOff)
         {
-            audioSource.PlayOneShot(_openSound);
+            GetComponent<AudioSource>().PlayOneShot(_openSound);
         }
 
         if (_coinsNum > 0)

@@ -8,10 +8,6 @@ using UnityEngine.UI;
 
 namespace Assets.Scripts.UI.Tower
 {
-    /// <summary>
-    /// The spell tower screen: its level blocks (build a level with stars, choose a spell of a built level)
-    /// and the upgrade of the spells' power.
-    /// </summary>
     public class TowerScreen : Window
     {
         [SerializeField]
@@ -65,10 +61,7 @@ namespace Assets.Scripts.UI.Tower
 
         public void CenterOnLevel(int level)
         {
-            if (_scrollRect != null && GameData.Tower.MaxLevel > 1)
-            {
-                _scrollRect.verticalNormalizedPosition = Mathf.Clamp01(level / (float) (GameData.Tower.MaxLevel - 1));
-            }
+            _scrollRect.verticalNormalizedPosition = Mathf.Clamp01(level / (float) (GameData.Tower.MaxLevel - 1));
         }
 
         public void BuildLevel(int level)
