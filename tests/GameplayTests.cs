@@ -541,9 +541,23 @@ namespace Tests
 		public void ThePrincessReachedInARunIsSavedAsAFollowerWhoThenAttacksAMonster()
 		{
 			var main = StartRun();
-			main.Game.Phase = 1; // the princess is the follower of the first phase
+			var bossPrefab = main.Level.BossBlockPref = main.Scene.Prefab<LevelBlock>("BossBlock");
+			bossPrefab.ExitPoint = bossPrefab.CheckPoint = new GameObject("ExitPoint");
+			bossPrefab.ExitPoint.transform.SetParent(bossPrefab.transform, false);
+			bossPrefab.ExitPoint.transform.localPosition = new Vector3(20f, 0f, 0f);
+			bossPrefab.SpawnPointList = new MonsterSpawnPoint[0];
+			bossPrefab.GoldSpawnPointList = new GoldSpawnPoint[0];
+			SetField(bossPrefab, "_thirdPlanSpwanPoints", new List<GameObject>());
+			main.Game.Phase = 2; // the first boss's phase: its island, then the princess's
+			main.Level.IsBossTime = true;
+			main.Level.BlockSet();
+			var boss = main.Level.BossBlock;
+			main.Level.BlockSet();
+			var island = main.Level.CurrentBlock;
+			Assert.Equal("PrincessRescue(Clone)", island.name);
+			Assert.Equal(boss.ExitPoint.transform.position, island.transform.position);
 			var hero = main.Hero;
-			var trigger = Part<PrincessTriggerScript>(main.Scene.Root.transform, "PrincessTrigger", typeof(BoxCollider2D));
+			var trigger = island.GetComponentInChildren<PrincessTriggerScript>();
 			Frames(1);
 
 			trigger.gameObject.SendMessage("OnTriggerEnter2D", hero.GetComponent<Collider2D>());
@@ -557,6 +571,44 @@ namespace Tests
 			Frames(1);
 			princess.gameObject.SendMessage("OnTriggerEnter2D", monster.GetComponent<Collider2D>());
 			Assert.Equal(1f, monster.HitPoints);
+		}
+
+		[Fact]
+		public void TheChosenWizardShootsAtTheHerosDashAndHisShotHurtsAMonster()
+		{
+			GameData.Followers.SetWasFollowerSaved(Assets.Scripts.Player.Followers.FollowerType.Wizard, true);
+			GameData.Followers.SelectedFollowerType.Value = Assets.Scripts.Player.Followers.FollowerType.Wizard;
+			StartRun();
+			Frames(1);
+
+			Tap();
+			var shot = UnityEngine.Object.FindObjectsOfType<Assets.Scripts.Player.Followers.WizardProjectile>().Single();
+			var monster = MakeMonster(2f, shot.transform.position + Vector3.right);
+			Frames(1);
+			shot.gameObject.SendMessage("OnTriggerEnter2D", monster.GetComponent<Collider2D>());
+			Assert.Equal(1f, monster.HitPoints);
+		}
+
+		[Fact]
+		public void AFirstStartPlaysTheTutorialRunThenShowsTheIntroIslandAndTheStartMenu()
+		{
+			var main = _main = new MainScene(); // no round played yet, no intro seen
+			var end = Part<StartTrigger>(main.Scene.Root.transform, "StartTrigger", typeof(BoxCollider2D)); // at the tutorial run's end
+			end.GameController = main.Game;
+			main.Start();
+			Assert.True(main.Game.IsTutorial);
+
+			end.gameObject.SendMessage("OnTriggerStay2D", main.Hero.GetComponent<Collider2D>());
+			Frames(60);
+			var island = main.Level.IntroBlock;
+			Assert.Equal("PrincessIntro(Clone)", island.name);
+			Frames(90); // the camera flies to the island and waits for a tap
+			Assert.True(main.Game.IsIntroPause);
+
+			Tap();
+			Frames(90); // and back to the hero
+			Assert.True(island == null);
+			Assert.True(Field<StartMenuScreen>(main.UI, "_startMenuScreen").gameObject.activeSelf);
 		}
 
 		[Fact]

@@ -139,12 +139,13 @@ namespace UnityEngine
         /// <summary>The prefab whose fields are being read: { "ref": "Child/Grandchild" } points at a part of it ("" is its root).</summary>
         static GameObject _prefabRoot;
 
-        /// <summary>A prefab's objects, as saved: { "name", "layer", "active", "components": { "LockedChestScript": { ...fields } }, "children": [ ... ] }.</summary>
+        /// <summary>A prefab's objects, as saved: { "name", "layer", "active", "position" (local), "components": { "LockedChestScript": { ...fields } }, "children": [ ... ] }.</summary>
         static GameObject Build(JObject json, string name, Transform parent, List<KeyValuePair<JObject, Component>> parts)
         {
             var go = new GameObject(json.Value<string>("name") ?? name) { IsAsset = parent == null, layer = json.Value<int?>("layer") ?? 0 };
             go.transform.SetParent(parent, false);
             go.ActiveSelfFlag = json.Value<bool?>("active") ?? true;
+            if (json["position"] != null) go.transform.localPosition = json["position"].ToObject<Vector3>(Serializer);
             foreach (var p in (json["components"] as JObject)?.Properties() ?? Enumerable.Empty<JProperty>())
                 parts.Add(new KeyValuePair<JObject, Component>((JObject)p.Value, p.Name == "Transform" ? go.transform : go.AddComponent(ComponentType(p.Name), false)));
             foreach (JObject child in json["children"] ?? new JArray())
