@@ -523,7 +523,7 @@ namespace Tests
 		[Fact]
 		public void AFirstStartPlaysTheTutorialRunThenShowsTheIntroIslandAndTheStartMenu()
 		{
-			var main = _main = new MainScene(); // no round played yet, no intro seen
+			var main = new MainScene(); // no round played yet, no intro seen
 			var end = Part<StartTrigger>(main.Scene.Root.transform, "StartTrigger", typeof(BoxCollider2D)); // at the tutorial run's end
 			end.GameController = main.Game;
 			main.Start();
