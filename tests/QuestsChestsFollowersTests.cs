@@ -215,6 +215,7 @@ namespace Tests
 			Assert.Equal(crowns - price, (int)GameData.Resources.Crowns);
 			Assert.Equal(ChestSlot.SlotState.Empty, slots[1].State.Value);
 			Assert.Contains(LockedChestsDescriptions.Instance[LockedChestRarity.Rare].Helmets, h => GameData.Characters.IsCollected(h.Id));
+			Assert.Equal("sword", Field<Image[]>(chestWindow, "_weaponIcons")[0].sprite.name);
 			Assert.Equal(25, (int)GameData.Resources.Stars);
 
 			GameData.LockedChests.SetUnlockDateTime(0, Now.AddSeconds(-1)); // its time has passed
