@@ -560,7 +560,6 @@ namespace Tests
 
 			for (int i = 0; i < 30 && (sword.Level.Value == 0 || lance.Level.Value == 0); i++) OpenChest(main);
 			Assert.True(sword.Level.Value >= 1 && lance.Level.Value >= 1);
-			Assert.True(sword.Level.Value + lance.Level.Value >= 2);
 
 			var other = hero.GetActiveWeapon() == sword ? lance : sword;
 			var slot = UnityEngine.Object.FindObjectsOfType<WeaponSlot>().Single(s => Field<object>(s, "_weapon") == other);

@@ -46,7 +46,6 @@ namespace UnityEngine
             if (obj is GameObject || obj is Component) EngineLoop.ScheduleDestroy(obj, t);
             else obj.IsDestroyed = true;
         }
-        public static void DestroyImmediate(Object obj) => EngineLoop.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object target)
         {
             var go = target as GameObject ?? (target as Component)?.gameObject;

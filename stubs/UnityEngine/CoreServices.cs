@@ -33,7 +33,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) => Store[key] = value;
         public static int GetInt(string key, int defaultValue = 0) => Store.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
         public static void SetFloat(string key, float value) => Store[key] = value;
-        public static float GetFloat(string key, float defaultValue = 0f) => Store.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
         public static void SetString(string key, string value) => Store[key] = value ?? "";
         public static string GetString(string key, string defaultValue = "") => Store.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static bool HasKey(string key) => Store.ContainsKey(key);
