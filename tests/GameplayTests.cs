@@ -124,7 +124,6 @@ namespace Tests
 				}
 				block.RevivePoint = null;
 				var gameOver = Field<GameOverScreen>(UI, "_gameOverScreen");
-				SetField(gameOver, "_leaderboards", new[] { Part<Assets.Scripts.UI.Leaderboards.Leaderboard>(gameOver, "Leaderboard") });
 				SetField(Field<object>(gameOver, "_reviveOffer"), "_availableTime", 5f);
 				foreach (var c in Scene.Root.GetComponentsInChildren<MonoBehaviour>(true).ToArray())
 				{
@@ -140,7 +139,7 @@ namespace Tests
 
 			public void Start()
 			{
-				Scene.Root.SetActive(true);
+				Scene.Load();
 				FarCheckPoint();
 				Frames(2);
 			}
@@ -434,6 +433,7 @@ namespace Tests
 			var volcanoBlock = main.Scene.Prefab<LevelBlock>("VolcanoBlock");
 			volcanoBlock.CheckPoint = new GameObject("CheckPoint");
 			volcanoBlock.CheckPoint.transform.SetParent(volcanoBlock.transform, false);
+			main.Scene.Fill(volcanoBlock, 1);
 			SetField(main.Level, "_volcanoBlocks_1", new[] { volcanoBlock });
 			SetField(main.Level, "_portalFromSummerlandPref", main.Scene.Prefab<PortalScript>("PortalBack", typeof(Animator), typeof(AudioSource)));
 			var portal = Part<PortalScript>(main.Scene.Root.transform, "VolcanoPortal", typeof(Animator), typeof(AudioSource));

@@ -123,10 +123,12 @@ namespace Tests
 		[Fact]
 		public void AFinishedRoundSendsTheRoundEventsToAnalytics()
 		{
-			_scene.Get<MusicScript>();
-			Frames(1);
-			var controller = _scene.Get<GameController>();
 			GameSettings.GameSessionsAmount = 1;
+			var controller = _scene.Get<GameController>();
+			controller.PhaseBorders = new[] { 100, 200, 400 };
+			_scene.Get<LevelController>();
+			_scene.Load();
+			Frames(2); // the scene starts: its hero is set and starts
 			GameController.Points = 42;
 			GameController.Coins = GameData.Resources.Coins;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Assets.Scripts;
 using Assets.Scripts.PremiumPacks;
 using Assets.Scripts.Services;
@@ -24,7 +23,6 @@ namespace Tests
 
 		public PurchasesAdsShopTests()
 		{
-			ForgetListeners();
 			LocalStore.Reset();
 			_scene = new Scene();
 		}
@@ -34,22 +32,6 @@ namespace Tests
 			base.Dispose();
 			LocalStore.Reset();
 		}
-
-		/// <summary>The store's and the ads' static events: drop the handlers of objects that earlier scenes destroyed.</summary>
-		static void ForgetListeners()
-		{
-			foreach (var type in new[] { typeof(Purchaser), typeof(Assets.Scripts.Services.Ads.AdManager) })
-			foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
-			{
-				var handlers = ((Delegate)field.GetValue(null))?.GetInvocationList()
-					.Where(d => !(d.Target is UnityEngine.Object o) || o != null).ToArray();
-				field.SetValue(null, handlers == null || handlers.Length == 0 ? null : Delegate.Combine(handlers));
-			}
-		}
-
-		/// <summary>The scene's premium pack manager, its descriptions as the game data ships them.</summary>
-		static PremiumPackManager LoadPremiumPackManager() =>
-			UnityEngine.Object.Instantiate(Resources.Load<PremiumPackManager>("PremiumPackManager"));
 
 		ShopItem ShopItemFor(string productId)
 		{
@@ -69,7 +51,6 @@ namespace Tests
 		[Fact]
 		public void StoreProductsAskedForFailUnpaidGrantNothingAndCloseTheProcessingOverlay()
 		{
-			LoadPremiumPackManager();
 			LoadShopScene();
 			var ui = _scene.Get<UIController>();
 			var overlay = Field<GameObject>(ui, "_purchaseProcessPopOver");
@@ -87,6 +68,7 @@ namespace Tests
 				var pack = _scene.Add<PremiumPack>();
 				pack.SetDescription(PremiumPackManager.TempOffer);
 				SetField(pack, "_productId", PremiumPackManager.TempOffer.ProductId);
+				pack.Show();
 				Click(pack);
 				SetField(ui, "_armorWindowSelectedHelmetId", "unicorn_armor");
 				ui.BuyArmor();
@@ -111,7 +93,6 @@ namespace Tests
 		[Fact]
 		public void StoreAnsweringPaidGrantsTheCrownsOfTheItemAndTheContentsOfThePack()
 		{
-			LoadPremiumPackManager();
 			LoadShopScene();
 
 			LocalStore.AnswerNextPurchasePaid();
@@ -122,6 +103,7 @@ namespace Tests
 			var pack = _scene.Add<PremiumPack>();
 			pack.SetDescription(PremiumPackManager.TempOffer);
 			SetField(pack, "_productId", PremiumPackManager.TempOffer.ProductId);
+			pack.Show();
 			LocalStore.AnswerNextPurchasePaid();
 			Click(pack);
 			Frames(5);

@@ -100,14 +100,9 @@ namespace Tests
 		/// <summary>The scene's game controller, as far as these screens reach it; its own start-up is another job.</summary>
 		GameController Game()
 		{
-			var game = Make<GameController>();
+			var game = _scene.Get<GameController>();
 			game.enabled = false;
-			game.ItemsManager = Make<ItemsManager>();
-			game.UIController = Make<UIController>();
 			game.UIController.enabled = false;
-			var shared = Field<Dictionary<Type, Component>>(_scene, "_shared");
-			shared[typeof(GameController)] = game;
-			shared[typeof(UIController)] = game.UIController;
 			return game;
 		}
 
