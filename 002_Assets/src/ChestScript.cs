@@ -44,7 +44,7 @@ public class ChestScript : MonoBehaviour
         _isOpen = true;
         GetComponent<Animator>().Play("Open");
 
-        if (_openSound != null && !GameData.Settings.IsSoundsTurnedOff)
+        if (!GameData.Settings.IsSoundsTurnedOff)
         {
             GetComponent<AudioSource>().PlayOneShot(_openSound);
         }
