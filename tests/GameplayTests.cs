@@ -413,22 +413,38 @@ namespace Tests
 			Frames(Mathf.CeilToInt(meters));
 		}
 
-		[Fact]
-		public void AScrollPickedUpIsCastAndItsEnergyRefills()
+		/// <summary>The hero runs through a scroll item of <paramref name="spell"/>, as the level holds one.</summary>
+		static void PickUpScroll(MainScene main, Assets.Scripts.Player.Spells.SpellType spell)
 		{
 			GameData.Tower.CurrentLevel.Value = 1;
-			GameData.Tower.SetSpellAcquisitionState(Assets.Scripts.Player.Spells.SpellType.MagicSword, true);
-			var main = StartRun();
-			var hero = main.Hero;
+			GameData.Tower.SetSpellAcquisitionState(spell, true);
 			var item = Part<ScrollItem>(main.Scene.Root.transform, "ScrollItem", typeof(Animator), typeof(BoxCollider2D));
 			item.gameObject.SetActive(false);
-			SetField(item, "_spellType", Assets.Scripts.Player.Spells.SpellType.MagicSword);
+			SetField(item, "_spellType", spell);
 			SetField(item, "_icon", Part<SpriteRenderer>(item, "Icon"));
 			SetField(item, "_backgroundImage", Part<SpriteRenderer>(item, "Background"));
 			item.gameObject.SetActive(true);
 			Frames(1);
+			item.gameObject.SendMessage("OnTriggerEnter2D", main.Hero.GetComponent<Collider2D>());
+		}
 
-			item.gameObject.SendMessage("OnTriggerEnter2D", hero.GetComponent<Collider2D>());
+		/// <summary>A touch held while the spell is cast, then released: the spell is used.</summary>
+		static void CastAndUse(Action whileCast = null)
+		{
+			Input.SimulateTouch(new Touch { phase = TouchPhase.Began, position = new Vector2(10, 10) });
+			Frames(20);
+			whileCast?.Invoke();
+			Input.SimulateTouch(new Touch { phase = TouchPhase.Ended, position = new Vector2(10, 10) });
+			Frames(1);
+			Input.ClearTouches();
+		}
+
+		[Fact]
+		public void AScrollPickedUpIsCastAndItsEnergyRefills()
+		{
+			var main = StartRun();
+			var hero = main.Hero;
+			PickUpScroll(main, Assets.Scripts.Player.Spells.SpellType.MagicSword);
 			var scroll = hero.GetComponentInChildren<GreatSwordScroll>();
 			Assert.NotNull(scroll);
 			Assert.False(scroll.IsReady);
@@ -437,16 +453,38 @@ namespace Tests
 			Assert.True(scroll.IsReady);
 
 			// hold the touch: the spell is cast; release: it is used and spends its energy
-			Input.SimulateTouch(new Touch { phase = TouchPhase.Began, position = new Vector2(10, 10) });
-			Frames(20);
 			var sword = Field<GameObject>(scroll, "_sword");
-			Assert.True(sword.activeSelf);
-			Input.SimulateTouch(new Touch { phase = TouchPhase.Ended, position = new Vector2(10, 10) });
-			Frames(1);
+			CastAndUse(() => Assert.True(sword.activeSelf));
 			Assert.False(scroll.IsReady);
+			var monster = MakeMonster(3f, hero.transform.position + Vector3.right);
+			Frames(1);
+			sword.GetComponentInChildren<GreatSwordBladeTrigger>().gameObject.SendMessage("OnTriggerEnter2D", monster.GetComponent<Collider2D>());
+			Assert.True(monster.HitPoints < 3f);
 
 			Walk(hero, 60f); // ten more points refill it
 			Assert.True(scroll.IsReady);
+		}
+
+		[Fact]
+		public void TheDiveKillsAMonsterInItsWayAndEndsOnLanding()
+		{
+			var main = StartRun();
+			var hero = main.Hero;
+			PickUpScroll(main, Assets.Scripts.Player.Spells.SpellType.Dive);
+			var scroll = hero.GetComponentInChildren<DiveScroll>();
+			Walk(hero, 4f);
+
+			CastAndUse();
+			var axes = Field<GameObject>(scroll, "_collider");
+			Assert.True(axes.activeSelf);
+			var monster = MakeMonster(2f, hero.transform.position - Vector3.up);
+			Frames(1);
+			monster.gameObject.SendMessage("OnTriggerEnter2D", axes.GetComponent<Collider2D>());
+			Assert.True(monster.IsDead);
+
+			Land(hero); // the axes strike the ground and leave their ghosts
+			Assert.False(axes.activeSelf);
+			Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<GhostAxeScript>().Length);
 		}
 
 		static void DeathZone(CharacterController hero)
