@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// A monster's helmet: knocked off when the monster is down to its last hit point or dies.
 public class HelmScript : MonoBehaviour
 {
     [SerializeField] private Vector2 _knockOffForce = new Vector2(150f, 400f);
@@ -20,21 +19,12 @@ public class HelmScript : MonoBehaviour
         transform.SetParent(null, true);
 
         var rigidbody = GetComponent<Rigidbody2D>();
-        if (rigidbody == null)
-        {
-            rigidbody = gameObject.AddComponent<Rigidbody2D>();
-        }
-
         rigidbody.isKinematic = false;
         rigidbody.gravityScale = 3f;
         rigidbody.AddForce(_knockOffForce);
         rigidbody.AddTorque(Random.Range(-_knockOffTorque, _knockOffTorque));
 
-        var collider = GetComponent<Collider2D>();
-        if (collider != null)
-        {
-            collider.isTrigger = true;
-        }
+        GetComponent<Collider2D>().isTrigger = true;
 
         Destroy(gameObject, _lifeTime);
     }

@@ -33,7 +33,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) => Store[key] = value;
         public static int GetInt(string key, int defaultValue = 0) => Store.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
         public static void SetFloat(string key, float value) => Store[key] = value;
-        public static float GetFloat(string key, float defaultValue = 0f) => Store.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
         public static void SetString(string key, string value) => Store[key] = value ?? "";
         public static string GetString(string key, string defaultValue = "") => Store.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static bool HasKey(string key) => Store.ContainsKey(key);
@@ -78,7 +77,7 @@ namespace UnityEngine
     /// Unity's serialization rules over Json.NET: public fields and [SerializeField] private ones, no properties.
     /// A field that holds a Component gets a prefab stand-in: a new GameObject (an asset, no lifecycle) with that
     /// component filled from the nested object, with the components and children the object lists; a GameObject field
-    /// gets such an object; { "ref": path } points at a part of the prefab being read. Sprites, clips, materials and
+    /// gets such an object, or the prefab of that name in Resources; { "ref": path } points at a part of the prefab being read. Sprites, clips, materials and
     /// textures are blank placeholders named by the string the asset gives.
     /// </summary>
     public static class JsonUtility
@@ -139,12 +138,13 @@ namespace UnityEngine
         /// <summary>The prefab whose fields are being read: { "ref": "Child/Grandchild" } points at a part of it ("" is its root).</summary>
         static GameObject _prefabRoot;
 
-        /// <summary>A prefab's objects, as saved: { "name", "layer", "active", "components": { "LockedChestScript": { ...fields } }, "children": [ ... ] }.</summary>
+        /// <summary>A prefab's objects, as saved: { "name", "layer", "active", "position" (local), "components": { "LockedChestScript": { ...fields } }, "children": [ ... ] }.</summary>
         static GameObject Build(JObject json, string name, Transform parent, List<KeyValuePair<JObject, Component>> parts)
         {
             var go = new GameObject(json.Value<string>("name") ?? name) { IsAsset = parent == null, layer = json.Value<int?>("layer") ?? 0 };
             go.transform.SetParent(parent, false);
             go.ActiveSelfFlag = json.Value<bool?>("active") ?? true;
+            if (json["position"] != null) go.transform.localPosition = json["position"].ToObject<Vector3>(Serializer);
             foreach (var p in (json["components"] as JObject)?.Properties() ?? Enumerable.Empty<JProperty>())
                 parts.Add(new KeyValuePair<JObject, Component>((JObject)p.Value, p.Name == "Transform" ? go.transform : go.AddComponent(ComponentType(p.Name), false)));
             foreach (JObject child in json["children"] ?? new JArray())
@@ -202,6 +202,8 @@ namespace UnityEngine
                 switch (token.Type)
                 {
                     case JTokenType.Null: return null;
+                    case JTokenType.String when objectType == typeof(GameObject) || typeof(Component).IsAssignableFrom(objectType):
+                        return Resources.Load(token.Value<string>(), objectType) ?? CreateAsset(objectType, new JObject { ["name"] = token.Value<string>() }, token.Value<string>());
                     case JTokenType.String: return CreateAsset(objectType, new JObject { ["name"] = token.Value<string>() }, token.Value<string>());
                     case JTokenType.Object when token["ref"] != null: return Part(objectType, token.Value<string>("ref"));
                     case JTokenType.Object: return CreateAsset(objectType, (JObject)token, objectType.Name);

@@ -8,9 +8,6 @@ using UnityEngine.UI;
 
 namespace Assets.Scripts.UI.Tower
 {
-    /// <summary>
-    /// One level of the spell tower on the tower screen: its build button with the star price, and a toggle for each spell of the level.
-    /// </summary>
     public class TowerLevelBlock : MonoBehaviour
     {
         [SerializeField]
@@ -62,15 +59,8 @@ namespace Assets.Scripts.UI.Tower
 
                 var spell = _spells[i];
                 _spellToggles[i].State.Changed += flag => SpellToggleOnChanged(spell, flag);
-                if (i < _spellIcons.Length)
-                {
-                    _spellIcons[i].sprite = spell.Value.Icon;
-                }
-
-                if (i < _spellInfoButtons.Length)
-                {
-                    _spellInfoButtons[i].Click += button => _towerScreen.ShowSpellInformation(spell);
-                }
+                _spellIcons[i].sprite = spell.Value.Icon;
+                _spellInfoButtons[i].Click += button => _towerScreen.ShowSpellInformation(spell);
             }
         }
 
