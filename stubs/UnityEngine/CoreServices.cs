@@ -120,6 +120,12 @@ namespace UnityEngine
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
 				var parts = new List<KeyValuePair<JObject, Component>>();
+				if (json["prefab"] != null) // a prefab variant: the Resources prefab it names, with the values it gives
+				{
+					var basePrefab = JObject.Parse(File.ReadAllText(Path.Combine(Resources.Folder, json.Value<string>("prefab") + ".json")));
+					basePrefab.Merge(json);
+					json = basePrefab;
+				}
 				var go = Build(json, name, null, parts);
 				var c = type == typeof(GameObject) ? null : type == typeof(Transform) ? go.transform : go.GetComponent(type) ?? go.AddComponent(type, false);
 				if (c != null) parts.Add(new KeyValuePair<JObject, Component>(json, c));
