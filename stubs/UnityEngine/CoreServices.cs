@@ -62,10 +62,12 @@ namespace UnityEngine
 			if (type == typeof(TextAsset) && File.Exists(Path.Combine(Folder, path + ".txt")))
 				return Loaded[path] = new TextAsset(File.ReadAllText(Path.Combine(Folder, path + ".txt"))) { name = Path.GetFileName(path) };
 			if (!File.Exists(file)) return null;
-			var asset = JsonUtility.CreateAsset(type, JObject.Parse(File.ReadAllText(file)), Path.GetFileName(path));
+			var asset = JsonUtility.CreateAsset(type, ReadJson(path), Path.GetFileName(path));
 			Loaded[path] = asset;
 			return asset;
 		}
+
+		internal static JObject ReadJson(string path) => JObject.Parse(File.ReadAllText(Path.Combine(Folder, path + ".json")));
 
 		public static T[] FindObjectsOfTypeAll<T>() where T : Object =>
 			EngineLoop.FindObjects(typeof(T), true).Cast<T>().Concat(Loaded.Values.OfType<T>()).ToArray();
@@ -122,7 +124,7 @@ namespace UnityEngine
 				var parts = new List<KeyValuePair<JObject, Component>>();
 				if (json["prefab"] != null) // a prefab variant: the Resources prefab it names, with the values it gives
 				{
-					var basePrefab = JObject.Parse(File.ReadAllText(Path.Combine(Resources.Folder, json.Value<string>("prefab") + ".json")));
+					var basePrefab = Resources.ReadJson(json.Value<string>("prefab"));
 					basePrefab.Merge(json);
 					json = basePrefab;
 				}
@@ -152,7 +154,7 @@ namespace UnityEngine
 			go.ActiveSelfFlag = json.Value<bool?>("active") ?? true;
 			if (json["position"] != null) go.transform.localPosition = json["position"].ToObject<Vector3>(Serializer);
 			foreach (var p in (json["components"] as JObject)?.Properties() ?? Enumerable.Empty<JProperty>())
-				parts.Add(new KeyValuePair<JObject, Component>((JObject)p.Value, p.Name == "Transform" ? go.transform : go.AddComponent(ComponentType(p.Name), false)));
+				parts.Add(new KeyValuePair<JObject, Component>((JObject)p.Value, go.AddComponent(ComponentType(p.Name), false)));
 			foreach (JObject child in json["children"] ?? new JArray())
 				Build(child, "GameObject", go.transform, parts);
 			return go;
@@ -208,9 +210,10 @@ namespace UnityEngine
 				switch (token.Type)
 				{
 					case JTokenType.Null: return null;
-					case JTokenType.String when objectType == typeof(GameObject) || typeof(Component).IsAssignableFrom(objectType):
-						return Resources.Load(token.Value<string>(), objectType) ?? CreateAsset(objectType, new JObject { ["name"] = token.Value<string>() }, token.Value<string>());
-					case JTokenType.String: return CreateAsset(objectType, new JObject { ["name"] = token.Value<string>() }, token.Value<string>());
+					case JTokenType.String:
+						var named = token.Value<string>();
+						return (objectType == typeof(GameObject) || typeof(Component).IsAssignableFrom(objectType) ? Resources.Load(named, objectType) : null)
+							?? CreateAsset(objectType, new JObject { ["name"] = named }, named);
 					case JTokenType.Object when token["ref"] != null: return Part(objectType, token.Value<string>("ref"));
 					case JTokenType.Object: return CreateAsset(objectType, (JObject)token, objectType.Name);
 					default: throw new JsonSerializationException("Cannot read " + objectType.Name + " from " + token.Type);
