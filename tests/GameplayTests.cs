@@ -195,6 +195,15 @@ namespace Tests
 			hero.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(otherCollider, new ContactPoint2D(point, Vector2.left)));
 		}
 
+		/// <summary>What the physics engine tells <paramref name="trigger"/> when a monster of <paramref name="hitPoints"/> comes into it.</summary>
+		static Monster MonsterEnters(Component trigger, float hitPoints)
+		{
+			var monster = MakeMonster(hitPoints, trigger.transform.position + Vector3.right);
+			Frames(1);
+			trigger.gameObject.SendMessage("OnTriggerEnter2D", monster.GetComponent<Collider2D>());
+			return monster;
+		}
+
 		static void Tap()
 		{
 			Input.SimulateTouch(new Touch { phase = TouchPhase.Began, position = new Vector2(10, 10) });
@@ -386,10 +395,7 @@ namespace Tests
 			var sword = Field<GameObject>(scroll, "_sword");
 			CastAndUse(() => Assert.True(sword.activeSelf));
 			Assert.False(scroll.IsReady);
-			var monster = MakeMonster(3f, hero.transform.position + Vector3.right);
-			Frames(1);
-			sword.GetComponentInChildren<GreatSwordBladeTrigger>().gameObject.SendMessage("OnTriggerEnter2D", monster.GetComponent<Collider2D>());
-			Assert.True(monster.HitPoints < 3f);
+			Assert.True(MonsterEnters(sword.GetComponentInChildren<GreatSwordBladeTrigger>(), 3f).HitPoints < 3f);
 
 			Walk(hero, 60f); // ten more points refill it
 			Assert.True(scroll.IsReady);
@@ -536,10 +542,7 @@ namespace Tests
 
 			main.Game.GameReset(); // the next run: the princess stands beside the hero
 			var princess = UnityEngine.Object.FindObjectsOfType<Assets.Scripts.Player.Followers.Princess>().Single();
-			var monster = MakeMonster(2f, princess.transform.position + Vector3.right);
-			Frames(1);
-			princess.gameObject.SendMessage("OnTriggerEnter2D", monster.GetComponent<Collider2D>());
-			Assert.Equal(1f, monster.HitPoints);
+			Assert.Equal(1f, MonsterEnters(princess, 2f).HitPoints);
 		}
 
 		[Fact]
@@ -552,10 +555,7 @@ namespace Tests
 
 			Tap();
 			var shot = UnityEngine.Object.FindObjectsOfType<Assets.Scripts.Player.Followers.WizardProjectile>().Single();
-			var monster = MakeMonster(2f, shot.transform.position + Vector3.right);
-			Frames(1);
-			shot.gameObject.SendMessage("OnTriggerEnter2D", monster.GetComponent<Collider2D>());
-			Assert.Equal(1f, monster.HitPoints);
+			Assert.Equal(1f, MonsterEnters(shot, 2f).HitPoints);
 		}
 
 		[Fact]
