@@ -304,6 +304,8 @@ namespace Tests
 			Assert.Equal(1f, monster.HitPoints);
 			Assert.False(hero.IsDashing); // bumped back
 			Assert.Null(helm.transform.parent); // knocked off at the last hit point
+			Frames(1);
+			Assert.True(hero.GetComponent<Rigidbody2D>().velocity.x < 0f); // thrown back off the monster
 
 			Frames(10);
 			Tap();
