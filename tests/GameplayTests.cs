@@ -608,6 +608,13 @@ namespace Tests
 			button.onClick.Invoke();
 			Assert.Same(other, hero.GetActiveWeapon());
 			Assert.True(other.IsActive.Value);
+
+			// another hero's death leaves this hero's weapons with him
+			var stranger = UnityEngine.Object.Instantiate(GameSettings.CharactersList[1], hero.transform.position, Quaternion.identity);
+			Frames(1);
+			stranger.DeathAbove();
+			Assert.True(Field<GameObject>(other, "_active").activeSelf);
+			Assert.Empty(UnityEngine.Object.FindObjectsOfType<WastedWeapon>());
 		}
 
 		static T Part<T>(Component parent, string name, params Type[] others) where T : Component

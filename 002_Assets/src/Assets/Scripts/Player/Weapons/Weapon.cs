@@ -60,7 +60,7 @@ namespace Assets.Scripts.Player.Weapons
 
         private void OwnerOnDied(CharacterController characterController)
         {
-            if (Level.Value > 0)
+            if (characterController == Owner && Level.Value > 0)
             {
                 Drop(Owner.CachedTransform.position);
             }
