@@ -558,6 +558,16 @@ namespace Tests
 			Tap();
 			var shot = UnityEngine.Object.FindObjectsOfType<Assets.Scripts.Player.Followers.WizardProjectile>().Single();
 			Assert.Equal(1f, MonsterEnters(shot, 2f).HitPoints);
+
+			// left behind, he dashes after the hero; his dash lasts its half second at 30 frames a second too
+			var wizard = UnityEngine.Object.FindObjectsOfType<Assets.Scripts.Player.Followers.Wizard>().Single();
+			var body = wizard.GetComponent<Rigidbody2D>();
+			wizard.transform.position = GameController.PlayerCharacter.transform.position - new Vector3(6f, 0f, 0f);
+			Frames(1);
+			Assert.True(body.velocity.x > 0f);
+			wizard.transform.position += new Vector3(5f, 0f, 0f); // the dash carries him up to the hero
+			Frames(20);
+			Assert.Equal(0f, body.velocity.x);
 		}
 
 		[Fact]

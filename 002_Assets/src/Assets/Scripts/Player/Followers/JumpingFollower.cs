@@ -95,15 +95,15 @@ namespace Assets.Scripts.Player.Followers
 
             if (_isDashing)
             {
-                _curDashTime += Time.fixedDeltaTime;
+                _curDashTime += Time.deltaTime;
 
                 if (_curDashTime < _dashAccelTime)
                 {
-                    _dashSpeed += _dashAcceleration * Time.fixedDeltaTime;
+                    _dashSpeed += _dashAcceleration * Time.deltaTime;
                 }
                 else if (_curDashTime >= _dashCruiseTime && _curDashTime > _dashCruiseTime)
                 {
-                    _dashSpeed -= _dashDeceleration * Time.fixedDeltaTime;
+                    _dashSpeed -= _dashDeceleration * Time.deltaTime;
                 }
 
                 _rigidBody.velocity = Vector2.right * _dashSpeed;
