@@ -82,6 +82,10 @@ namespace Assets.Scripts.Player.Weapons
 
         public void Detonate()
         {
+            if (_isDetonated)
+            {
+                return;
+            }
             _isDetonated = true;
             GetComponent<BoxCollider2D>().enabled = false;
             GetComponent<Rigidbody2D>().velocity *= 0;
