@@ -404,6 +404,24 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ASpellUsedAgainLastsItsFullTime()
+		{
+			var main = StartRun();
+			var hero = main.Hero;
+			PickUpScroll(main, Assets.Scripts.Player.Spells.SpellType.GreatHelm);
+			var helm = hero.GetComponentInChildren<GreatHelm>();
+			var helmCollider = Field<GameObject>(helm, "_collider");
+			Walk(hero, 4f);
+			CastAndUse();
+			Walk(hero, 60f); // refilled within the helm's five seconds
+			CastAndUse();
+			Frames(75); // five seconds after the first use, 2.5 after the second
+			Assert.True(helmCollider.activeSelf);
+			Frames(90);
+			Assert.False(helmCollider.activeSelf);
+		}
+
+		[Fact]
 		public void TheDiveKillsAMonsterInItsWayAndEndsOnLanding()
 		{
 			var main = StartRun();

@@ -15,6 +15,7 @@ public class DragonHeadScroll : Scroll
 
     private IEnumerator _hideCoroutinePointer;
     private IEnumerator _hitInterruptor;
+    private IEnumerator _interruptPointer;
 
     public override SpellType SpellType => SpellType.DragonBreath;
 
@@ -45,7 +46,7 @@ public class DragonHeadScroll : Scroll
         _animator.SetBool("Break", false);
         IsReady = false;
         _animator.Play("DragonHeadFire");
-        MonoSingleton<CoroutinesHolder>.Instance.AfterSeconds(_useTime, delegate { Interrupt(); });
+        CoroutinesHolder.AfterSeconds(ref _interruptPointer, _useTime, delegate { Interrupt(); });
         CoroutinesHolder.AfterSeconds(ref _hitInterruptor, 0.2f, delegate { Hit(); });
         _fire.gameObject.SetActive(true);
         _collider.gameObject.SetActive(true);
@@ -65,6 +66,7 @@ public class DragonHeadScroll : Scroll
 
     public override void Interrupt()
     {
+        CoroutinesHolder.Stop(ref _interruptPointer);
         _collider.gameObject.SetActive(false);
         _animator.SetBool("Break", true);
         

@@ -16,6 +16,7 @@ public class GreatHelm : Scroll
     [SerializeField]
     private ParticleSystem _particles;
     private IEnumerator _hideCoroutinePointer;
+    private IEnumerator _interruptPointer;
 
     public override SpellType SpellType => SpellType.GreatHelm;
     protected override void Start()
@@ -42,7 +43,7 @@ public class GreatHelm : Scroll
 
         IsReady = false;
         _animator.Play("GreatHelmUse");
-        CoroutinesHolder.Instance.AfterSeconds(5f, () => { Interrupt(); });
+        CoroutinesHolder.AfterSeconds(ref _interruptPointer, 5f, () => { Interrupt(); });
 
         _collider.gameObject.SetActive(true);
         base.Use();
@@ -51,6 +52,7 @@ public class GreatHelm : Scroll
 
     public override void Interrupt()
     {
+        CoroutinesHolder.Stop(ref _interruptPointer);
         _collider.gameObject.SetActive(false);
         _animator.SetBool("Break", true);
 

@@ -1,3 +1,4 @@
+using System.Collections;
 using Assets.Scripts;
 using Assets.Scripts.Extentions;
 using Assets.Scripts.Player.Spells;
@@ -15,6 +16,7 @@ public class MagicShield : Scroll
     private GameObject _spikes;
     [SerializeField]
     private ParticleSystem _particles;
+    private IEnumerator _interruptPointer;
 
     public override SpellType SpellType => SpellType.MagicShield;
     protected override void Start()
@@ -38,7 +40,7 @@ public class MagicShield : Scroll
     public override void Use()
     {
         _animator.Play("MagicShieldUse");
-        CoroutinesHolder.Instance.AfterSeconds(5f, () => { Interrupt(); });
+        CoroutinesHolder.AfterSeconds(ref _interruptPointer, 5f, () => { Interrupt(); });
         
         _collider.gameObject.SetActive(true);
         KillCounter = 0;
@@ -47,6 +49,7 @@ public class MagicShield : Scroll
 
     public override void Interrupt()
     {
+        CoroutinesHolder.Stop(ref _interruptPointer);
         _collider.gameObject.SetActive(false);
         _animator.SetBool("Break", true);
         CoroutinesHolder.Instance.AfterSeconds(1f, () => { _shield.gameObject.SetActive(false); });
