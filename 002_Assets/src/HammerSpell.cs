@@ -63,6 +63,7 @@ public class HammerSpell : Scroll
         _isCast = false;
         _castTimer = 0f;
         _collider.gameObject.SetActive(false);
+        CoroutinesHolder.Stop(ref _hitInterruptor);
     }
 
     private void SetReady()
@@ -104,5 +105,6 @@ public class HammerSpell : Scroll
         _animator.SetBool("Break", true);
 
         CoroutinesHolder.AfterSeconds(ref _hideCoroutinePointer, 1f, () => { _hammer.gameObject.SetActive(false); });
+        CoroutinesHolder.Stop(ref _hitInterruptor);
     }
 }
