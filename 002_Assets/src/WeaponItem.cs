@@ -18,7 +18,7 @@ public class WeaponItem : MonoBehaviour
 	{
 		
 		GetComponent<SpriteRenderer>().sprite=(_weaponSprites[UnityEngine.Random.Range(0, _weaponSprites.Length)]);
-		MonoSingleton<CoroutinesHolder>.Instance.AfterSeconds(0.8f, delegate { ChangeSprite(); } );
+		Invoke("ChangeSprite", 0.8f);
 	}
 	
 	// Update is called once per frame
