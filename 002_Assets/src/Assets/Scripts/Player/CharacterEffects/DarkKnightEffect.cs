@@ -40,11 +40,21 @@ namespace Assets.Scripts.Player.CharacterEffects
         #region Private Methods
         private void CharacterControllerOnRevived(CharacterController characterController)
         {
+            if (characterController != _characterController)
+            {
+                return;
+            }
+
             gameObject.SetActive(true);
         }
 
         private void CharacterControllerOnDied(CharacterController characterController)
         {
+            if (characterController != _characterController)
+            {
+                return;
+            }
+
             gameObject.SetActive(false);
         }
 
