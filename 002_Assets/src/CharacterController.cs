@@ -176,11 +176,6 @@ public class CharacterController : Unit
 
     public void Attack(Monster monster)
     {
-        if (!GameData.Settings.IsSoundsTurnedOff)
-        {
-            _audioSource.PlayOneShot(HitSound);
-        }
-
         if (!IsDashing)
         {
             return;
