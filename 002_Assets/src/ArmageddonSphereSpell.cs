@@ -63,7 +63,7 @@ public class ArmageddonSphereSpell : Scroll
             CoroutinesHolder.AfterSeconds(ref _coroutinePointer, _attackCooldown, delegate { Shot(true); });
         }
 
-        if (_stopped)
+        if (repeat && _stopped)
         {
             return;
         }
@@ -140,7 +140,10 @@ public class ArmageddonSphereSpell : Scroll
     private void OnDestroy()
     {
         CoroutinesHolder.Stop(ref _coroutinePointer);
-        Destroy(_sphere.gameObject);
+        if (_sphere != null)
+        {
+            Destroy(_sphere.gameObject);
+        }
         CharacterController.Dashed -= CharacterControllerOnDashed;
     }
 }

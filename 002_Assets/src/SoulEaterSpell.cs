@@ -52,6 +52,9 @@ public class SoulEaterSpell : Scroll
 
     void OnDestroy()
     {
-        Destroy(_soulEater.gameObject);
+        if (_soulEater != null)
+        {
+            Destroy(_soulEater.gameObject);
+        }
     }
 }
