@@ -30,6 +30,12 @@ namespace Assets.Scripts.Player.Weapons
             CharacterController.Dashed += OwnerOnDashed;
         }
 
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            CharacterController.Dashed -= OwnerOnDashed;
+        }
+
         private void OwnerOnDashed(CharacterController characterController)
         {
             if (Owner != null && characterController == Owner)
