@@ -49,6 +49,9 @@ public class FireCrystalSpell : Scroll
 
     private void OnDestroy()
     {
-        Destroy(_crystal.gameObject);
+        if (_crystal != null)
+        {
+            Destroy(_crystal.gameObject);
+        }
     }
 }

@@ -49,6 +49,9 @@ public class FireFlySpell : Scroll
 
     private void OnDestroy()
     {
-        Destroy(_fireFly.gameObject);
+        if (_fireFly != null)
+        {
+            Destroy(_fireFly.gameObject);
+        }
     }
 }

@@ -40,6 +40,9 @@ public class SharpStarSpell : Scroll
 
     void OnDestroy()
     {
-        Destroy(_star.gameObject);
+        if (_star != null)
+        {
+            Destroy(_star.gameObject);
+        }
     }
 }

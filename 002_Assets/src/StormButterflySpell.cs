@@ -40,6 +40,9 @@ public class StormButterflySpell : Scroll
 
     void OnDestroy()
     {
-        Destroy(_butterfly.gameObject);
+        if (_butterfly != null)
+        {
+            Destroy(_butterfly.gameObject);
+        }
     }
 }
