@@ -173,7 +173,7 @@ public abstract class FlyingFollower : MonoBehaviour
             CoroutinesHolder.AfterSeconds(ref _coroutinePointer, _shotCooldown, delegate { Shot(true, false); });
         }
 
-        if (_stopped)
+        if (repeat && _stopped)
         {
             return;
         }
