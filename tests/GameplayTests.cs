@@ -325,6 +325,30 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ABoulderLosesOneHitPointPerCollisionAndASheepWithoutAFlashDiesUnderAMonster()
+		{
+			var main = StartRun();
+			var heroCollider = main.Hero.GetComponent<Collider2D>();
+			var boulder = Part<BoulderScript>(main.Scene.Root.transform, "Boulder", typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(AudioSource), typeof(Rigidbody2D));
+			SetField(boulder, "_hitPoints", 3);
+			main.Scene.Fill(boulder, 1);
+			var sheep = Part<SheepScript>(main.Scene.Root.transform, "Sheep", typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(AudioSource), typeof(Animator));
+			Frames(1);
+
+			// the hero jumps into the boulder from below: one collision, two contact points
+			var p = (Vector2)boulder.transform.position;
+			boulder.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(heroCollider, new ContactPoint2D(p - Vector2.right * 0.3f, Vector2.up), new ContactPoint2D(p + Vector2.right * 0.3f, Vector2.up)));
+			Assert.Equal(2, Field<int>(boulder, "_hitPoints"));
+			Assert.True(Field<GameObject>(boulder, "_solid").activeSelf);
+
+			// a monster lands on the sheep
+			var ork = MakeMonster(1f, sheep.transform.position + Vector3.up);
+			sheep.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(ork.GetComponent<Collider2D>(), new ContactPoint2D(sheep.transform.position, new Vector2(0f, -1f))));
+			Assert.True(sheep.IsDead);
+			Assert.True(sheep.GetComponent<BoxCollider2D>().isTrigger);
+		}
+
+		[Fact]
 		public void PointsAndCoinsRiseInARun()
 		{
 			var main = StartRun();

@@ -90,6 +90,7 @@ public class BoulderScript : MonoBehaviour
                             {
                                 GameController.PlayerCharacter.Bump();
                             }
+                            break;
                         }
                     }
                 }
@@ -111,6 +112,7 @@ public class BoulderScript : MonoBehaviour
                         {
                             DestroyBoulder();
                         }
+                        break;
                     }
                 }
             }

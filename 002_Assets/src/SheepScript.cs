@@ -248,7 +248,10 @@ public class SheepScript : MonoBehaviour {
 			_whiteParticles.Play ();
 		}
 
-		_flashAnim.Play ("Flash");
+		if (_flashAnim)
+		{
+			_flashAnim.Play ("Flash");
+		}
 
         _boxCollider.isTrigger = true;
         _rigidbody.fixedAngle = false;
