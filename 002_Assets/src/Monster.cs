@@ -459,10 +459,13 @@ public class Monster : Unit
                 Helm = null;
             }
 
-            var deathEffect = GetComponent<DeathEffect>() ??
-                              (_deathEffects.ContainsKey(GameController.PlayerCharacter.Id) 
+            var deathEffect = GetComponent<DeathEffect>();
+            if (deathEffect == null)
+            {
+                deathEffect = _deathEffects.ContainsKey(GameController.PlayerCharacter.Id) 
                                   ? _deathEffects[GameController.PlayerCharacter.Id](this) 
-                                  : gameObject.AddComponent<DefaultDeathEffect>());
+                                  : gameObject.AddComponent<DefaultDeathEffect>();
+            }
             deathEffect.Apply(source, deathType);
 
             if (IsDisappeared)
@@ -792,7 +795,7 @@ public class Monster : Unit
 			}
                 NewDialog = Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
                 NewDialog.TextLocalizator.SetLocalizationKey(words);
-                NewDialog.Prnt = NewDialog.gameObject.transform;
+                NewDialog.Prnt = Mouth.gameObject.transform;
             }
 		}
 	}
@@ -801,6 +804,7 @@ public class Monster : Unit
     private void OnBecameVisible()
     {
         _toDestroy = false;
+        _toDestroyTimer = 0f;
     }
 
     private void OnBecameInvisible()
@@ -811,6 +815,7 @@ public class Monster : Unit
     public void BecameVisible()
     {
         _toDestroy = false;
+        _toDestroyTimer = 0f;
     }
 
     public void BecameInvisible()
