@@ -184,6 +184,7 @@ public class SleepingIntroOrk : MonoBehaviour
             _rigidbody.AddForce(new Vector2(0, 700));
             WhiteBloodParticles.Play();
             _boxCollider.isTrigger = true;
+            IsDead = true;
         }
     }
 
@@ -231,6 +232,7 @@ public class SleepingIntroOrk : MonoBehaviour
                 if (contact.normal.x > 0 && contact.normal.y == 0 && Coll.gameObject.layer == 16 && !_isHited)
                 {
                     GameController.PlayerCharacter.Attack(null);
+                    _isHited = true;
                     _flashAnim.Play("Flash");
                     CameraScript.Shake();
                     GameController.PlayerCharacter.Bump();
