@@ -47,6 +47,7 @@ public class GirlScript : MonoBehaviour
     public float HoverTimer;
 
     private bool _isHited;
+    private float HitedTimer;
 
     private Transform _transform;
 
@@ -200,6 +201,15 @@ public class GirlScript : MonoBehaviour
 
     void Update()
     {
+        if (_isHited)
+        {
+            HitedTimer += Time.deltaTime;
+            if (HitedTimer > 0.2f)
+            {
+                _isHited = false;
+                HitedTimer = 0f;
+            }
+        }
     }
 
     void Jump()
