@@ -22,7 +22,7 @@ public class WitchDoctorComponent : MonoBehaviour
 	{
 		for (int i = 0; i < _spawnedSkeletons.Count; i++)
 		{
-			if (_spawnedSkeletons[i].IsDead || _spawnedSkeletons[i] == null)
+			if (_spawnedSkeletons[i] == null || _spawnedSkeletons[i].IsDead)
 			{
 				_spawnedSkeletons.RemoveAt(i--);
 			}
