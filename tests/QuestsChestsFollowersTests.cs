@@ -303,6 +303,16 @@ namespace Tests
 			Assert.Equal(TutorialStage.KingsShopComplete, GameData.TutorialStage);
 			Field<Button>(tutorial, "_rewardWindowCloseButton").onClick.Invoke();
 			Assert.Equal(TutorialStage.None, GameData.TutorialStage);
+
+			// the helmets stage while the tutorial chest's helmet is not unlocked: the helmets screen is not left locked
+			GameData.Characters.Unlock(GameSettings.CharactersList[1].Id);
+			GameData.Tutorial.TutorialChestCharacterId = GameSettings.CharactersList[2].Id;
+			GameData.TutorialStage = TutorialStage.Helmets;
+			startMenu.Show(true);
+			Field<Button>(tutorial, "_helmetsButton").onClick.Invoke();
+			((Action)typeof(LevelController).GetField("ZoomedIn", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))(); // the zoom to the helmets screen is over
+			Assert.True(Field<ScrollRect>(tutorial, "_helmetsScrollRect").enabled);
+			Assert.All(new[] { "_closeHelmetsScreenButton", "_buyHelmetButton", "_useHelmetButton" }, b => Assert.True(Field<Button>(tutorial, b).interactable));
 		}
 	}
 }

@@ -750,6 +750,7 @@ namespace Assets.Scripts.Tutorial
             LevelController.ZoomedIn -= LevelControllerOnZoomedIn;
             if (!GameData.Characters.IsUnlocked(GameData.Tutorial.TutorialChestCharacterId))
             {
+                _useHelmetButton.interactable = _helmetsScrollRect.enabled = _closeHelmetsScreenButton.interactable = _buyHelmetButton.interactable = true;
                 return;
             }
             MonoSingleton<CoroutinesHolder>.Instance.AfterNewAnimationComplete(_helmetsScreenAnimator, () =>
