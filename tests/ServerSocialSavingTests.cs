@@ -56,6 +56,12 @@ namespace Tests
 
 			var leaderboard = _scene.Add<Leaderboard>();
 			SetField(leaderboard, "_maxRecordsAmount", 5);
+			foreach (var score in new[] { 900, 500, 400 }) // the sample players it shows before sign-in, one slot more than the friends take
+			{
+				var sample = _scene.Add<LeaderboardRecord>();
+				sample.Score = score;
+				sample.transform.SetParent(Field<RectTransform>(leaderboard, "_recordsParent"), false);
+			}
 			leaderboard.Initialize(); // GameOverScreen.Awake
 			leaderboard.Show(true); // GameOverScreen.OpenLeaderboardButtonOnClick
 			_scene.Root.SetActive(true);

@@ -82,6 +82,7 @@ namespace Assets.Scripts.UI.Leaderboards
             _connectButton.Click -= OnConnectButtonClick;
             FacebookManager.FriendsLoaded -= OnFacebookFriendsLoaded;
             SingletonResourcesAsset<Client>.Instance.ReceivedHighscores -= OnReceivedHighscores;
+            SingletonResourcesAsset<Client>.Instance.ReceivedSetHighscoreResponse -= OnReceivedSetHighscoreResponse;
         }
 
         private void NativeLeaderboardsButtonOnClick(ButtonComponent buttonComponent)
@@ -323,7 +324,7 @@ namespace Assets.Scripts.UI.Leaderboards
 
             if (records.Count + 1 < _records.Count)
             {
-                counter = records.Count;
+                counter = records.Count + 1;
                 do
                 {
                     _records[counter++].gameObject.SetActive(false);
@@ -354,7 +355,7 @@ namespace Assets.Scripts.UI.Leaderboards
             
             if (_currentPlayerPosition <= _maxRecordsAmount)
             {
-                var index = _records.Values.ToList().FindIndex(record => record.Score <= playerHighscore) + 1;
+                var index = _records.OrderBy(pair => pair.Key).ToList().FindIndex(pair => pair.Value.Score <= playerHighscore) + 1;
                 index = index > 0 ? index : _records.Count + 1;
 
                 if (index != _currentPlayerPosition)
