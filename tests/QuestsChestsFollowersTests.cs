@@ -185,6 +185,7 @@ namespace Tests
 			Assert.Equal(1, GameData.LockedChests.GetGatheredLockedChestsCountByRarity(LockedChestRarity.Common));
 			Click(slots[0]);
 			Frames(15);
+			Assert.Equal($"1 {LocalizationText.GetText("h.")} 0 {LocalizationText.GetText("m.")}", Field<TextMeshProUGUI>(chestWindow, "_unlockTime").text); // its one-hour unlock
 			Click(unlock);
 			Assert.Equal(ChestSlot.SlotState.UnlockInProgress, slots[0].State.Value);
 			Assert.Equal(900, (int)GameData.Resources.Coins);

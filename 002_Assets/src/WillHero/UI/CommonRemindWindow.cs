@@ -44,8 +44,8 @@ namespace WillHero.UI
                     break;
             }
 
-            _unlockDurationLabel.text = waitTime.TotalMinutes > 60
-                                            ? $"{waitTime.Hours} {LocalizationText.GetText("h.")} {waitTime.Minutes} {LocalizationText.GetText("m.")}"
+            _unlockDurationLabel.text = waitTime.TotalMinutes >= 60
+                                            ? $"{(int)waitTime.TotalHours} {LocalizationText.GetText("h.")} {waitTime.Minutes} {LocalizationText.GetText("m.")}"
                                             : $"{waitTime.Minutes} {LocalizationText.GetText("m.")} {waitTime.Seconds} {LocalizationText.GetText("s.")}";
             _onAccepted = onAccepted;
         }

@@ -32,8 +32,8 @@ namespace Assets.Scripts.UI.LockedChests
 
                 var unlockDuration = TimeSpan.FromSeconds(SingletonResourcesAsset<LockedChestsDescriptions>.Instance[GameData.LockedChests.GetLockedChestRarityBySlotIndex(value)].UnlockTime);
 
-                _unlockDurationLabel.text = unlockDuration.TotalMinutes > 60
-                    ? String.Format("{0} {1} {2} {3}", unlockDuration.Hours, LocalizationText.GetText("h."), unlockDuration.Minutes, LocalizationText.GetText("m."))
+                _unlockDurationLabel.text = unlockDuration.TotalMinutes >= 60
+                    ? String.Format("{0} {1} {2} {3}", (int)unlockDuration.TotalHours, LocalizationText.GetText("h."), unlockDuration.Minutes, LocalizationText.GetText("m."))
                     : String.Format("{0} {1} {2} {3}", unlockDuration.Minutes, LocalizationText.GetText("m."), unlockDuration.Seconds, LocalizationText.GetText("s."));
             }
         }

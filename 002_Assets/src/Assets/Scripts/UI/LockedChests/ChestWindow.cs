@@ -178,8 +178,8 @@ namespace Assets.Scripts.UI.LockedChests {
                 _unlockPrice.text = _description.UnlockPrice.ToString();
 
                 TimeSpan ts = TimeSpan.FromSeconds(_description.UnlockTime);
-                _unlockTime.text = ts.TotalMinutes > 60
-                    ? $"{ts.Hours} {LocalizationText.GetText("h.")} {ts.Minutes} {LocalizationText.GetText("m.")}"
+                _unlockTime.text = ts.TotalMinutes >= 60
+                    ? $"{(int)ts.TotalHours} {LocalizationText.GetText("h.")} {ts.Minutes} {LocalizationText.GetText("m.")}"
                     : $"{ts.Minutes} {LocalizationText.GetText("m.")} {ts.Seconds} {LocalizationText.GetText("s.")}";
 
                 _timeToUnlockContainer.SetActive(true);

@@ -34,7 +34,7 @@ namespace Assets.Scripts.UI.LockedChests {
 
                 TimeSpan timeout = _finalTimestamp - UnbiasedTime.Instance.Now();
                 _fillImage.fillAmount = 1.0f - (float)timeout.TotalSeconds / _unlockTime;
-                _timeoutLabel.text = string.Format(_format, timeout.Hours, timeout.Minutes, timeout.Seconds);
+                _timeoutLabel.text = string.Format(_format, (int)timeout.TotalHours, timeout.Minutes, timeout.Seconds);
                 Price = Mathf.CeilToInt((float)timeout.TotalSeconds / 600.0f);
                 _unlockPrice.text = Price.ToString();
             }
