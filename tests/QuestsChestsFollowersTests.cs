@@ -223,6 +223,11 @@ namespace Tests
 			Assert.Equal(ChestSlot.SlotState.Empty, slots[0].State.Value);
 			Assert.Contains(LockedChestsDescriptions.Instance[LockedChestRarity.Common].Helmets, h => GameData.Characters.IsCollected(h.Id));
 			Assert.Equal(35, (int)GameData.Resources.Stars);
+
+			pickUp(LockedChestRarity.Tutorial); // three helmets to show where the chests before showed five
+			Click(slots[0]);
+			Frames(15);
+			Assert.Equal(3, Field<RectTransform>(Field<HelmetsRow>(chestWindow, "_helmetsRow"), "_content").GetComponentsInChildren<HelmetView>(true).Length);
 		}
 
 		[Fact]

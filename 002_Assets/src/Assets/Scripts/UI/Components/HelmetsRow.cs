@@ -45,6 +45,7 @@ namespace Assets.Scripts.UI.Components
 
             while (index < _helmetViews.Count)
             {
+                Destroy(_helmetViews[_helmetViews.Count - 1].gameObject);
                 _helmetViews.RemoveAt(_helmetViews.Count - 1);
             }
 
