@@ -228,6 +228,13 @@ namespace Tests
 			Click(slots[0]);
 			Frames(15);
 			Assert.Equal(3, Field<RectTransform>(Field<HelmetsRow>(chestWindow, "_helmetsRow"), "_content").GetComponentsInChildren<HelmetView>(true).Length);
+
+			var countdown = _scene.Add<LockedChestUnlockProgress>(); // a chest's countdown started after its time has passed
+			var finished = 0;
+			countdown.Finished += () => finished++;
+			countdown.Activate(Now.AddSeconds(-1), 30);
+			Frames(2);
+			Assert.Equal(1, finished);
 		}
 
 		[Fact]

@@ -20,8 +20,8 @@ namespace Assets.Scripts.UI.LockedChests {
         public void Activate(DateTime finalTimestamp, float unlockTime) {
             _finalTimestamp = finalTimestamp;
             _unlockTime = unlockTime;
-            Update();
             enabled = true;
+            Update();
         }
 
         private void Update() {
@@ -39,7 +39,7 @@ namespace Assets.Scripts.UI.LockedChests {
                 _unlockPrice.text = Price.ToString();
             }
             else { //Emulate deltaTime=0 but keep timer status by adding current frame time step before return
-                _finalTimestamp = _finalTimestamp.AddSeconds(Time.deltaTime);
+                _finalTimestamp = _finalTimestamp.AddSeconds(Time.unscaledDeltaTime);
             }
         }
     }
