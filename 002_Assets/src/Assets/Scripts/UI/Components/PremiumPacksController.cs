@@ -18,6 +18,11 @@ namespace Assets.Scripts.UI.Components
 			PremiumPackManager.Instance.CurrentPremiumPack.Changed += CurrentPremiumPackOnChanged;
 		}
 
+		private void OnDestroy()
+		{
+			PremiumPackManager.Instance.CurrentPremiumPack.Changed -= CurrentPremiumPackOnChanged;
+		}
+
 		private void OnEnable()
 		{
 			CurrentPremiumPackOnChanged(PremiumPackManager.Instance.CurrentPremiumPack);
