@@ -103,7 +103,10 @@ namespace Assets.Scripts.UI.Components
             if (characterId == "red_dragon_armor")
             {
                 _skinPriceLabel.text = "300";
-                _star.gameObject.SetActive(true);
+                if (_star != null)
+                {
+                    _star.gameObject.SetActive(true);
+                }
             }
             else
             {
