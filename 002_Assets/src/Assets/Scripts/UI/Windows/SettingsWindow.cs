@@ -147,7 +147,10 @@ namespace Assets.Scripts.UI.Windows
                     GameData.ProgressSynchronization.GameProgressIsSyncActivated = result;
                     _saveProgressToggle.State.Changed -= SaveProgressToggleStateOnChanged;
                     _saveProgressToggle.State.Value = result;
-                    _saveProgressToggle.State.Changed += SaveProgressToggleStateOnChanged;
+                    if (isActiveAndEnabled)
+                    {
+                        _saveProgressToggle.State.Changed += SaveProgressToggleStateOnChanged;
+                    }
                 });
             }
             else
