@@ -606,7 +606,7 @@ public class UIController : MonoBehaviour
                 }
 
                 if (GameData.Tower.CurrentLevel < GameData.Tower.MaxLevel &&
-                    GameData.Resources.Stars > GameData.Tower.GetLevelUpgradePrice(GameData.Tower.CurrentLevel))
+                    GameData.Resources.Stars >= GameData.Tower.GetLevelUpgradePrice(GameData.Tower.CurrentLevel))
                 {
                     _animUpgradeTowerButton.Play("Blinking");
                 }
