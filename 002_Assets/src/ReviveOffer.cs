@@ -229,7 +229,8 @@ public class ReviveOffer : MonoBehaviour
             }
             else if (_revivePrice >= 20)
             {
-                _adUnavailableHint.gameObject.SetActive(false);
+                _adUnavailableHint.gameObject.SetActive(true);
+                _adUnavailableHint.SetLocalizationKey(_adNotAvailable);
             }
 
             return;
