@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Assets.Scripts.Extentions;
 using Assets.Scripts.Player.Weapons.Bombs;
 using Assets.Scripts.Services;
@@ -21,9 +22,9 @@ namespace Assets.Scripts.Player.Followers
             {
 				if (PlayerPrefs.HasKey("NextIntroTime"))
 				{
-                    var nextIntroTime = DateTime.Parse(PlayerPrefs.GetString("NextIntroTime", string.Empty));
+                    DateTime nextIntroTime;
 
-                    if (nextIntroTime > DateTime.Now)
+                    if (DateTime.TryParse(PlayerPrefs.GetString("NextIntroTime", string.Empty), CultureInfo.InvariantCulture, DateTimeStyles.None, out nextIntroTime) && nextIntroTime > DateTime.Now)
                         return false;
 				}
 
@@ -83,7 +84,7 @@ namespace Assets.Scripts.Player.Followers
 				GameData.Followers.PrincessNextStealTime = time;
 			}
 
-			PlayerPrefs.SetString("NextIntroTime", DateTime.Now.ToString());
+			PlayerPrefs.SetString("NextIntroTime", DateTime.Now.ToString(CultureInfo.InvariantCulture));
 		}
 	}
 }
