@@ -185,6 +185,7 @@ namespace Tests
 			Assert.Equal(1, GameData.LockedChests.GetGatheredLockedChestsCountByRarity(LockedChestRarity.Common));
 			Click(slots[0]);
 			Frames(15);
+			Assert.Equal($"1 {LocalizationText.GetText("h.")} 0 {LocalizationText.GetText("m.")}", Field<TextMeshProUGUI>(chestWindow, "_unlockTime").text); // its one-hour unlock
 			Click(unlock);
 			Assert.Equal(ChestSlot.SlotState.UnlockInProgress, slots[0].State.Value);
 			Assert.Equal(900, (int)GameData.Resources.Coins);
@@ -222,6 +223,18 @@ namespace Tests
 			Assert.Equal(ChestSlot.SlotState.Empty, slots[0].State.Value);
 			Assert.Contains(LockedChestsDescriptions.Instance[LockedChestRarity.Common].Helmets, h => GameData.Characters.IsCollected(h.Id));
 			Assert.Equal(35, (int)GameData.Resources.Stars);
+
+			pickUp(LockedChestRarity.Tutorial); // three helmets to show where the chests before showed five
+			Click(slots[0]);
+			Frames(15);
+			Assert.Equal(3, Field<RectTransform>(Field<HelmetsRow>(chestWindow, "_helmetsRow"), "_content").GetComponentsInChildren<HelmetView>(true).Length);
+
+			var countdown = _scene.Add<LockedChestUnlockProgress>(); // a chest's countdown started after its time has passed
+			var finished = 0;
+			countdown.Finished += () => finished++;
+			countdown.Activate(Now.AddSeconds(-1), 30);
+			Frames(2);
+			Assert.Equal(1, finished);
 		}
 
 		[Fact]
@@ -303,6 +316,16 @@ namespace Tests
 			Assert.Equal(TutorialStage.KingsShopComplete, GameData.TutorialStage);
 			Field<Button>(tutorial, "_rewardWindowCloseButton").onClick.Invoke();
 			Assert.Equal(TutorialStage.None, GameData.TutorialStage);
+
+			// the helmets stage while the tutorial chest's helmet is not unlocked: the helmets screen is not left locked
+			GameData.Characters.Unlock(GameSettings.CharactersList[1].Id);
+			GameData.Tutorial.TutorialChestCharacterId = GameSettings.CharactersList[2].Id;
+			GameData.TutorialStage = TutorialStage.Helmets;
+			startMenu.Show(true);
+			Field<Button>(tutorial, "_helmetsButton").onClick.Invoke();
+			((Action)typeof(LevelController).GetField("ZoomedIn", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))(); // the zoom to the helmets screen is over
+			Assert.True(Field<ScrollRect>(tutorial, "_helmetsScrollRect").enabled);
+			Assert.All(new[] { "_closeHelmetsScreenButton", "_buyHelmetButton", "_useHelmetButton" }, b => Assert.True(Field<Button>(tutorial, b).interactable));
 		}
 	}
 }

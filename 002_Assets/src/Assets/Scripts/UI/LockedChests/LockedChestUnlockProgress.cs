@@ -20,8 +20,8 @@ namespace Assets.Scripts.UI.LockedChests {
         public void Activate(DateTime finalTimestamp, float unlockTime) {
             _finalTimestamp = finalTimestamp;
             _unlockTime = unlockTime;
-            Update();
             enabled = true;
+            Update();
         }
 
         private void Update() {
@@ -34,12 +34,12 @@ namespace Assets.Scripts.UI.LockedChests {
 
                 TimeSpan timeout = _finalTimestamp - UnbiasedTime.Instance.Now();
                 _fillImage.fillAmount = 1.0f - (float)timeout.TotalSeconds / _unlockTime;
-                _timeoutLabel.text = string.Format(_format, timeout.Hours, timeout.Minutes, timeout.Seconds);
+                _timeoutLabel.text = string.Format(_format, (int)timeout.TotalHours, timeout.Minutes, timeout.Seconds);
                 Price = Mathf.CeilToInt((float)timeout.TotalSeconds / 600.0f);
                 _unlockPrice.text = Price.ToString();
             }
             else { //Emulate deltaTime=0 but keep timer status by adding current frame time step before return
-                _finalTimestamp = _finalTimestamp.AddSeconds(Time.deltaTime);
+                _finalTimestamp = _finalTimestamp.AddSeconds(Time.unscaledDeltaTime);
             }
         }
     }
