@@ -345,6 +345,85 @@ namespace Tests
 			Assert.Equal((coins + 10).ToString(), main.UI.CoinCounter.text);
 		}
 
+		[Fact]
+		public void ABirdFliesOffFromTheHero_ABalloonTopSqueezesUnderEachLanding_AndThePiggyCoinStaysAboveTheHero()
+		{
+			var main = StartRun("piggy_bank_armor");
+			var hero = main.Hero;
+			var heroCollider = hero.GetComponent<Collider2D>();
+			var bird = Part<BirdScript>(main.Scene.Root.transform, "Bird", typeof(BoxCollider2D));
+			main.Scene.Fill(bird, 1);
+			var top = Part<BaloonTopScript>(main.Scene.Root.transform, "BalloonTop", typeof(Animator), typeof(BoxCollider2D));
+			var piggy = main.Scene.Prefab<PiggyCoinEffectScript>("PiggyCoin", typeof(SpriteRenderer));
+			main.Scene.Fill(piggy, 1);
+			piggy.Acceleration = 20f;
+			var effects = hero.gameObject.AddComponent<EffectController>();
+			effects.Player = hero;
+			effects.PiggyCoin = piggy;
+			Frames(1);
+
+			bird.gameObject.SendMessage("OnTriggerEnter2D", heroCollider);
+			Frames(10);
+			Assert.True(bird.transform.position.y > 1f); // flies up
+
+			var landing = new Collision2D(heroCollider, new ContactPoint2D(top.transform.position, new Vector2(0f, -1f)));
+			top.SendMessage("OnCollisionEnter2D", landing);
+			top.SendMessage("OnCollisionExit2D", landing);
+			Frames(5); // unsqueezes
+			top.SendMessage("OnCollisionEnter2D", landing);
+			Frames(5);
+			Assert.Equal(Animator.StringToHash("Squeeze"), top.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).fullPathHash);
+
+			var coin = UnityEngine.Object.FindObjectsOfType<PiggyCoinEffectScript>().Single(c => c != piggy);
+			Assert.Equal(hero.transform.position.y + 0.6f, coin.transform.position.y, 2); // fell onto the hero
+			var height = hero.transform.position.y;
+			hero.Revive(); // back up on the island, standing
+			Frames(60);
+			Assert.True(hero.transform.position.y > height + 1f);
+			Assert.Equal(hero.transform.position.y + 0.6f, coin.transform.position.y, 2);
+		}
+
+		/// <summary>The main scene's pools as it loads them: the death effects' pools from their creator, the knives' pool in the scene.</summary>
+		static Component[] LoadPools()
+		{
+			var scene = new Scene();
+			var rabbit = scene.Prefab<SheepScript>("Rabbit", typeof(Rigidbody2D), typeof(Animator), typeof(AudioSource), typeof(BoxCollider2D));
+			var bubble = scene.Prefab<BloodScript>("Bubble", typeof(Rigidbody2D));
+			rabbit.gameObject.SetActive(false); // pooled items wait hidden
+			bubble.gameObject.SetActive(false);
+			var rabbits = scene.Prefab<RabbitPullScript>("RabbitPull");
+			var bubbles = scene.Prefab<BubblesPull>("BubblePull");
+			SetField(rabbits, "Object", rabbit);
+			SetField(bubbles, "Object", bubble);
+			SetField(bubbles, "_pullSize", 10);
+			var creator = scene.Add<ObjectPullCreator>("ObjectPullCreator");
+			SetField(creator, "_rabbitPullPref", rabbits);
+			SetField(creator, "_bubblePullPref", bubbles);
+			var knives = scene.Add<KnifesPull>("KnifesPull");
+			SetField(knives, "_knife", scene.Prefab<ThrowingKnifeShellScript>("Knife", typeof(Rigidbody2D)));
+			scene.Root.SetActive(true);
+			Frames(2);
+			return new Component[] { BloodManagerScript.RabbitsPull, BloodManagerScript.BubblePull, knives };
+		}
+
+		[Fact]
+		public void ThePoolsServeTheSceneLoadedAgain()
+		{
+			foreach (var pool in LoadPools()) UnityEngine.Object.Destroy(pool.transform.root.gameObject); // the scene goes, the pools' statics stay
+			Frames(1);
+			var pools = LoadPools();
+
+			RabbitPullScript.Spawn(1, Vector3.zero);
+			BubblesPull.Spawn(1, Vector3.zero);
+			KnifesPull.KnifeSpawn(1, Vector3.zero);
+			foreach (var pool in pools)
+			{
+				var items = pool.transform.Cast<Transform>().Where(t => t != null).ToArray(); // the new items, none of the scene before
+				Assert.Equal(pool is BubblesPull ? 10 : 50, items.Length);
+				Assert.Contains(items, t => t.gameObject.activeSelf);
+			}
+		}
+
 		/// <summary>The hero goes on by <paramref name="meters"/> and lands: the run counts the distance.</summary>
 		static void Walk(CharacterController hero, float meters)
 		{

@@ -16,6 +16,8 @@ public class BaloonTopScript : MonoBehaviour
             if (_freeTimer > 0.1f)
             {
                 _squeezing = false;
+                _isFree = false;
+                _freeTimer = 0f;
                 GetComponent<Animator>().Play("UnSqueeze");
             }
         }

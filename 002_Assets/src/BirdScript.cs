@@ -28,6 +28,7 @@ public class BirdScript : MonoBehaviour
                 isTriggered = false;
                 _flightTime = 0f;
             }
+            transform.position = _curPos;
         }
     }
 
@@ -37,6 +38,7 @@ public class BirdScript : MonoBehaviour
         {
             isTriggered = true;
             _direction = Random.Range(-10, 10);
+            _directionVector.x = _direction;
         }
     }
 }

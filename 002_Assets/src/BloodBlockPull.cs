@@ -10,6 +10,7 @@ public class BloodBlockPull : MonoBehaviour
 	
 	void Start()
 	{
+	    BloodsCubeList.Clear();
 	    for (int i = 0; i < 50; i++)
         {
             BloodsCubeList.Add(Instantiate(BloodCube, BloodCube.transform.position, Quaternion.identity));
@@ -23,17 +24,17 @@ public class BloodBlockPull : MonoBehaviour
 
     public static void BloodSpawn (int count, Vector3 pos)
     {
-        for (int i = 0; i <= count; i++)
+        for (int i = 0; i < count; i++)
         {
           
-            _curBloodNum ++;
             BloodsCubeList[_curBloodNum].transform.position = pos;
             
 
             BloodsCubeList[_curBloodNum].gameObject.SetActive(true);
             BloodsCubeList[_curBloodNum].Shot();
+            _curBloodNum ++;
 
-            if (_curBloodNum == BloodsCubeList.Count-1)
+            if (_curBloodNum == BloodsCubeList.Count)
 			{ _curBloodNum = 0; }
 			
             

@@ -10,6 +10,7 @@ public class BoulderPartsPullScript : MonoBehaviour
 	
 	void Start()
 	{
+	    BoulderPartList.Clear();
 	    for (int i = 0; i < 50; i++)
         {
             BoulderPartList.Add(Instantiate(BoulderPart, BoulderPart.transform.position, Quaternion.identity));
@@ -23,15 +24,15 @@ public class BoulderPartsPullScript : MonoBehaviour
 
     public static void BloodSpawn (int count, Vector3 pos)
     {
-        for (int i = 0; i <= count; i++)
+        for (int i = 0; i < count; i++)
         {        
-            _curBloodNum ++;
             BoulderPartList[_curBloodNum].transform.position = pos;
 
             BoulderPartList[_curBloodNum].gameObject.SetActive(true);
             BoulderPartList[_curBloodNum].Shot();
+            _curBloodNum ++;
 
-            if (_curBloodNum == BoulderPartList.Count-1)
+            if (_curBloodNum == BoulderPartList.Count)
 			{ _curBloodNum = 0; }
 			
             

@@ -115,10 +115,10 @@ public class Crown : MonoBehaviour
 
             if (_curDist <= 0)
 	        {
+	            _newY = Character.CachedTransform.position.y + 0.9f;
 	            if (_characterRigidBody.velocity.y > 0)
 	            {
 	                _curVertSpeed = _characterRigidBody.velocity.y;
-	                _newY = Character.CachedTransform.position.y + 0.9f;
                 }
             }
 	        else

@@ -18,6 +18,7 @@ public class KnifesPull : MonoBehaviour
 
     void Start()
     {
+        KnifesStatic.Clear();
         for (int i = 0; i < 50; i++)
         {
             KnifesStatic.Add((Instantiate(_knife, _knife.transform.position, _knife.transform.rotation) as ThrowingKnifeShellScript));
@@ -39,7 +40,7 @@ public class KnifesPull : MonoBehaviour
 
         _curKnifeNum++;
 
-        if (_curKnifeNum >= KnifesStatic.Count - 1)
+        if (_curKnifeNum >= KnifesStatic.Count)
         {
             _curKnifeNum = 0;
         }

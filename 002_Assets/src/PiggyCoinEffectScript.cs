@@ -90,10 +90,10 @@ public class PiggyCoinEffectScript : MonoBehaviour
 
             if (_curDist <= 0)
             {
+                _newY = Character.CachedTransform.position.y + 0.6f;
                 if (_characterRigidBody.velocity.y > 0)
                 {
                     _curVertSpeed = _characterRigidBody.velocity.y;
-                    _newY = Character.CachedTransform.position.y + 0.6f;
                 }
             }
 	        else

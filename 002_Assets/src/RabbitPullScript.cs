@@ -12,6 +12,7 @@ public class RabbitPullScript : MonoBehaviour
 
     void Start()
     {
+        ObjectList.Clear();
         for (int i = 0; i < 50; i++)
         {
             ObjectList.Add(Instantiate(Object, Object.transform.position, Quaternion.identity));
@@ -21,14 +22,14 @@ public class RabbitPullScript : MonoBehaviour
 
     public static void Spawn(int count, Vector3 pos)
     {
-        for (int i = 0; i <= count; i++)
+        for (int i = 0; i < count; i++)
         {
-            _curObjNum++;
             ObjectList[_curObjNum].gameObject.SetActive(true);
             ObjectList[_curObjNum].transform.position = pos;
             ObjectList[_curObjNum].AppearFromPull();
+            _curObjNum++;
 
-            if (_curObjNum == ObjectList.Count - 1)
+            if (_curObjNum == ObjectList.Count)
             {
                 _curObjNum = 0;
             }

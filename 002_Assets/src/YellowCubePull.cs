@@ -15,6 +15,7 @@ public class YellowCubePull : MonoBehaviour
 
     private void Start()
     {
+        ObjectList.Clear();
         for (int i = 0; i < 100; i++)
         {
             ObjectList.Add(Instantiate(Object, Object.transform.position, Quaternion.identity));
@@ -24,14 +25,14 @@ public class YellowCubePull : MonoBehaviour
 
     public static void Spawn(int count, Vector3 pos)
     {
-        for (int i = 0; i <= count; i++)
+        for (int i = 0; i < count; i++)
         {
-            _curObjNum++;
             ObjectList[_curObjNum].gameObject.SetActive(true);
             ObjectList[_curObjNum].transform.position = pos + (_v3x + _v3y) * Random.Range(.1f, .9f);
             ObjectList[_curObjNum].Shot();
+            _curObjNum++;
 
-            if (_curObjNum == ObjectList.Count - 1)
+            if (_curObjNum == ObjectList.Count)
             {
                 _curObjNum = 0;
             }
