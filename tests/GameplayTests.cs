@@ -340,7 +340,7 @@ namespace Tests
 			SetField(main.ChestPrefab, "_coinValue", 5);
 			var coins = (int)GameController.Coins;
 			OpenChest(main);
-			Frames(30);
+			Frames(60); // the chest's coins fly for 1.8 s
 			Assert.Equal(coins + 10, (int)GameController.Coins);
 			Assert.Equal((coins + 10).ToString(), main.UI.CoinCounter.text);
 		}

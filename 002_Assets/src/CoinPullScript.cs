@@ -52,6 +52,7 @@ public class CoinPullScript : MonoBehaviour
             _bigCoinsList[count1 - i].gameObject.SetActive(true);
             _bigCoinsList[count1 - i].Shot();
             _bigCoinsList[count1 - i].CoinPrice = value;
+            _bigCoinsList[count1 - i].LifeTime = lifeTime;
             _bigCoinsList.RemoveAt(count1 - i);
         }
     }

@@ -42,10 +42,6 @@ public class CoinScript : MonoBehaviour
         _transform = transform;
         _startPos = _transform.position;
         _anim = GetComponent<Animator>();
-        if (!Assets.Scripts.Services.GameData.Settings.IsSoundsTurnedOff)
-        {
-            _audioSource.Play();
-        }
     }
     void Start()
     {
@@ -59,6 +55,10 @@ public class CoinScript : MonoBehaviour
         if (_rigidbody == null)
         {
             _rigidbody = GetComponent<Rigidbody2D>();
+        }
+        if (!Assets.Scripts.Services.GameData.Settings.IsSoundsTurnedOff)
+        {
+            _audioSource.Play();
         }
         _rigidbody.isKinematic = false;
         LifeTimer = 0;
