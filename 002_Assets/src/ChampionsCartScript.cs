@@ -59,9 +59,9 @@ public class ChampionsCartScript : MonoBehaviour
                 }
             }
 
-            if (gameObject.transform.position.y - Player.CachedTransform.position.y + 1.4f > HightDelta)
+            if (gameObject.transform.position.y - Player.CachedTransform.position.y - 1.4f > HightDelta)
             {
-                CurVertSpeed = -VertSpeed * (_transform.position.y - Player.CachedTransform.position.y + 1.4f);
+                CurVertSpeed = -VertSpeed * (_transform.position.y - Player.CachedTransform.position.y - 1.4f);
             }
             else if (Player.CachedTransform.position.y + 1.4f - gameObject.transform.position.y > HightDelta)
             {

@@ -40,6 +40,7 @@ public class LavaBridgeBlockScript : MonoBehaviour {
 	public void ReturnToStart()
 	{
 		_animator.Play ("Idle");
+		_curTimer = 0;
 	}
 
     private void LavaSplash() {

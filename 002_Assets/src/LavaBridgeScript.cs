@@ -56,7 +56,7 @@ public class LavaBridgeScript : MonoBehaviour
 	}
 
 	public void Reset() {
-        _curBlocFallStep = 0;
+        _curBlocFallStep = BlocFallStep;
         _curBlockNum = 0;
 
         IsFalling = false;

@@ -485,6 +485,7 @@ public class LevelController : MonoSingleton<LevelController>
         }
 
         _ghostvilleBatsParticles.gameObject.SetActive(false);
+        _windTrails.gameObject.SetActive(true);
 
         if (CameraScript.IsPortrait)
         {

@@ -103,9 +103,9 @@ public class RomantikHeartScript : MonoBehaviour
                 AccelTime = 0;
             }
 
-            if ((transform.position.y - Player.CachedTransform.position.y + 1.4f > HightDelta))
+            if ((transform.position.y - Player.CachedTransform.position.y - 1.4f > HightDelta))
             {
-                CurVertSpeed = -VertSpeed * (_transform.position.y - Player.CachedTransform.position.y + 1.4f);
+                CurVertSpeed = -VertSpeed * (_transform.position.y - Player.CachedTransform.position.y - 1.4f);
             }
             else if (Player.CachedTransform.position.y + 1.4f - transform.position.y > HightDelta)
             {

@@ -50,7 +50,7 @@ public class SlowMotionController : MonoBehaviour
         {
             _scalingTimer += Time.deltaTime;
 
-            _timeScale += _scaleDelta * _curve.Evaluate(_scalingTimer / _scalingTime);
+            _timeScale += _scaleDelta * _curve.Evaluate(_scalingTimer / _restoringTime);
 
             Time.timeScale = _timeScale;
 

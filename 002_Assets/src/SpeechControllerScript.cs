@@ -23,10 +23,12 @@ public class SpeechControllerScript : MonoBehaviour
 
     void Start()
     {
+        HeroLastCriesStatic.Clear();
+        OrkLastCriesStatic.Clear();
         for (int i = 0; i < HeroLastCries.Count; i++)
             HeroLastCriesStatic.Add(HeroLastCries[i]);
 
-        for (int i = 0; i < OrkLastCries.Count-1; i++)
+        for (int i = 0; i < OrkLastCries.Count; i++)
             OrkLastCriesStatic.Add(OrkLastCries[i]);
     }
 
@@ -36,6 +38,8 @@ public class SpeechControllerScript : MonoBehaviour
             _tauntTimer -= Time.deltaTime;
         if (_mockeryTimer > 0)
             _mockeryTimer -= Time.deltaTime;
+        if (_lastCryTimer > 0)
+            _lastCryTimer -= Time.deltaTime;
     }
 
     public static string MonsterMockery()
@@ -70,7 +74,7 @@ public class SpeechControllerScript : MonoBehaviour
 
     public static string MonsterLastCry()    // Last Cry
     {
-        if (_tauntTimer <= 0)
+        if (_lastCryTimer <= 0)
         {
             txt = MonsterPainSpeeches[Random.Range(0, MonsterPainSpeeches.Length)];
             _lastCryTimer = _lastCryTimout;

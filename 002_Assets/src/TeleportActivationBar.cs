@@ -11,6 +11,7 @@ public class TeleportActivationBar : MonoBehaviour
     private static bool _isActive = false;
     [SerializeField]
     private float _hideTimeout = 0;
+    private static float _hideTimeoutStatic = 0;
     [SerializeField]
     private static float _hideTimer = 0;
 
@@ -18,6 +19,7 @@ public class TeleportActivationBar : MonoBehaviour
     {
         _barStatic = _bar;
         _hideTimer = _hideTimeout;
+        _hideTimeoutStatic = _hideTimeout;
     }
 
     private void Update()
@@ -37,7 +39,7 @@ public class TeleportActivationBar : MonoBehaviour
         _barStatic.gameObject.SetActive(true);
         _barStatic.GetComponent<Animator>().Play("Fill");
         _isActive = true;
-        _hideTimer = 2;
+        _hideTimer = _hideTimeoutStatic;
     }
 
     public static void Deactivation()

@@ -30,16 +30,19 @@ namespace Assets.Scripts.Enviroment {
             SpriteRenderer[] sprites = GetComponentsInChildren<SpriteRenderer>(true).Where(s => s.gameObject.tag != "IgnoreDayCycle" && !_sprites.Contains(s)).ToArray();
             if (sprites.Length > 0) {
                 DayNightController.AddTintableSpriteRenderers(sprites);
+                _sprites = _sprites.Concat(sprites).ToArray();
             }
 
             ParticleSystem[] ps = GetComponentsInChildren<ParticleSystem>(true).Where(p => p.gameObject.tag != "IgnoreDayCycle" && !_particleSystems.Contains(p)).ToArray();
             if (ps.Length > 0) {
                 DayNightController.AddTintableParticleSystems(ps);
+                _particleSystems = _particleSystems.Concat(ps).ToArray();
             }
 
             TrailRenderer[] tr = GetComponentsInChildren<TrailRenderer>(true).Where(t => t.gameObject.tag != "IgnoreDayCycle" && !_trailRenderers.Contains(t)).ToArray();
             if (tr.Length > 0) {
                 DayNightController.AddTrailRenderers(tr);
+                _trailRenderers = _trailRenderers.Concat(tr).ToArray();
             }
         }
     }
