@@ -32,6 +32,7 @@ namespace Tests
 			Assert.Equal(3, (int)(a - b));
 			Assert.True(a > b && b <= 5 && a != b);
 			Assert.Equal("8", a.ToString());
+			Assert.Single(new HashSet<SecureInt32> { a, new SecureInt32(8) }); // equal values, their own offsets: one key
 		}
 
 		class Solo : MonoSingleton<Solo> { }

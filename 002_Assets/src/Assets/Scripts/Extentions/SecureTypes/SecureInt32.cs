@@ -129,7 +129,7 @@ namespace Assets.Scripts.Extentions.SecureTypes
 		{
 			unchecked
 			{
-				return (_offset*397)^_value;
+				return ((int)this).GetHashCode();
 			}
 		}
 
