@@ -52,6 +52,8 @@ namespace Assets.Scripts.Services.Ads
                 {
                     case ("failed"):
                         Debug.LogError(String.Format("Failed to show an ad (adTag: {0})", networkAdTag));
+                        AudioListener.pause = false;
+                        AudioListener.volume = _previousVolume;
                         break;
                     case ("available"):
                         Debug.Log(String.Format("Ad became available (adTag: {0})", networkAdTag));
