@@ -147,6 +147,7 @@ namespace Tests
 			audio.GetComponent<AudioSource>().volume = 1;
 			var music = _scene.Get<MusicScript>();
 			Frames(1);
+			music.TropicsStart(); // an adventure world's track plays
 			var settings = _scene.Get<SettingsWindow>();
 			settings.gameObject.SetActive(true);
 
@@ -158,6 +159,7 @@ namespace Tests
 			Assert.Equal(0, audio.GetComponent<AudioSource>().volume);
 			Assert.True(GameData.Settings.IsMusicTurnedOff);
 			Assert.False(music.enabled);
+			Assert.All(new[] { "_tropicsTrack", "_ghostvilleTrack" }, track => Assert.Equal(0, Field<AudioSource>(music, track).volume));
 			Assert.True(GameData.Settings.IsBloodTurnedOff);
 			Assert.True(GameController.IsNoBlood);
 

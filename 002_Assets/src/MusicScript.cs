@@ -43,6 +43,8 @@ public class MusicScript : MonoBehaviour {
         Instance = this;
         _previousMelodicVolume = _melodicTrack.volume;
         _previousBackgroundVolume = _backgroundTrack.volume;
+        _previousTropicsVolume = _tropicsTrack.volume;
+        _previousGhostvileVolume = _ghostvilleTrack.volume;
 
         UpdateState();
     }
@@ -159,6 +161,8 @@ public class MusicScript : MonoBehaviour {
         {
             _melodicTrack.volume = _previousMelodicVolume;
             _backgroundTrack.volume = _previousBackgroundVolume;
+            _tropicsTrack.volume = _previousTropicsVolume;
+            _ghostvilleTrack.volume = _previousGhostvileVolume;
         }
         else
         {
@@ -167,6 +171,12 @@ public class MusicScript : MonoBehaviour {
 
             _previousBackgroundVolume = _backgroundTrack.volume;
             _backgroundTrack.volume = 0;
+
+            _previousTropicsVolume = _tropicsTrack.volume;
+            _tropicsTrack.volume = 0;
+
+            _previousGhostvileVolume = _ghostvilleTrack.volume;
+            _ghostvilleTrack.volume = 0;
         }
     }
 }
