@@ -111,8 +111,11 @@ namespace Tests
 		{
 			try
 			{
+				GameData.GameVersion = "1.10.0"; // saved by a version newer than every migration
+				GameData.Resources.Energy.Value = 1;
 				Make<WillHero.VersionHandler>(); // Application.version is older than the server's 2.0.0
 				Until(() => WillHero.VersionHandler.IsNewVersionAvailable);
+				Assert.Equal(1, (int)GameData.Resources.Energy); // no migration ran: the energy is not refilled
 
 				var answered = false;
 				CheckVersionResponseModel answer = new CheckVersionResponseModel();

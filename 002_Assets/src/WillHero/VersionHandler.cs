@@ -23,11 +23,11 @@ namespace WillHero
 
         private void Awake()
         {
-            if (string.CompareOrdinal(GameData.GameVersion, "1.0.0") < 0)
+            if (IsOlder(GameData.GameVersion, "1.0.0"))
             {
                 GameData.Resources.Crowns.Value += 5;
             }
-            if (string.CompareOrdinal(GameData.GameVersion, "1.0.5") < 0)
+            if (IsOlder(GameData.GameVersion, "1.0.5"))
             {
                 if (PlayerPrefs.HasKey("CurCharIndex"))
                 {
@@ -35,7 +35,7 @@ namespace WillHero
                     PlayerPrefs.DeleteKey("CurCharIndex");
                 }
             }
-            if (string.CompareOrdinal(GameData.GameVersion, "1.1.0") < 0)
+            if (IsOlder(GameData.GameVersion, "1.1.0"))
             {
                 const string currentPackIdPrefKey = "CurrentPackId";
                 if (PlayerPrefs.HasKey(currentPackIdPrefKey))
@@ -49,12 +49,12 @@ namespace WillHero
                 }
             }
 
-			if (string.CompareOrdinal(GameData.GameVersion, "1.2.0") < 0)
+			if (IsOlder(GameData.GameVersion, "1.2.0"))
 			{
 				GameData.Resources.Energy.Value = GameSettings.MaxEnergyCount;
 			}
 
-            if (string.CompareOrdinal(GameData.GameVersion, "1.3.1") < 0)
+            if (IsOlder(GameData.GameVersion, "1.3.1"))
             {
                 var currentHighscore = GameData.GetWorldHighscore(WorldName.Summerland);
                 if (GameData.IsSuspiciousHighscore(currentHighscore))
@@ -85,6 +85,16 @@ namespace WillHero
                     }
                 }
             });
+        }
+
+        private static bool IsOlder(string version, string than)
+        {
+            System.Version parsed;
+            if (System.Version.TryParse(version, out parsed))
+            {
+                return parsed < new System.Version(than);
+            }
+            return string.CompareOrdinal(version, than) < 0;
         }
     }
 }
