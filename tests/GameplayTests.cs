@@ -240,13 +240,17 @@ namespace Tests
 			GameData.SetWorldHighscore(WorldName.Summerland, 9999);
 			GameData.Resources.Energy.Value = 1;
 			GameData.Resources.NextEnergyRestoreTime = DateTime.Now.AddSeconds(-GameSettings.EnergyRestorePeriod - 200);
+			GameSettings.IsLocalSocialAutoAuthenticationRequired = true; // a player signed in to the native leaderboards before
+			Social.Active = new UnityEngine.SocialPlatforms.Local(); // signed out at start-up
 			var main = new MainScene(GameSettings.CharactersList[2].Id);
 			main.Scene.Add<WillHero.VersionHandler>("VersionHandler");
+			main.Scene.Fill(main.Scene.Get<WillHero.VersionHandler>());
 
 			main.Start();
 
 			Assert.True(GameData.Characters.IsUnlocked(GameSettings.CharactersList[0].Id, false));
 			Assert.Equal(0, GameData.GetWorldHighscore(WorldName.Summerland));
+			Assert.False(Social.localUser.authenticated); // the reset score is not reported: no sign-in is asked to report it
 			Assert.Equal(Application.version, GameData.GameVersion);
 			Assert.Equal(3, (int)GameData.Resources.Energy);
 			GameController.UpdateEnergy(); // the time away is counted once: the next point comes in what is left of a period

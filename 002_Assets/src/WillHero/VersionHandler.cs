@@ -60,6 +60,7 @@ namespace WillHero
                 if (GameData.IsSuspiciousHighscore(currentHighscore))
                 {
                     GameData.SetWorldHighscore(WorldName.Summerland, 0);
+                    currentHighscore = 0;
                 }
                 if (GameSettings.IsLocalSocialAutoAuthenticationRequired)
                 { 
