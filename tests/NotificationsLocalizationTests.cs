@@ -148,6 +148,7 @@ namespace Tests
 			var music = _scene.Get<MusicScript>();
 			Frames(1);
 			music.TropicsStart(); // an adventure world's track plays
+			var sounds = _scene.Add<Assets.Scripts.Game.SoundSilentModeHelper>("Sounds", typeof(AudioSource));
 			var settings = _scene.Get<SettingsWindow>();
 			settings.gameObject.SetActive(true);
 
@@ -163,9 +164,12 @@ namespace Tests
 			Assert.True(GameData.Settings.IsBloodTurnedOff);
 			Assert.True(GameController.IsNoBlood);
 
+			audio.UpdateState(); // refreshed again while sounds stay off
+			sounds.UpdateState();
 			Tap(Field<ToggleComponent>(settings, "_soundToggle"));
 			Assert.False(GameData.Settings.IsSoundsTurnedOff);
 			Assert.Equal(1, audio.GetComponent<AudioSource>().volume);
+			Assert.Equal(1, sounds.GetComponent<AudioSource>().volume);
 		}
 
 		[Fact]

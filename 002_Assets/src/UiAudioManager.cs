@@ -85,7 +85,8 @@ public class UiAudioManager : MonoBehaviour
     {
         if (Settings.IsSoundsTurnedOff)
         {
-            _previousVolume = _audioSource.volume;
+            if (_audioSource.volume > 0)
+                _previousVolume = _audioSource.volume;
             _audioSource.volume = 0;
         }
         else

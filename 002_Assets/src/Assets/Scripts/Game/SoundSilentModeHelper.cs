@@ -30,7 +30,8 @@ namespace Assets.Scripts.Game
             {
                 for (int i = 0; i < _audioSources.Length; i++)
                 {
-                    _volumes[i] = _audioSources[i].volume;
+                    if (_audioSources[i].volume > 0)
+                        _volumes[i] = _audioSources[i].volume;
 
                     _audioSources[i].volume = 0;
                 }
