@@ -192,6 +192,11 @@ namespace Tests
 			Assert.Same(recorder.LastFrame, shown.Last());
 			Click(Field<ButtonComponent>(window, "_shareButton"));
 			Assert.Same(recorder.LastFrame, ShareSheet.SharedImages.Single());
+
+			var recorded = recorder.Frames;
+			var roundStarted = typeof(GameController).GetField("RoundStarted", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+			((Action)roundStarted.GetValue(null)).Invoke(); // the next round starts, as GameController.Go raises it
+			Assert.All(recorded, frame => Assert.True(frame == null)); // the last round's frames are released
 		}
 
 		static void Tap(ToggleComponent toggle) => ((IPointerClickHandler)toggle).OnPointerClick(null);

@@ -49,6 +49,10 @@ namespace Assets.Scripts.Services.ContentSharing
 
         private void GameControllerOnRoundStarted()
         {
+            foreach (var frame in _frames)
+            {
+                Destroy(frame);
+            }
             _frames.Clear();
         }
 
@@ -78,6 +82,10 @@ namespace Assets.Scripts.Services.ContentSharing
             if (asLastFrame)
             {
                 _lastFrame = screenshot;
+            }
+            else
+            {
+                Destroy(screenshot);
             }
 
             onDone.SafeInvoke();
