@@ -56,10 +56,7 @@ namespace Assets.Scripts.Game
 						}
 						break;
 					case TouchPhase.Canceled:
-						if (Input.touchPressureSupported)
-						{
-							TouchFinished.SafeInvoke();
-						}
+						TouchFinished.SafeInvoke();
 						_touchedGameObjects = null;
 						break;
 					case TouchPhase.Ended:
