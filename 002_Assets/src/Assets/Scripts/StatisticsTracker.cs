@@ -63,7 +63,7 @@ namespace Assets.Scripts
 
         static void GameControllerOnTutorialFinished()
         {
-            GameAnalytics.NewDesignEvent("Fifnish_Tutorial");
+            GameAnalytics.NewDesignEvent("Finish_Tutorial");
             Flurry.Instance.LogEvent("Finish_Tutorial");
             AppsFlyer.trackRichEvent("Finish_Tutorial", _emptyDictionary);
             Singleton<FacebookManager>.Instance.LogAppEvent("Finish_Tutorial");
