@@ -426,12 +426,12 @@ public class GameController : Assets.Scripts.Extentions.MonoSingleton<GameContro
             if (lastRestoreTime != null)
             {
                 double elapsedSeconds = (UnbiasedTime.Instance.Now() - lastRestoreTime.Value).TotalSeconds;
-                if (elapsedSeconds < 0d)
+                if (elapsedSeconds < -GameSettings.EnergyRestorePeriod)
                 {
                     //Energy restore time was tampered, waiting until it reaches values that are reasonable for user
                     return;
                 }
-                energyCompleteRestoreTime -= (float)elapsedSeconds % GameSettings.EnergyRestorePeriod;
+                energyCompleteRestoreTime -= elapsedSeconds < 0d ? GameSettings.EnergyRestorePeriod + (float)elapsedSeconds : (float)elapsedSeconds % GameSettings.EnergyRestorePeriod;
             }
 
             GameData.Resources.NextEnergyRestoreTime = UnbiasedTime.Instance.Now().AddSeconds(energyCompleteRestoreTime);
