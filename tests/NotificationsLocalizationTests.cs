@@ -147,6 +147,8 @@ namespace Tests
 			audio.GetComponent<AudioSource>().volume = 1;
 			var music = _scene.Get<MusicScript>();
 			Frames(1);
+			music.TropicsStart(); // an adventure world's track plays
+			var sounds = _scene.Add<Assets.Scripts.Game.SoundSilentModeHelper>("Sounds", typeof(AudioSource));
 			var settings = _scene.Get<SettingsWindow>();
 			settings.gameObject.SetActive(true);
 
@@ -158,12 +160,16 @@ namespace Tests
 			Assert.Equal(0, audio.GetComponent<AudioSource>().volume);
 			Assert.True(GameData.Settings.IsMusicTurnedOff);
 			Assert.False(music.enabled);
+			Assert.All(new[] { "_tropicsTrack", "_ghostvilleTrack" }, track => Assert.Equal(0, Field<AudioSource>(music, track).volume));
 			Assert.True(GameData.Settings.IsBloodTurnedOff);
 			Assert.True(GameController.IsNoBlood);
 
+			audio.UpdateState(); // refreshed again while sounds stay off
+			sounds.UpdateState();
 			Tap(Field<ToggleComponent>(settings, "_soundToggle"));
 			Assert.False(GameData.Settings.IsSoundsTurnedOff);
 			Assert.Equal(1, audio.GetComponent<AudioSource>().volume);
+			Assert.Equal(1, sounds.GetComponent<AudioSource>().volume);
 		}
 
 		[Fact]
@@ -186,6 +192,11 @@ namespace Tests
 			Assert.Same(recorder.LastFrame, shown.Last());
 			Click(Field<ButtonComponent>(window, "_shareButton"));
 			Assert.Same(recorder.LastFrame, ShareSheet.SharedImages.Single());
+
+			var recorded = recorder.Frames;
+			var roundStarted = typeof(GameController).GetField("RoundStarted", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+			((Action)roundStarted.GetValue(null)).Invoke(); // the next round starts, as GameController.Go raises it
+			Assert.All(recorded, frame => Assert.True(frame == null)); // the last round's frames are released
 		}
 
 		static void Tap(ToggleComponent toggle) => ((IPointerClickHandler)toggle).OnPointerClick(null);
