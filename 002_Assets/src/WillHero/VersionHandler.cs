@@ -88,7 +88,7 @@ namespace WillHero
             });
         }
 
-        private static bool IsOlder(string version, string than)
+        internal static bool IsOlder(string version, string than)
         {
             System.Version parsed;
             if (System.Version.TryParse(version, out parsed))

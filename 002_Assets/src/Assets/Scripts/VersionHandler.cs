@@ -12,11 +12,11 @@ namespace Assets.Scripts
     {
         private void Awake()
         {
-            if (IsOlder(GameData.GameVersion, "1.0.0"))
+            if (WillHero.VersionHandler.IsOlder(GameData.GameVersion, "1.0.0"))
             {
                 GameData.Resources.Crowns.Value += (SecureInt32)5;
             }
-            if (IsOlder(GameData.GameVersion, "1.0.5"))
+            if (WillHero.VersionHandler.IsOlder(GameData.GameVersion, "1.0.5"))
             {
                 if (PlayerPrefs.HasKey("CurCharIndex"))
                 {
@@ -24,7 +24,7 @@ namespace Assets.Scripts
                     PlayerPrefs.DeleteKey("CurCharIndex");
                 }
             }
-            if (IsOlder(GameData.GameVersion, "1.1.0"))
+            if (WillHero.VersionHandler.IsOlder(GameData.GameVersion, "1.1.0"))
             {
                 if (PlayerPrefs.HasKey("CurrentPackId"))
                 {
@@ -36,22 +36,12 @@ namespace Assets.Scripts
                     }
                 }
             }
-            if (IsOlder(GameData.GameVersion, "1.2.0"))
+            if (WillHero.VersionHandler.IsOlder(GameData.GameVersion, "1.2.0"))
             {
                 GameData.Resources.Energy.Value = (SecureInt32)GameSettings.MaxEnergyCount;
             }
 
             GameData.GameVersion = Application.version;
-        }
-
-        private static bool IsOlder(string version, string than)
-        {
-            System.Version parsed;
-            if (System.Version.TryParse(version, out parsed))
-            {
-                return parsed < new System.Version(than);
-            }
-            return string.CompareOrdinal(version, than) < 0;
         }
     }
 }
