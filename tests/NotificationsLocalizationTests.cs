@@ -193,10 +193,13 @@ namespace Tests
 			Click(Field<ButtonComponent>(window, "_shareButton"));
 			Assert.Same(recorder.LastFrame, ShareSheet.SharedImages.Single());
 
+			recorder.TakeScreenshot(null, true); // the princess's share screen keeps a screenshot as the last frame
+			Frames(1);
 			var recorded = recorder.Frames;
+			recorded.Add(recorder.LastFrame);
 			var roundStarted = typeof(GameController).GetField("RoundStarted", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
 			((Action)roundStarted.GetValue(null)).Invoke(); // the next round starts, as GameController.Go raises it
-			Assert.All(recorded, frame => Assert.True(frame == null)); // the last round's frames are released
+			Assert.All(recorded, frame => Assert.True(frame == null)); // the last round's frames and its screenshot are released
 		}
 
 		static void Tap(ToggleComponent toggle) => ((IPointerClickHandler)toggle).OnPointerClick(null);

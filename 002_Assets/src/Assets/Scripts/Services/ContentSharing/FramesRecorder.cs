@@ -53,6 +53,7 @@ namespace Assets.Scripts.Services.ContentSharing
             {
                 Destroy(frame);
             }
+            Destroy(_lastFrame);
             _frames.Clear();
         }
 
