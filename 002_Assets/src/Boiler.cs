@@ -37,7 +37,7 @@ public class Boiler : MonoBehaviour
             _lavaDrops[_dropNum].gameObject.SetActive(true);
         }
         else {
-            _lavaDrops[_dropNum] = Instantiate(_lavaDropPref, transform.position + new Vector3(0, 0, -0.1f), Quaternion.identity) as LavaDrop;
+            _lavaDrops[_dropNum] = Instantiate(_lavaDropPref, transform.position + new Vector3(0, 0, -0.1f), Quaternion.identity);
             _lavaDrops[_dropNum].transform.parent = gameObject.transform;
         }
 

@@ -81,7 +81,7 @@ public class ChampionsCartScript : MonoBehaviour
 
     public void GenerateCup()
     {
-        var clone = (ChampionsCupScript)Instantiate(Cup, _transform.position + new Vector3(1, 1, 0), Quaternion.identity);
+        var clone = Instantiate(Cup, _transform.position + new Vector3(1, 1, 0), Quaternion.identity);
         clone.Player = Player;
     }
 }

@@ -503,7 +503,7 @@ public class CharacterController : Unit
 
     private void SlowMo()
     {
-        BigEyes = (GameObject)Instantiate(GameController.Instance.BigEyes, CachedTransform.position, Quaternion.identity);
+        BigEyes = Instantiate(GameController.Instance.BigEyes, CachedTransform.position, Quaternion.identity);
         BigEyes.transform.parent = CachedTransform;
         BigEyes.transform.localPosition = new Vector3(0.11f, 0.35f, -0.1f);
         Time.timeScale = 0.1f;
@@ -587,7 +587,7 @@ public class CharacterController : Unit
         GetComponent<SpriteRenderer>().color = color;
         Weapons.AdjustColor(worldColorParams.WeaponColor);
 
-        ((Renderer)_shortTrail).material.SetColor("_Color", color);
+        _shortTrail.material.SetColor("_Color", color);
         var fx = gameObject.GetComponent<EffectController>();
         if (fx)
         {
@@ -604,7 +604,7 @@ public class CharacterController : Unit
     public void PickUpScroll(SpellsData.DictionaryElement spellData)
     {
         var newScroll =
-            (Scroll)Instantiate(spellData.Value.Scroll, CachedTransform.position, Quaternion.identity);
+            Instantiate(spellData.Value.Scroll, CachedTransform.position, Quaternion.identity);
         newScroll.gameObject.transform.parent = CachedTransform;
         newScroll.gameObject.transform.localScale = new Vector3(1, 1, 1);
         newScroll.Initialize(this);
@@ -741,7 +741,7 @@ public class CharacterController : Unit
 
         if (!Invulnerability)
         {
-            Invulnerability = (GameObject)Instantiate(GameController.Instance.InvulnerabilityEffect,
+            Invulnerability = Instantiate(GameController.Instance.InvulnerabilityEffect,
                 CachedTransform.position, Quaternion.identity);
         }
         else
@@ -956,7 +956,7 @@ public class CharacterController : Unit
                 return;
             }
 
-            var newScroll = (Scroll)Instantiate(spellData.Value.Scroll, CachedTransform.position,
+            var newScroll = Instantiate(spellData.Value.Scroll, CachedTransform.position,
                 Quaternion.identity);
             newScroll.gameObject.transform.parent = CachedTransform;
             newScroll.Initialize(this);

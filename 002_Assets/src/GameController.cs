@@ -288,7 +288,7 @@ public class GameController : Assets.Scripts.Extentions.MonoSingleton<GameContro
                 {
                     
                     LevelController.Instance.ThirdPlanObjSet();
-                    _curPointsToThirdPlanObj = (int)(WorldName) LevelController.CurrentWorldName == (int)WorldName.Volcano ? UnityEngine.Random.Range(25, PointsToThirdPlanObjVolcano) : PointsToThirdPlanObj;
+                    _curPointsToThirdPlanObj = (WorldName) LevelController.CurrentWorldName == WorldName.Volcano ? UnityEngine.Random.Range(25, PointsToThirdPlanObjVolcano) : PointsToThirdPlanObj;
                 }
             }
         }

@@ -21,7 +21,7 @@ public class KnifesPull : MonoBehaviour
         KnifesStatic.Clear();
         for (int i = 0; i < 50; i++)
         {
-            KnifesStatic.Add((Instantiate(_knife, _knife.transform.position, _knife.transform.rotation) as ThrowingKnifeShellScript));
+            KnifesStatic.Add(Instantiate(_knife, _knife.transform.position, _knife.transform.rotation));
             KnifesStatic[i].transform.parent = gameObject.transform;
             KnifesStatic[i].gameObject.SetActive(false);
             Knifes.Add(KnifesStatic[i]);

@@ -58,7 +58,7 @@ public class LevelBlock : MonoBehaviour {
 
         if (_isPrincessSavingBlock && !GameData.Followers.GetWasFollowerSaved(FollowerType.Princess))
         {
-            _bigChest = Instantiate(_bigChestPref, _bigChestSpawnPoint.transform.position, Quaternion.identity) as GiftChest;
+            _bigChest = Instantiate(_bigChestPref, _bigChestSpawnPoint.transform.position, Quaternion.identity);
             _bigChest.transform.parent = _bigChestSpawnPoint.transform;
 
         }

@@ -35,7 +35,7 @@ public class MonsterSpawner : MonoBehaviour
     {
         if (Monster)
         {
-            SpawnedMonster = (Monster)Instantiate(Monster, transform.position, Quaternion.identity);
+            SpawnedMonster = Instantiate(Monster, transform.position, Quaternion.identity);
             if (Set_jumping)
             {
                 SpawnedMonster._jumping = _jumping;
@@ -71,7 +71,7 @@ public class MonsterSpawner : MonoBehaviour
         }
         if (OtherObject)
         {
-            SpawnedObject = (GameObject)Instantiate(OtherObject, transform.position, Quaternion.identity);
+            SpawnedObject = Instantiate(OtherObject, transform.position, Quaternion.identity);
         }
     }
 

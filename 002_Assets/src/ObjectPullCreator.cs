@@ -21,12 +21,12 @@ public class ObjectPullCreator : MonoBehaviour
     {
         if (_rabbitPullPref != null && BloodManagerScript.RabbitsPull == null)
         {
-            BloodManagerScript.RabbitsPull = Instantiate(_rabbitPullPref, _rabbitPullPref.transform.position, Quaternion.identity) as RabbitPullScript;
+            BloodManagerScript.RabbitsPull = Instantiate(_rabbitPullPref, _rabbitPullPref.transform.position, Quaternion.identity);
         }
 
         if (_boulderPartsPullPref != null && BloodManagerScript.BoulderPull == null)
         {
-            BloodManagerScript.BoulderPull = Instantiate(_boulderPartsPullPref, _boulderPartsPullPref.transform.position, Quaternion.identity) as BoulderPartsPullScript;
+            BloodManagerScript.BoulderPull = Instantiate(_boulderPartsPullPref, _boulderPartsPullPref.transform.position, Quaternion.identity);
         }
 
         if (_yellowCubePullPref != null && BloodManagerScript.YellowBlockPull == null)

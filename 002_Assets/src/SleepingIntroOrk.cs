@@ -287,7 +287,7 @@ public class SleepingIntroOrk : MonoBehaviour
                         {
                             Destroy(NewDialog.gameObject);
                         }
-                        NewDialog = (DialogScript)Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
+                        NewDialog = Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
                         NewDialog.TextLocalizator.SetLocalizationKey(_textContent);
                         NewDialog.Prnt = Mouth.gameObject.transform;
                         _speechTimer = _speechTimeout;
@@ -305,7 +305,7 @@ public class SleepingIntroOrk : MonoBehaviour
             {
                 Destroy(NewDialog.gameObject);
             }
-            NewDialog = (DialogScript)Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
+            NewDialog = Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
             NewDialog.TextLocalizator.SetLocalizationKey(_textContent);
             NewDialog.Prnt = Mouth.gameObject.transform;
             NewDialog.transform.localScale *= 1.3f;
@@ -327,7 +327,7 @@ public class SleepingIntroOrk : MonoBehaviour
                         {
                             Destroy(NewDialog.gameObject);
                         }
-                        NewDialog = (DialogScript)Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
+                        NewDialog = Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
                         NewDialog.TextLocalizator.SetLocalizationKey(_textContent);
                         NewDialog.Prnt = Mouth.gameObject.transform;
                         _speechTimer = _speechTimeout;
@@ -352,7 +352,7 @@ public class SleepingIntroOrk : MonoBehaviour
                 {
                     Destroy(NewDialog.gameObject);
                 }
-                NewDialog = (DialogScript)Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
+                NewDialog = Instantiate(Dialog, Mouth.gameObject.transform.position, Quaternion.identity);
                 NewDialog.TextLocalizator.SetLocalizationKey(_textContent);
                 NewDialog.Prnt = Mouth.gameObject.transform;
             }

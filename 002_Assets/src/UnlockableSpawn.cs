@@ -25,7 +25,7 @@ public class UnlockableSpawn : MonoBehaviour
 	{
 	    if (_isBossSpawn && SpawnObject == null && !_isSpawned) {
 	        if (_transform.position.x - GameController.PlayerCharacter.CachedTransform.position.x < 10) {
-                SpawnObject = Instantiate(SpawnRef, transform.position, Quaternion.identity) as GameObject;
+                SpawnObject = Instantiate(SpawnRef, transform.position, Quaternion.identity);
 	            SpawnObject.transform.parent = transform;
 	            _isSpawned = true;
 
@@ -46,13 +46,13 @@ public class UnlockableSpawn : MonoBehaviour
 		    return;
 
 	    if (SpawnRef_2 && Random.Range(1, 4) == 3) {
-	        SpawnObject = Instantiate(SpawnRef_2, transform.position, Quaternion.identity) as GameObject;
+	        SpawnObject = Instantiate(SpawnRef_2, transform.position, Quaternion.identity);
         }
 	    else if (SpawnRef) {
-	        SpawnObject = Instantiate(SpawnRef, transform.position, Quaternion.identity) as GameObject;
+	        SpawnObject = Instantiate(SpawnRef, transform.position, Quaternion.identity);
 	    }
 	    else if(_spawnPrefAlt.Length > 0){
-	        SpawnObject = Instantiate(_spawnPrefAlt[Random.Range(0, _spawnPrefAlt.Length)], transform.position, Quaternion.identity) as GameObject;
+	        SpawnObject = Instantiate(_spawnPrefAlt[Random.Range(0, _spawnPrefAlt.Length)], transform.position, Quaternion.identity);
         }
         if(_isChild)
     {

@@ -45,7 +45,7 @@ public class WitchDoctorComponent : MonoBehaviour
 		}
 		for (int i = 0; i < count; i++)
 		{
-			_spawnedSkeletons.Add((Monster)Instantiate(_skeletonsPrefs[Random.Range(0,_skeletonsPrefs.Length)], transform.position + new Vector3(Random.Range(1.9f, 2.8f), 0, Random.Range(-.2f, -0.4f)), Quaternion.identity));
+			_spawnedSkeletons.Add(Instantiate(_skeletonsPrefs[Random.Range(0,_skeletonsPrefs.Length)], transform.position + new Vector3(Random.Range(1.9f, 2.8f), 0, Random.Range(-.2f, -0.4f)), Quaternion.identity));
 		}
 	}
 

@@ -42,18 +42,17 @@ namespace Assets.Scripts.HeroTower
 
 			if (curWeapon > 0)
 			{
-				Tower.Add((TowerBlock)Instantiate(Blocks[TowerCode[1]], transform.position, Quaternion.identity));
+				Tower.Add(Instantiate(Blocks[TowerCode[1]], transform.position, Quaternion.identity));
 				Tower[0].transform.parent = transform;
 				for (int i = 1; i < curWeapon; i++)
 				{
 					Tower.Add(
-						(TowerBlock)
 						Instantiate(Blocks[TowerCode[i + 1]], Tower[Tower.Count - 1].Connection.transform.position,
 							Quaternion.identity));
 					Tower[i].transform.parent = transform;
 				}
 
-				TowerPeak = (TowerBlock)Instantiate(Blocks[0], transform.position, Quaternion.identity);
+				TowerPeak = Instantiate(Blocks[0], transform.position, Quaternion.identity);
 				TowerPeak.transform.position = Tower[Tower.Count - 1].Connection.transform.position;
 				TowerPeak.transform.parent = Tower[Tower.Count - 1].transform;
 			}
@@ -74,14 +73,12 @@ namespace Assets.Scripts.HeroTower
 			if (Tower.Count == 0)
 			{
 				Tower.Add(
-					(TowerBlock)
 					Instantiate(Blocks[TowerCode[1]], transform.position - new Vector3(0, 1.9f, -0.01f), Quaternion.identity));
-				TowerPeak = (TowerBlock)Instantiate(Blocks[0], transform.position, Quaternion.identity);
+				TowerPeak = Instantiate(Blocks[0], transform.position, Quaternion.identity);
 			}
 			else
 			{
 				Tower.Add(
-					(TowerBlock)
 					Instantiate(Blocks[TowerCode[Tower.Count + 1]], Tower[Tower.Count - 1].Connection.transform.position -new Vector3(0, 1.9f, -0.01f), Quaternion.identity));
 			}
 

@@ -40,7 +40,7 @@ namespace Assets.Scripts.Player.Weapons
 
             for (int i = 0; i <= _levelParameters[(int)Level - 1].Projectiles.Length - 1; i++)
             {
-                var bullet = (ThrowableProjectile) Instantiate(_levelParameters[(int)Level - 1].Projectiles[i],
+                var bullet = Instantiate(_levelParameters[(int)Level - 1].Projectiles[i],
                         Owner.CachedTransform.position + _projectilesOffsets[i], Quaternion.identity);
 
                 bullet.Shot(_forces[i]);

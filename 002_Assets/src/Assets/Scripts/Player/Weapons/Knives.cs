@@ -28,7 +28,7 @@ namespace Assets.Scripts.Player.Weapons
 
             foreach (var data in _levelParameters[(int)Level - 1].KnivesData)
             {
-                ThrowingKnifeShellScript b = (ThrowingKnifeShellScript) Instantiate(data.Prefab,
+                ThrowingKnifeShellScript b = Instantiate(data.Prefab,
                     Owner.CachedTransform.position + data.Offset, data.Prefab.transform.rotation);
 
                 if (b != null)

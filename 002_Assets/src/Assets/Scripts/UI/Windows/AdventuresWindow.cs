@@ -35,7 +35,7 @@ namespace Assets.Scripts.UI.Windows
 			GameController.UpdateEnergy();
 			DateTime? energyRestoreTime = GameData.Resources.NextEnergyRestoreTime;
 			if (energyRestoreTime != null) {
-				TimeSpan t = (TimeSpan) (energyRestoreTime.Value - UnbiasedTime.Instance.Now());
+				TimeSpan t = energyRestoreTime.Value - UnbiasedTime.Instance.Now();
 				int minutes = Mathf.FloorToInt((float)t.TotalMinutes);
 				_energyTimer.text = string.Format(_energyTimerFormat, minutes, Mathf.FloorToInt((float)t.TotalSeconds - minutes * 60));
 				_energyTimer.gameObject.SetActive(true);

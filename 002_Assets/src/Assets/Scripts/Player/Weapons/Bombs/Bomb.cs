@@ -48,7 +48,7 @@ namespace Assets.Scripts.Player.Weapons.Bombs
         private BombProjectile SpawnBomb(BombProjectile prefab, Vector3 zOffset)
         {
             BombProjectile bullet =
-                (BombProjectile) Instantiate(prefab, Owner.CachedTransform.position + _offset + zOffset, Quaternion.identity);
+                Instantiate(prefab, Owner.CachedTransform.position + _offset + zOffset, Quaternion.identity);
 
             if (bullet != null)
             {
