@@ -1350,13 +1350,12 @@ public class LevelController : MonoSingleton<LevelController>
             {
                 unavailableFollowerDataEntity = FollowersData.Instance.FirstOrDefault(d => d.Key == FollowerType.Princess);
             }
-            var followerDataEntity = unavailableFollowerDataEntity;
-            if (followerDataEntity == null)
+            if (unavailableFollowerDataEntity == null)
             {
                 Debug.LogError("Unable to get intro block!");
                 return;
             }
-            IntroBlock = InstantiateSummerlandBlock(followerDataEntity.Value.IntroBlock, followerDataEntity.Value.IntroBlock.transform.position);
+            IntroBlock = InstantiateSummerlandBlock(unavailableFollowerDataEntity.Value.IntroBlock, unavailableFollowerDataEntity.Value.IntroBlock.transform.position);
         }
         else if (introBlockNum > 0)
         {
@@ -1522,22 +1521,16 @@ public class LevelController : MonoSingleton<LevelController>
 
     private LevelBlock InstantiateSummerlandBlock(LevelBlock original, Vector3 position)
     {
-        LevelBlock instance = Instantiate(original, position, Quaternion.identity);
-
-        return instance;
+        return Instantiate(original, position, Quaternion.identity);
     }
 
     private MountainScript InstantiateSummerlandThirdPlanBlock(MountainScript original, Vector3 position)
     {
-        MountainScript instance = Instantiate(original, position, Quaternion.identity);
-
-        return instance;
+        return Instantiate(original, position, Quaternion.identity);
     }
 
     private PortalScript InstantiateSummerlandToVolcanoPortal(PortalScript original, Vector3 position)
     {
-        PortalScript instance = Instantiate(original, position, Quaternion.identity);
-
-        return instance;
+        return Instantiate(original, position, Quaternion.identity);
     }
 }

@@ -463,8 +463,7 @@ public class UIController : MonoBehaviour
                     return;
                 }
 
-                var price = product.metadata.localizedPriceString;
-                ArmorPrice.text = price;
+                ArmorPrice.text = product.metadata.localizedPriceString;
             }
         }
     }

@@ -14,8 +14,7 @@ namespace Assets.Scripts.Player.Followers
 
         public static DictionaryElement GetElement(Func<DictionaryElement, bool> predicate)
         {
-            var result = Instance._data.FirstOrDefault(predicate);
-            return result == null ? null : result;
+            return Instance._data.FirstOrDefault(predicate);
         }
 
         public IEnumerator<DictionaryElement> GetEnumerator() => _data.AsEnumerable().GetEnumerator();

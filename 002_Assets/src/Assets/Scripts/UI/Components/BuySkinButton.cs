@@ -121,8 +121,7 @@ namespace Assets.Scripts.UI.Components
                     return;
                 }
 
-                var localizedPriceString = product.metadata.localizedPriceString;
-                _skinPriceLabel.text = localizedPriceString;
+                _skinPriceLabel.text = product.metadata.localizedPriceString;
             }
         }
     }

@@ -144,8 +144,7 @@ namespace Assets.Scripts.UI.LockedChests
 
         public ChestSlot GetSlotInProgress()
         {
-            ChestSlot result = _slots.Find(s => s.State.Value == ChestSlot.SlotState.UnlockInProgress);
-            return result;
+            return _slots.Find(s => s.State.Value == ChestSlot.SlotState.UnlockInProgress);
         }
 
         public void ShowChestsPanel()
