@@ -3,7 +3,7 @@ namespace Assets.Scripts.DailyQuests.Models
     public sealed class BridgesDestroyedQuestModel : EventCounterQuestModel<BridgeScript>
     {
         public BridgesDestroyedQuestModel(int questId)
-            : base(questId, count => BridgeScript.Destroyed += count, count => BridgeScript.Destroyed -= count)
+            : base(questId, handler => BridgeScript.Destroyed += handler, handler => BridgeScript.Destroyed -= handler)
         {
         }
     }

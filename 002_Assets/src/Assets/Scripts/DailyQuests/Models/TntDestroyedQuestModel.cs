@@ -3,7 +3,7 @@ namespace Assets.Scripts.DailyQuests.Models
     public sealed class TntDestroyedQuestModel : EventCounterQuestModel<TntScript>
     {
         public TntDestroyedQuestModel(int questId)
-            : base(questId, count => TntScript.Destroyed += count, count => TntScript.Destroyed -= count)
+            : base(questId, handler => TntScript.Destroyed += handler, handler => TntScript.Destroyed -= handler)
         {
         }
     }

@@ -58,7 +58,7 @@ namespace Assets.Scripts.Player.CharacterEffects
             gameObject.SetActive(false);
         }
 
-        private void MonsterOnDied(Monster monster, GameObject killer, DeathType arg3)
+        private void MonsterOnDied(Monster monster, GameObject killer, DeathType deathType)
         {
             if (killer == _characterController.gameObject)
             {
