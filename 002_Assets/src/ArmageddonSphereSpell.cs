@@ -68,9 +68,9 @@ public class ArmageddonSphereSpell : Scroll
             return;
         }
         
-        var playerTransform = Owner.CachedTransform.position;
+        var playerPosition = Owner.CachedTransform.position;
         var projectTile =
-            Instantiate(_meteor, new Vector3(UnityEngine.Random.Range(playerTransform.x, playerTransform.x + 10), playerTransform.y + 20, -0.1f), Quaternion.identity);
+            Instantiate(_meteor, new Vector3(UnityEngine.Random.Range(playerPosition.x, playerPosition.x + 10), playerPosition.y + 20, -0.1f), Quaternion.identity);
         
         projectTile.Initialize(this);
 

@@ -279,11 +279,11 @@ public class CharacterController : Unit
         _rigidbody.fixedAngle = false;
         IsDead = true;
         _rigidbody.velocity = new Vector2(0f, 0f);
-        int a = UnityEngine.Random.Range(0, 200);
-        _rigidbody.AddTorque(a);
+        int torque = UnityEngine.Random.Range(0, 200);
+        _rigidbody.AddTorque(torque);
 
-        int b = UnityEngine.Random.Range(0, -600);
-        _rigidbody.AddForce(new Vector2(b, 0));
+        int horizontalForce = UnityEngine.Random.Range(0, -600);
+        _rigidbody.AddForce(new Vector2(horizontalForce, 0));
         CameraScript.Shake();
         BloodDrops();
         LastCry();
@@ -316,8 +316,8 @@ public class CharacterController : Unit
 
         IsDead = true;
 
-        int a = UnityEngine.Random.Range(0, 200);
-        _rigidbody.AddTorque(a);
+        int torque = UnityEngine.Random.Range(0, 200);
+        _rigidbody.AddTorque(torque);
         BloodDrops();
 
         LevelController.Instance.FalligDef();
@@ -1303,7 +1303,7 @@ public class CharacterController : Unit
 
     #endregion
 
-    static Func<Weapon, bool> wv = (Weapon w) => { return w.Type != WeaponType.None; };
+    static Func<Weapon, bool> hasWeaponType = (Weapon w) => { return w.Type != WeaponType.None; };
 
-    public IEnumerable<Weapon> AvailableWeapons => _weaponsPrefab.AvailableWeapons.Where(wv);
+    public IEnumerable<Weapon> AvailableWeapons => _weaponsPrefab.AvailableWeapons.Where(hasWeaponType);
 }

@@ -29,13 +29,13 @@ public class CoinPullScript : MonoBehaviour
             AddCoinsToPull(count - _smallCoinsList.Count, _smallCoinsList, _smallCoinPref);
         }
 
-        int count1 = _smallCoinsList.Count;
+        int pooledCount = _smallCoinsList.Count;
         for (int i = 1; i <= count; i++)
         {
-            _smallCoinsList[count1 - i].transform.position = pos;
-            _smallCoinsList[count1 - i].gameObject.SetActive(true);
-            _smallCoinsList[count1 - i].Shot();
-            _smallCoinsList.RemoveAt(count1 - i);
+            _smallCoinsList[pooledCount - i].transform.position = pos;
+            _smallCoinsList[pooledCount - i].gameObject.SetActive(true);
+            _smallCoinsList[pooledCount - i].Shot();
+            _smallCoinsList.RemoveAt(pooledCount - i);
         }
     }
     public void BigCoinSpawn(int count, Vector3 pos, float lifeTime, int value)
@@ -45,15 +45,15 @@ public class CoinPullScript : MonoBehaviour
             AddCoinsToPull(count - _bigCoinsList.Count, _bigCoinsList, _bigCoinPref);
         }
 
-        int count1 = _bigCoinsList.Count;
+        int pooledCount = _bigCoinsList.Count;
         for (int i = 1; i <= count; i++)
         {
-            _bigCoinsList[count1 - i].transform.position = pos;
-            _bigCoinsList[count1 - i].gameObject.SetActive(true);
-            _bigCoinsList[count1 - i].Shot();
-            _bigCoinsList[count1 - i].CoinPrice = value;
-            _bigCoinsList[count1 - i].LifeTime = lifeTime;
-            _bigCoinsList.RemoveAt(count1 - i);
+            _bigCoinsList[pooledCount - i].transform.position = pos;
+            _bigCoinsList[pooledCount - i].gameObject.SetActive(true);
+            _bigCoinsList[pooledCount - i].Shot();
+            _bigCoinsList[pooledCount - i].CoinPrice = value;
+            _bigCoinsList[pooledCount - i].LifeTime = lifeTime;
+            _bigCoinsList.RemoveAt(pooledCount - i);
         }
     }
 

@@ -84,8 +84,8 @@ public class HammerSpell : Scroll
         IsReady = false;
         _collider.gameObject.SetActive(false);
         _animator.Play("HammerIdle");
-        var spell = Instantiate(_hammerProjectilePref, transform.position + new Vector3(0, 0f, -1f), _hammerProjectilePref.transform.rotation);
-        spell._scroll = this;
+        var projectile = Instantiate(_hammerProjectilePref, transform.position + new Vector3(0, 0f, -1f), _hammerProjectilePref.transform.rotation);
+        projectile._scroll = this;
         _hammer.gameObject.SetActive(false);
         _isCastReady = false;
         KillCounter = 0;

@@ -36,8 +36,8 @@ public class ItemsManager : UnityEngine.MonoBehaviour {
 		}
 		GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "Armor", 1, source, characterId);
 
-	    var k = GameData.Characters.Collected.Count();
-	    switch (k)
+	    var collectedCount = GameData.Characters.Collected.Count();
+	    switch (collectedCount)
 	    {
 	        case 2:
                 GameAnalytics.NewDesignEvent("FirstArmor");
@@ -50,8 +50,8 @@ public class ItemsManager : UnityEngine.MonoBehaviour {
 	        case 10:
 	        case 20:
 	        case 30:
-	            GameAnalytics.NewDesignEvent(k + "ArmorsCollected");
-                MonoSingleton<Flurry>.Instance.LogEvent(k + "ArmorsCollected");
+	            GameAnalytics.NewDesignEvent(collectedCount + "ArmorsCollected");
+                MonoSingleton<Flurry>.Instance.LogEvent(collectedCount + "ArmorsCollected");
                 break;
 	    }
 	}

@@ -513,8 +513,8 @@ public class Monster : Unit
 		IsDead = true;
 		if(!IsBoss){
 		_rigidbody.fixedAngle = false;
-		int dira = Random.Range (0, 200);
-		_rigidbody.AddTorque(dira);
+		int torque = Random.Range (0, 200);
+		_rigidbody.AddTorque(torque);
 		}else{
 			
 			WideOpeneyes ();

@@ -265,11 +265,11 @@ public class SheepScript : MonoBehaviour {
         IsDead = true;
 
         _rigidbody.velocity = new Vector2(0, 0);
-        int x = Random.Range(-700, 700);
-        _rigidbody.AddTorque(x);
-        int x2 = Random.Range(-400, 400);
-        int y = Random.Range(200, 300);
-        _rigidbody.AddForce(new Vector2(x2, y));
+        int torque = Random.Range(-700, 700);
+        _rigidbody.AddTorque(torque);
+        int forceX = Random.Range(-400, 400);
+        int forceY = Random.Range(200, 300);
+        _rigidbody.AddForce(new Vector2(forceX, forceY));
     }
 
     void OnCollisionEnter2D(Collision2D Coll)

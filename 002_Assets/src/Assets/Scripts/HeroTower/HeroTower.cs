@@ -38,13 +38,13 @@ namespace Assets.Scripts.HeroTower
 			}
 
 			Tower.Clear();
-			var curWeapon = GameData.Tower.CurrentLevel;
+			var towerLevel = GameData.Tower.CurrentLevel;
 
-			if (curWeapon > 0)
+			if (towerLevel > 0)
 			{
 				Tower.Add(Instantiate(Blocks[TowerCode[1]], transform.position, Quaternion.identity));
 				Tower[0].transform.parent = transform;
-				for (int i = 1; i < curWeapon; i++)
+				for (int i = 1; i < towerLevel; i++)
 				{
 					Tower.Add(
 						Instantiate(Blocks[TowerCode[i + 1]], Tower[Tower.Count - 1].Connection.transform.position,

@@ -22,8 +22,8 @@ namespace Assets.Scripts.Player.Followers
             }
             else
             {
-                var heroHeight = MonoSingleton<GameController>.Instance.HeroTower.TowerPeak.Connection.transform.position;
-                CachedTransform.position = new Vector3(heroHeight.x + 0.7f, heroHeight.y, -0.0009f);
+                var towerPeakPosition = MonoSingleton<GameController>.Instance.HeroTower.TowerPeak.Connection.transform.position;
+                CachedTransform.position = new Vector3(towerPeakPosition.x + 0.7f, towerPeakPosition.y, -0.0009f);
             }
         }
 

@@ -28,12 +28,12 @@ namespace Assets.Scripts.Player.Weapons
 
             foreach (var data in _levelParameters[(int)Level - 1].KnivesData)
             {
-                ThrowingKnifeShellScript b = Instantiate(data.Prefab,
+                ThrowingKnifeShellScript knife = Instantiate(data.Prefab,
                     Owner.CachedTransform.position + data.Offset, data.Prefab.transform.rotation);
 
-                if (b != null)
+                if (knife != null)
                 {
-                    b.Source = Owner.gameObject;
+                    knife.Source = Owner.gameObject;
                 }
             }
 

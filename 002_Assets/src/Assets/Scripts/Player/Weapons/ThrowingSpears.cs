@@ -92,8 +92,8 @@ namespace Assets.Scripts.Player.Weapons
             {
                 return;
             }
-            var newProjectile = _levelParameters[Level - 1].AltProjectilePrefab;
-            var projectile = Instantiate(newProjectile, Owner.CachedTransform.position, newProjectile.transform.rotation);
+            var projectilePrefab = _levelParameters[Level - 1].AltProjectilePrefab;
+            var projectile = Instantiate(projectilePrefab, Owner.CachedTransform.position, projectilePrefab.transform.rotation);
 
 
 
@@ -124,8 +124,8 @@ namespace Assets.Scripts.Player.Weapons
                 return;
             }
 
-            var newProjectile = _levelParameters[Level - 1].ProjectilePrefab;
-            var projectile = Instantiate(newProjectile, Owner.CachedTransform.position + _projectileOffset, newProjectile.transform.rotation);
+            var projectilePrefab = _levelParameters[Level - 1].ProjectilePrefab;
+            var projectile = Instantiate(projectilePrefab, Owner.CachedTransform.position + _projectileOffset, projectilePrefab.transform.rotation);
 
          
 

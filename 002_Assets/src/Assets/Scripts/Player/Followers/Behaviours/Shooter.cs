@@ -34,8 +34,8 @@ namespace Assets.Scripts.Player.Followers.Behaviours
 				if (_remainingDashes > 0) --_remainingDashes;
 				else
 				{
-					HeroFollowerProjectile o = Instantiate(_projectile);
-					o.Initialize(_follower);
+					HeroFollowerProjectile projectile = Instantiate(_projectile);
+					projectile.Initialize(_follower);
 					_remainingDashes = _cooldown;
 					if (_weaponAnimator != null) _weaponAnimator.Play("Attack");
 				}
