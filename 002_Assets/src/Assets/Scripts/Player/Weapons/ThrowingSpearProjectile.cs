@@ -54,7 +54,7 @@ namespace Assets.Scripts.Player.Weapons
             {
                 _velocityVector = _rigidBody.velocity;
                 _velocityVector.Normalize();
-                _transform.localRotation = Quaternion.AngleAxis(Mathf.Acos(_velocityVector.y) * 57.29578f, Vector3.back);
+                _transform.localRotation = Quaternion.AngleAxis(Mathf.Acos(_velocityVector.y) * Mathf.Rad2Deg, Vector3.back);
             }
             LifeTimer += Time.deltaTime;
             if (LifeTimer > LifeTime)
