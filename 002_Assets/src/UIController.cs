@@ -674,7 +674,7 @@ public class UIController : MonoBehaviour
         CoinImage.gameObject.SetActive(true);
     }
 
-    [UsedImplicitly] // through UIController.Instance.HideStartMenu reference in .prefaba
+    [UsedImplicitly] // through UIController.Instance.HideStartMenu reference in .prefab
     public void HideStartMenu()
     {
         CoroutinesHolder.Stop(ref _showStartMenuCoroutinePointer);
