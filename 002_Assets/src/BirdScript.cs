@@ -1,3 +1,4 @@
+using Assets.Scripts;
 using UnityEngine;
 
 public class BirdScript : MonoBehaviour
@@ -34,7 +35,7 @@ public class BirdScript : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D Coll)
     {
-        if (Coll.gameObject.layer == 16)
+        if (Coll.gameObject.layer == (int)Layer.Player)
         {
             isTriggered = true;
             _direction = Random.Range(-10, 10);

@@ -1,3 +1,4 @@
+using Assets.Scripts;
 using Assets.Scripts.Extentions;
 using Assets.Scripts.Services;
 using UnityEngine;
@@ -61,7 +62,7 @@ public class BoulderScript : MonoBehaviour
 
     private void OnCollisionEnter2D(Collision2D Coll)
     {
-        if (Coll.gameObject.layer == 16)
+        if (Coll.gameObject.layer == (int)Layer.Player)
         {
             foreach (var v in Coll.contacts)
             {

@@ -1,4 +1,5 @@
 using System;
+using Assets.Scripts;
 using Assets.Scripts.Extentions;
 using UnityEngine;
 
@@ -55,7 +56,7 @@ public class BridgeScript : MonoBehaviour
             return;
         }
 
-        if (myTrigger.gameObject.layer == 16)
+        if (myTrigger.gameObject.layer == (int)Layer.Player)
         {
             IsFalling = true;
         }

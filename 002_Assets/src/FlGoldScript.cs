@@ -1,3 +1,4 @@
+using Assets.Scripts;
 using UnityEngine;
 
 public class FlGoldScript : MonoBehaviour
@@ -20,7 +21,7 @@ public class FlGoldScript : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D myTrigger)
     {
-        if (myTrigger.gameObject.layer == 16)
+        if (myTrigger.gameObject.layer == (int)Layer.Player)
         {
             Instantiate(Coin, gameObject.transform.position, Quaternion.identity);
             Destroy(this.gameObject);

@@ -1,3 +1,4 @@
+using Assets.Scripts;
 using Assets.Scripts.Extentions;
 using UnityEngine;
 
@@ -5,14 +6,14 @@ public class ForVisibleTrigger : MonoBehaviour
 {
     void OnTriggerEnter2D(Collider2D myTrigger)
     {
-        if (myTrigger.gameObject.layer == 16)
+        if (myTrigger.gameObject.layer == (int)Layer.Player)
         {
             MonoSingleton<LevelController>.Instance.DistDelta *= 1.5f;
         }
     }
     void OnTriggerExit2D(Collider2D myTrigger)
     {
-        if (myTrigger.gameObject.layer == 16)
+        if (myTrigger.gameObject.layer == (int)Layer.Player)
         {
             MonoSingleton<LevelController>.Instance.DistDelta /= 1.5f;
         }

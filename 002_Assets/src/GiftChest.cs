@@ -1,4 +1,5 @@
 using System;
+using Assets.Scripts;
 using Assets.Scripts.Services;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -156,7 +157,7 @@ public class GiftChest : MonoBehaviour
         {
             foreach (var contact in Coll.contacts)
             {
-                if (Coll.gameObject.layer == 16)
+                if (Coll.gameObject.layer == (int)Layer.Player)
                 {
                     if (!_isHited)
                     {

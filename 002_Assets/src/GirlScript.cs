@@ -1,4 +1,5 @@
 using UnityEngine;
+using Assets.Scripts;
 using Assets.Scripts.Services;
 
 public class GirlScript : MonoBehaviour
@@ -418,7 +419,7 @@ public class GirlScript : MonoBehaviour
             {
                 if (contact.normal.y == 0)
                 {
-                    if (Coll.gameObject.layer == 16)
+                    if (Coll.gameObject.layer == (int)Layer.Player)
                     {
                         if (!_isHited)
                         {
@@ -445,7 +446,7 @@ public class GirlScript : MonoBehaviour
             {
                 if (contact.normal.y > 0)
                 {
-                    if (Coll.gameObject.layer == 16 && !_isPressing)
+                    if (Coll.gameObject.layer == (int)Layer.Player && !_isPressing)
                     {
                         _isPressing = true;
 

@@ -1,3 +1,4 @@
+using Assets.Scripts;
 using UnityEngine;
 
 public class GreatHammerBodyTrigger : MonoBehaviour
@@ -15,7 +16,7 @@ public class GreatHammerBodyTrigger : MonoBehaviour
                 _owner.Attack(myTrigger.gameObject.GetComponent<Monster>());
             }
         }
-        else if (myTrigger.gameObject.layer == 29)
+        else if (myTrigger.gameObject.layer == (int)Consts.Layers.TriggerInteraction)
         {
             myTrigger.gameObject.SendMessage("Trig");
         }

@@ -1,3 +1,4 @@
+using Assets.Scripts;
 using Assets.Scripts.Services;
 using UnityEngine;
 
@@ -38,7 +39,7 @@ public class GreatSwordBladeTrigger : MonoBehaviour
 
 			CameraScript.Shake();
 		}
-		else if (myTrigger.gameObject.layer == 29)
+		else if (myTrigger.gameObject.layer == (int)Consts.Layers.TriggerInteraction)
 		{
 			myTrigger.gameObject.SendMessage("Trig");
 			

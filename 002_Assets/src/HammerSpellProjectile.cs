@@ -1,3 +1,4 @@
+using Assets.Scripts;
 using Assets.Scripts.Extentions;
 using Assets.Scripts.Services;
 using UnityEngine;
@@ -47,7 +48,7 @@ public class HammerSpellProjectile : MonoBehaviour
 
             CameraScript.Shake();
         }
-        else if (myTrigger.gameObject.layer == 29)
+        else if (myTrigger.gameObject.layer == (int)Consts.Layers.TriggerInteraction)
         {
             myTrigger.gameObject.SendMessage("Trig");
             if (!GameData.Settings.IsSoundsTurnedOff)

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Assets.Scripts;
 using Assets.Scripts.Services;
 
 // Котенок.
@@ -241,7 +242,7 @@ public class KittenScript : MonoBehaviour
     {
         foreach (ContactPoint2D point in Coll.contacts)
         {
-            if (Coll.gameObject.layer == 16)
+            if (Coll.gameObject.layer == (int)Layer.Player)
             {
                 continue;
             }

@@ -1,3 +1,4 @@
+using Assets.Scripts;
 using Assets.Scripts.Extentions;
 using UnityEngine;
 
@@ -49,7 +50,7 @@ public class LavaBridgeScript : MonoBehaviour
 	}
 
 	void OnTriggerEnter2D(Collider2D myTrigger) {
-		if (myTrigger.gameObject.layer == 16 && !IsFalling)
+		if (myTrigger.gameObject.layer == (int)Layer.Player && !IsFalling)
 		{
 			IsFalling = true;
 		}

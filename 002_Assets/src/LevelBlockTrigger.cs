@@ -1,3 +1,4 @@
+using Assets.Scripts;
 using Assets.Scripts.Extentions;
 using UnityEngine;
 
@@ -20,7 +21,7 @@ public class LevelBlockTrigger : MonoBehaviour
 
 	void OnTriggerEnter2D(Collider2D myTrigger)
 	{
-		if(myTrigger.gameObject.layer == 16)
+		if(myTrigger.gameObject.layer == (int)Layer.Player)
 		{
 		    if (SwitchExitPoints) {
 		        LevelBlock.SwitchExitPoints();

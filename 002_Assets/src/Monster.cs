@@ -573,7 +573,7 @@ public class Monster : Unit
         {
             foreach (ContactPoint2D contact in coll.contacts)
             {
-                if (coll.gameObject.layer == 16 && _isSleeping)
+                if (coll.gameObject.layer == (int)Layer.Player && _isSleeping)
                 {
                     BreackSleep();
                 }
@@ -582,7 +582,7 @@ public class Monster : Unit
                 {
                     if (contact.normal.y == 0)
                     {
-                        if (coll.gameObject.layer == 16)
+                        if (coll.gameObject.layer == (int)Layer.Player)
                         {
                             Weapon weapon = coll.gameObject.GetComponent<CharacterController>().GetActiveWeapon();
                             if (!_isHit)
@@ -603,7 +603,7 @@ public class Monster : Unit
                 if (contact.normal.y > 0)
                 {
                     
-                    if (coll.gameObject.layer == 16 && !_isPressing)
+                    if (coll.gameObject.layer == (int)Layer.Player && !_isPressing)
                     {
                         _isPressing = true;
                         _rigidbody.AddForce(new Vector2(0, -600));

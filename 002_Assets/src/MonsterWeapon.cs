@@ -1,3 +1,4 @@
+using Assets.Scripts;
 using UnityEngine;
 
 public class MonsterWeapon : MonoBehaviour
@@ -15,7 +16,7 @@ public class MonsterWeapon : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D myTrigger)
     {
-        if (myTrigger.gameObject.layer == 16)
+        if (myTrigger.gameObject.layer == (int)Layer.Player)
         {
             myTrigger.gameObject.SendMessage("DeathAhead");
             if (!Assets.Scripts.Services.GameData.Settings.IsSoundsTurnedOff)

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Assets.Scripts;
 using Assets.Scripts.Services;
 
 public class OrkFlailHead : MonoBehaviour
@@ -15,7 +16,7 @@ public class OrkFlailHead : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D myTrigger)
     {
-        if (myTrigger.gameObject.layer == 16 && myTrigger.gameObject.GetComponent<CharacterController>())
+        if (myTrigger.gameObject.layer == (int)Layer.Player && myTrigger.gameObject.GetComponent<CharacterController>())
         {
             CharacterController cntrl = myTrigger.gameObject.GetComponent<CharacterController>();
             if (cntrl != null)

@@ -1,3 +1,4 @@
+using Assets.Scripts;
 using UnityEngine;
 
 public class PhaseTrigger : MonoBehaviour {
@@ -16,7 +17,7 @@ public class PhaseTrigger : MonoBehaviour {
 
 	void OnTriggerStay2D(Collider2D myTrigger)
 	{
-		if (myTrigger.gameObject.layer == 16 && GameController.TowerJump) 
+		if (myTrigger.gameObject.layer == (int)Layer.Player && GameController.TowerJump) 
 		{
 			GameController.Phase = 2;
 		}

@@ -1,3 +1,4 @@
+using Assets.Scripts;
 using Assets.Scripts.Enviroment;
 using Assets.Scripts.Extentions;
 using Assets.Scripts.Game;
@@ -49,7 +50,7 @@ public class PortalScript : MonoBehaviour {
     }
 
     void OnTriggerEnter2D(Collider2D myTrigger) {
-        if (myTrigger.gameObject.layer == 16) {
+        if (myTrigger.gameObject.layer == (int)Layer.Player) {
             _activation = true;
             _activationTimer = _activationTimout;
             TeleportActivationBar.Activation();
@@ -57,7 +58,7 @@ public class PortalScript : MonoBehaviour {
     }
 
     void OnTriggerExit2D(Collider2D myTrigger) {
-        if (myTrigger.gameObject.layer == 16) {
+        if (myTrigger.gameObject.layer == (int)Layer.Player) {
             _activation = false;
             _activationTimer = _activationTimout;
             TeleportActivationBar.Deactivation();

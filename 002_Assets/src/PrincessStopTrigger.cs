@@ -1,3 +1,4 @@
+using Assets.Scripts;
 using Assets.Scripts.Extentions;
 using UnityEngine;
 
@@ -30,7 +31,7 @@ public class PrincessStopTrigger : MonoBehaviour
 			return;
 		}
 		
-		if(myTrigger.gameObject.layer == 16)
+		if(myTrigger.gameObject.layer == (int)Layer.Player)
 		{
             GameController.PlayerCharacter.StopWalking();
 		    if (Princess != null) {

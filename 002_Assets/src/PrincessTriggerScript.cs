@@ -1,3 +1,4 @@
+using Assets.Scripts;
 using Assets.Scripts.Extentions;
 using UnityEngine;
 
@@ -26,7 +27,7 @@ public class PrincessTriggerScript : MonoBehaviour
 			return;
 		}
 		
-		if(myTrigger.gameObject.layer == 16)
+		if(myTrigger.gameObject.layer == (int)Layer.Player)
 		{
             GameController.Instance.FollowerSaving();
 

@@ -1,3 +1,4 @@
+using Assets.Scripts;
 using Assets.Scripts.Extentions;
 using Assets.Scripts.Player.Spells;
 using Assets.Scripts.Services;
@@ -42,7 +43,7 @@ public class ScrollItem : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D coll)
     {
-        if (coll.gameObject.layer == 16)
+        if (coll.gameObject.layer == (int)Layer.Player)
         {
             GameController.PlayerCharacter.PickUpScroll(_spellData);
             

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Assets.Scripts;
 using Assets.Scripts.Services;
 
 public class SheepScript : MonoBehaviour {
@@ -278,7 +279,7 @@ public class SheepScript : MonoBehaviour {
 		
 		foreach (ContactPoint2D contact in Coll.contacts) 
 		{
-			if (Coll.gameObject.layer == 16) 
+			if (Coll.gameObject.layer == (int)Layer.Player) 
 			{
 				if (!_isHited) {
 					_isHited = true;

@@ -1,3 +1,4 @@
+using Assets.Scripts;
 using UnityEngine;
 
 public class SkillObjScript : MonoBehaviour {
@@ -16,7 +17,7 @@ public class SkillObjScript : MonoBehaviour {
 
 	void OnCollisionEnter2D(Collision2D Coll)
 	{
-		if (Coll.gameObject.layer == 16) 
+		if (Coll.gameObject.layer == (int)Layer.Player) 
 		{
 			Coll.gameObject.SendMessage ("SkillObt", Skill);
 			Destroy (gameObject);

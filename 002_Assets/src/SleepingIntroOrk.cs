@@ -1,4 +1,5 @@
 using UnityEngine;
+using Assets.Scripts;
 using Assets.Scripts.Extentions;
 using Assets.Scripts.Services;
 
@@ -229,7 +230,7 @@ public class SleepingIntroOrk : MonoBehaviour
         {
             foreach (ContactPoint2D contact in Coll.contacts)
             {
-                if (contact.normal.x > 0 && contact.normal.y == 0 && Coll.gameObject.layer == 16 && !_isHited)
+                if (contact.normal.x > 0 && contact.normal.y == 0 && Coll.gameObject.layer == (int)Layer.Player && !_isHited)
                 {
                     GameController.PlayerCharacter.Attack(null);
                     _isHited = true;

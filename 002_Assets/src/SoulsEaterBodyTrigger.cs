@@ -1,3 +1,4 @@
+using Assets.Scripts;
 using UnityEngine;
 
 public class SoulsEaterBodyTrigger : MonoBehaviour
@@ -13,7 +14,7 @@ public class SoulsEaterBodyTrigger : MonoBehaviour
                 _owner.Attack(myTrigger.gameObject.GetComponent<Monster>());
             }
         }
-        else if (myTrigger.gameObject.layer == 29)
+        else if (myTrigger.gameObject.layer == (int)Consts.Layers.TriggerInteraction)
         {
             myTrigger.gameObject.SendMessage("Trig");
         }

@@ -1,3 +1,4 @@
+using Assets.Scripts;
 using Assets.Scripts.Game;
 using Assets.Scripts.Services;
 using UnityEngine;
@@ -20,7 +21,7 @@ public class StartTrigger : MonoBehaviour
         if (GameSettings.GameSessionsAmount == 0 && GameController.IsTutorial && GameController.isGameStarted)
             GameController.StopTutorial();
 
-        if (myTrigger.gameObject.layer == 16)
+        if (myTrigger.gameObject.layer == (int)Layer.Player)
         {
             if (GameController.TowerJump)
             {

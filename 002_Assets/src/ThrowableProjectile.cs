@@ -1,3 +1,4 @@
+using Assets.Scripts;
 using Assets.Scripts.Player.Weapons;
 using Assets.Scripts.Services;
 using UnityEngine;
@@ -103,7 +104,7 @@ public abstract class ThrowableProjectile : MonoBehaviour
 
             LifeTime = 2f;
         }
-        else if (myTrigger.gameObject.layer == 29)
+        else if (myTrigger.gameObject.layer == (int)Consts.Layers.TriggerInteraction)
         {
                myTrigger.gameObject.SendMessage("Trig");
         }

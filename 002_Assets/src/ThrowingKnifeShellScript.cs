@@ -1,4 +1,5 @@
 using System.Runtime.CompilerServices;
+using Assets.Scripts;
 using Assets.Scripts.Enviroment;
 using UnityEngine;
 using Assets.Scripts.Extentions;
@@ -128,7 +129,7 @@ public class ThrowingKnifeShellScript : MonoBehaviour
                 LifeTimer = 0;
                 LifeTime = 2.0f;
             }
-            else if (myTrigger.gameObject.layer == 29)
+            else if (myTrigger.gameObject.layer == (int)Consts.Layers.TriggerInteraction)
             {
                 myTrigger.gameObject.SendMessage("Trig");
 

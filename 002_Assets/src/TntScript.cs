@@ -145,16 +145,16 @@ public class TntScript : MonoBehaviour
                 return;
             }
 
-            if (Coll.gameObject.layer == 16 || Coll.gameObject.layer == 21 || Coll.gameObject.layer == 9)
+            if (Coll.gameObject.layer == (int)Layer.Player || Coll.gameObject.layer == 21 || Coll.gameObject.layer == 9)
             {
-                if (!_player && Coll.gameObject.layer == 16)
+                if (!_player && Coll.gameObject.layer == (int)Layer.Player)
                 {
                     _player = Coll.gameObject.GetComponent<CharacterController>();
                 }
                 if (!_isDetonate)
                 {
                     Trig();
-                    if (contact.normal.x > 0 && contact.normal.y == 0 && Coll.gameObject.layer == 16)
+                    if (contact.normal.x > 0 && contact.normal.y == 0 && Coll.gameObject.layer == (int)Layer.Player)
                     {
                         Coll.gameObject.GetComponent<CharacterController>().StopMovment();
                         if (!GameData.Settings.IsSoundsTurnedOff)
@@ -164,7 +164,7 @@ public class TntScript : MonoBehaviour
                     }
                     continue;
                 }
-                else if (_isDetonate && contact.normal.x > 0 && contact.normal.y == 0 && Coll.gameObject.layer == 16 && _player && _player.IsDashing)
+                else if (_isDetonate && contact.normal.x > 0 && contact.normal.y == 0 && Coll.gameObject.layer == (int)Layer.Player && _player && _player.IsDashing)
                 {
                     Bump();
                     Coll.gameObject.GetComponent<CharacterController>().Bump();
@@ -176,7 +176,7 @@ public class TntScript : MonoBehaviour
                 }
 
             }
-            if (Coll.gameObject.layer == 29)
+            if (Coll.gameObject.layer == (int)Consts.Layers.TriggerInteraction)
             {
                 return;
             }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Assets.Scripts;
 using Assets.Scripts.Extentions;
 using Assets.Scripts.Services;
 using System;
@@ -27,7 +28,7 @@ public class WeaponItem : MonoBehaviour
 	}
 	void OnTriggerEnter2D(Collider2D coll) 
 	{
-		if (coll.gameObject.layer == 16)   // spears
+		if (coll.gameObject.layer == (int)Layer.Player)   // spears
 		{
 			return;
 		}

@@ -120,7 +120,7 @@ namespace Assets.Scripts.Level
                 return;
             }
 
-            if (myTrigger.gameObject.layer == 16)
+            if (myTrigger.gameObject.layer == (int)Layer.Player)
             {
                 _isActive = true;
                 _activationTimer = _activationTimout;
@@ -134,7 +134,7 @@ namespace Assets.Scripts.Level
 
         private void OnTriggerExit2D(Collider2D myTrigger)
         {
-            if (myTrigger.gameObject.layer == 16)
+            if (myTrigger.gameObject.layer == (int)Layer.Player)
             {
                 _isActive = false;
                 _activationTimer = _activationTimout;

@@ -71,7 +71,7 @@ namespace Assets.Scripts.Player.Weapons
 
         void OnTriggerEnter2D(Collider2D myTrigger)
         {
-            if (myTrigger.gameObject.layer == 9 || myTrigger.gameObject.layer == 21 || myTrigger.gameObject.layer == 29 || myTrigger.gameObject.layer == 27)
+            if (myTrigger.gameObject.layer == 9 || myTrigger.gameObject.layer == 21 || myTrigger.gameObject.layer == (int)Consts.Layers.TriggerInteraction || myTrigger.gameObject.layer == 27)
             {
                 if (false == _isDetonated)
                 {

@@ -100,7 +100,7 @@ namespace Assets.Scripts.Player.Weapons
                         GetComponent<PolygonCollider2D>().enabled = false;
                     }
                 }
-                else if (myTrigger.gameObject.layer == 29)   // Ice block
+                else if (myTrigger.gameObject.layer == (int)Consts.Layers.TriggerInteraction)   // Ice block
                 {
                     myTrigger.gameObject.SendMessage("Trig");
                 }
